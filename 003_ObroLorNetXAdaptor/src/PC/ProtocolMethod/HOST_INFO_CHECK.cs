@@ -1,0 +1,61 @@
+using
+
+ObroLor.Net.BaseProtocol;
+
+using ObroLor.Net.XAdaptor.PC.WorkMethod;
+using nAgent.Core.Config;
+using ObroLor.Net.Common;
+using System.Xml.Serialization;
+using ObroLor.Net.Tool.Device.Action;
+using ObroLor.Net.Tool.Device.Device_Protocol;
+using ObroLor.Net.Tool.DataBase.Action;
+using ObroLor.Net.Synchronization.XError.Base;
+using System.Windows.Forms;
+using ObroLor.Net.Tool.DataBase.Shell;
+using ObroLor.Net.Tool.Device.Work;
+using nAgent.Core.Proc;
+
+
+using ObroLor.GlobalCore.LogFile;
+using ObroLor.Net.Common.Windows.IPC;
+using ObroLor.Net.Common.Windows.Config;
+using ObroLor.Net.BaseProtocol;
+using ObroLor.Net.Tool.DataBase.DBInfo;
+using ObroLor.Net.Tool.Excel.Config;
+using ObroLor.Net.Adaptor.XCommon;
+using ObroLor.Net.XAdaptor.XData;
+using ObroLor.Net.XAdaptor.PC.ProtocolProc;
+using ObroLor.Net.Synchronization.XSession;
+using ObroLor.Net.Tool.Excel.Action;
+using ObroLor.Net.Tool.Device.Action.Model;
+
+
+namespace ObroLor.Net.XAdaptor.PC.ProtocolMethod
+{
+    /// <summary>
+    /// Handler for the HOST_INFO_CHECK protocol code. It shares ProtocolShell's stored adaptor and
+    /// position like the other handlers.
+    /// </summary>
+    public class HOST_INFO_CHECK : ProtocolShell, IProtocol
+    {
+        /// <summary>
+        /// Only forwards to the base constructor. A null adaptor is stored as given, and the
+        /// position is kept as-is.
+        /// </summary>
+        public HOST_INFO_CHECK(XAdaptorPC xAdaptor, int iPos)
+           : base(xAdaptor, iPos)
+        {
+        }
+
+        /// <summary>
+        /// The body is empty, so a host information check packet is received and ignored. The
+        /// header and payload are never read.
+        /// </summary>
+        public override void ExecuteProtocol(BASE_PROTOCOL GET_PROTOCOL, BASE_PROTOCOL.PROTOCOL_CODE CODE, HEADER_PACKET getHeader, object objData)
+        {
+
+        }
+
+
+    }
+}
