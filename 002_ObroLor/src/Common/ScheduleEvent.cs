@@ -10,10 +10,9 @@ namespace ObroLor.Common
         public Byte nLABEL { get; set; }				//default label : 1
 
         /// <summary>
-        /// The constructor applies no default label. nLABEL is exactly the nLabel passed in, and
-        /// all four properties stay writable.
+        /// nLABEL is the nLabel passed in, 1 when none is given; all four properties stay writable.
         /// </summary>
-        public ScheduleEvent(Int32 iCallNumer, Boolean bState, string strMsg, Byte nLabel)
+        public ScheduleEvent(Int32 iCallNumer, Boolean bState, string strMsg, Byte nLabel = 1)
         {
             CALL_NUMBER = iCallNumer;
             PROCESS_RESULT = bState;

@@ -136,7 +136,7 @@ namespace ObroLor.Common
         {
             Byte[] Data = new Byte[uiPacketSize + PAD_SIZE];
             // 시스템 X 패킷 구조체 시작부
-            Data[0] = 0x13;
+            Data[0] = 0x0D;
             Data[1] = 0x02;
             Data[2] = (Byte)(uiPacketSize >> 24);
             Data[3] = (Byte)(uiPacketSize >> 16);
@@ -149,7 +149,7 @@ namespace ObroLor.Common
             // 시스템 X 패킷 구조체 시작부 끝
             
             // 시스템 X 패킷 구조체 끝부
-            Data[Data.Length - 4] = 0x13;
+            Data[Data.Length - 4] = 0x0D;
             Data[Data.Length - 3] = 0x02;
             Data[Data.Length - 2] = 0x08;
             Data[Data.Length - 1] = 0x0a;

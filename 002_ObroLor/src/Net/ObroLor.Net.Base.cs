@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 
 using ObroLor.Net.Platform.Common.Util;
-using static ObroLor.Net.BaseProtocol;
+using ObroLor.Net.BaseProtocol;
 
 namespace ObroLor.Net
 {

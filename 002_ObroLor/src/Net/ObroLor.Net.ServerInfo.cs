@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 using System.Diagnostics;
 using ObroLor.Net.Platform.Common.Util;
-using static ObroLor.Net.BaseProtocol;
+using ObroLor.Net.BaseProtocol;
 using MessageOutput = ObroLor.Net.Platform.Common.Util.LogMessage.MessageOutput;
 using LogMessageLevel = ObroLor.Net.Platform.Common.Util.LogMessage.LogMessageLevel;
 

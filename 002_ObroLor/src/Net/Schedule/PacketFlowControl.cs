@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using ObroLor.Net.Comm;
 using ObroLor.Common;
-using ObroLor.Common.Common.Interface;
 using ObroLor.Common.Serialization;
 using ObroLor.Common.Archive;
 using ObroLor.Common.Protocol;

@@ -5,8 +5,6 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 
 using ObroLor.Net.BaseProtocol;
-using ObroLor.Common.Database;
-using ObroLor.OcxControl.CustomControl;
 using System;
 
 namespace ObroLor.Common.Protocol.LANLENOR

@@ -7,12 +7,10 @@ using System.Net.NetworkInformation;
 
 using System.IO.Ports;
 using System.Windows.Forms;
-using log4net;
 using System.Data.SqlTypes;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using ObroLor.Net.BaseProtocol;
-using ObroLor.Net.Common;
 
 namespace ObroLor.Net.DB.DBType
 {

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 
 using ObroLor.Common.Serialization;
 using ObroLor.Net.Platform.Common.Util.LogMessage;
-using ObroLor.Net.DB.DBSystem;
 
 
 namespace ObroLor.Net.DB.DBType

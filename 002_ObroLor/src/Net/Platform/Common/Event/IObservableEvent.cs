@@ -1,0 +1,9 @@
+namespace ObroLor.Net.Platform.Common.Event
+{
+    /// <summary>
+    /// Marks an event message that OSCAREventHandler publishes to its targets.
+    /// </summary>
+    public interface IObservableEvent
+    {
+    }
+}

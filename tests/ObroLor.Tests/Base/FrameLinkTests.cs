@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using ObroLor.Common;
+using ObroLor.Common.Protocol;
+using ObroLor.Net.BaseProtocol;
+using ObroLor.Net.Comm;
+using ObroLor.Net.Schedule;
+using Xunit;
+
+namespace ObroLor.Tests.Base
+{
+    public class FrameLinkTests
+    {
+        internal static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        internal static byte[] PingFrame(string text, byte label)
+        {
+            var ping = new PING_PACKET { objCheckMsg = new[] { new STRING_64 { Data = text } } };
+            byte[] frame = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE), ping);
+            byte[] withLabel = new byte[frame.Length + 1];
+            withLabel[0] = label;
+            Array.Copy(frame, 0, withLabel, 1, frame.Length);
+            return withLabel;
+        }
+
+        internal static XData Read(BlockingCollection<Tuple<byte[], ScheduleEvent>> got)
+        {
+            Assert.True(got.TryTake(out var item, 10000), "no frame arrived");
+            return new PacketCalculate().Calculate(new XPacket { ucPacketBytes = item.Item1, nLabel = item.Item2.nLABEL });
+        }
+
+        [Fact]
+        public void PingFrameCrossesLoopbackBothWays()
+        {
+            int port = FreePort();
+            var atServer = new BlockingCollection<Tuple<byte[], ScheduleEvent>>();
+            var atClient = new BlockingCollection<Tuple<byte[], ScheduleEvent>>();
+            var server = new AsyncServerSocket(1, new IPEndPoint(IPAddress.Loopback, port));
+            server.Comm_Recv_Event += (d, e) => atServer.Add(Tuple.Create(d, e));
+            var client = new AsyncClientSocket(new IPEndPoint(IPAddress.Loopback, port));
+            client.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
+            try
+            {
+                for (int i = 0; i < 100 && !(client.CONNECT && server.CLIENT_CONNECT); i++) Thread.Sleep(50);
+                Assert.True(client.CONNECT && server.CLIENT_CONNECT);
+
+                Assert.True(client.BeginSend(PingFrame("Who?", 5)));
+                XData up = Read(atServer);
+                Assert.Equal(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, up.BaseProtocol.GET_CURRENT_PROTOCOL);
+                Assert.Equal(5, up.nLabel);
+                Assert.Equal("Who?", ((PING_PACKET)up.objData).objCheckMsg[0].Data);
+
+                Assert.True(server.BeginSend(PingFrame("TLRL;12", 9)));
+                XData down = Read(atClient);
+                Assert.Equal(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, down.BaseProtocol.GET_CURRENT_PROTOCOL);
+                Assert.Equal(9, down.nLabel);
+                Assert.Equal("TLRL;12", ((PING_PACKET)down.objData).objCheckMsg[0].Data);
+            }
+            finally
+            {
+                client.Dispose();
+                server.Dispose();
+            }
+        }
+    }
+}
