@@ -4,4 +4,5 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 source ./scripts/env.sh
+trap stop_started EXIT
 dotnet test ObroLor.sln "$@"
