@@ -1,19 +1,22 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using MySqlConnector;
 using ObroLor.Net.Platform.Common.Util.LogMessage;
 
 namespace ObroLor.Net.DB.DBType
 {
     /// <summary>
-    /// Holds only a connection string and a connected flag. No database connection object is ever
-    /// created here.
+    /// One MariaDB (MySQL) connection opened from a connection text (MySqlConnector); Query runs a
+    /// command on it and returns the rows it read.
     /// </summary>
     public class MariaXDB
     {
         #region Member Variable Area
         private DataSet sqlDataSet;
         private DataTable sqlDataTable;
+
+        private MySqlConnection dbConnection;
 
         private string m_strConnectionText;             // 데이터베이스 연결 정보 문자열
 
@@ -35,7 +38,7 @@ namespace ObroLor.Net.DB.DBType
         }
 
         /// <summary>
-        /// Only resets the flag. There is no connection to release.
+        /// Closes the connection if it is still open.
         /// </summary>
         ~MariaXDB()
         {
@@ -47,13 +50,21 @@ namespace ObroLor.Net.DB.DBType
             if (m_bConnect == true)
             {
                 m_bConnect = false;
+
+                try
+                {
+                    dbConnection.Close();
+                }
+                catch (System.Exception)
+                {
+                }
             }
         }
         #endregion
 
         /// <summary>
-        /// Always sets the flag and returns true. The connection text is never used to contact a
-        /// server.
+        /// Closes any open connection, opens a new one from the connection text and returns whether
+        /// it opened; a failure is logged.
         /// </summary>
         public bool ConnectDatabase()
         {
@@ -61,6 +72,9 @@ namespace ObroLor.Net.DB.DBType
 
             try
             {
+                dbConnection = new MySqlConnection(m_strConnectionText);
+                dbConnection.Open();
+
                 m_bConnect = true;
             }
             catch (System.Exception ex)
@@ -80,20 +94,33 @@ namespace ObroLor.Net.DB.DBType
         }
 
         /// <summary>
-        /// Returns a DataSet holding one empty table, and iRecordsAffect is always 0. The command
-        /// text is used only in the error log.
+        /// Runs the command on the open connection and returns a DataSet holding one table with the
+        /// rows it read (empty for a command that reads none); iRecordsAffect is the number of rows
+        /// the command inserted, changed or deleted. Returns null when the command fails. Values
+        /// go in as parameters (@name in the command text).
         /// </summary>
-        public DataSet Query(string strSetCommand, out int iRecordsAffect)
+        public DataSet Query(string strSetCommand, out int iRecordsAffect, params MySqlParameter[] setParameters)
         {
             iRecordsAffect = 0;
             sqlDataSet = null;
 
             try
             {
-                sqlDataTable = new DataTable();
+                using (MySqlCommand dbCommand = new MySqlCommand(strSetCommand, dbConnection))
+                {
+                    dbCommand.Parameters.AddRange(setParameters);
 
-                sqlDataSet = new DataSet();
-                sqlDataSet.Tables.Add(sqlDataTable);
+                    using (MySqlDataReader dbReader = dbCommand.ExecuteReader())
+                    {
+                        sqlDataTable = new DataTable();
+                        sqlDataTable.Load(dbReader);
+
+                        sqlDataSet = new DataSet();
+                        sqlDataSet.Tables.Add(sqlDataTable);
+
+                        iRecordsAffect = dbReader.RecordsAffected;
+                    }
+                }
             }
             catch (System.Exception ex)
             {
