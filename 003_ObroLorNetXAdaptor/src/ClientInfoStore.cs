@@ -1,5 +1,4 @@
 using ObroLor.Net.BaseProtocol;
-using ObroLor.Net.Platform.Common.Define;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

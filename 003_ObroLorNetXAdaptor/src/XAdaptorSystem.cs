@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using ObroLor.Net.Platform.Common.Util.RemoteCommand;
 using ObroLor.Common;
 
 namespace ObroLor.Net.XAdaptor

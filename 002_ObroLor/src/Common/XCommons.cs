@@ -41,7 +41,7 @@ namespace ObroLor.Common
         /// false : 해당 인덱수 데이터셋 Row 가 없음.
         /// </summary>
         /// <param name="ds">검토할 데이터셋</param>
-        public static bool isHasRow(DataSet ds)
+        public static bool isHasRow(this DataSet ds)
         {
             return ds != null ? ds.Tables.Cast<DataTable>().Any(table => table.Rows.Count != 0) : false;
         }

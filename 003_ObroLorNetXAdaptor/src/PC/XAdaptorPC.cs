@@ -500,20 +500,20 @@ namespace ObroLor.Net.XAdaptor.PC
 
                     if (!e.PROCESS_RESULT)
                     {
-                        this.FlowCommandControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.REJECT, BASE_PROTOCOL.OPTION_CODE.NONE), false), null, false, false, false);
+                        this.FlowCommandControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE, BASE_PROTOCOL.OPTION_CODE.NONE), false), null, false, false, false);
                     }
                     else
                     {
                         BASE_PROTOCOL GET_PROTOCOL = XCommons.GetHeaderProtocol(iStoreCnt, recvStoreBuffer);
                         BASE_PROTOCOL.PROTOCOL_CODE GET_CODE = GET_PROTOCOL.GET_CURRENT_PROTOCOL;
-                        if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.REJECT)
+                        if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE)
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowCommandControl.SetSendPacketDrop();
                             else // SNT REJECT
                                 this.FlowCommandControl.SendPacketCycle();
                         }
-                        else if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.INFORMATION_RESULT)
+                        else if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.RAW_END)
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowCommandControl.RawStoreQueuePOP();
@@ -522,7 +522,7 @@ namespace ObroLor.Net.XAdaptor.PC
                         }
                         else
                         {
-                            this.FlowCommandControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.REJECT, BASE_PROTOCOL.OPTION_CODE.NONE), true), null, false, false, false);
+                            this.FlowCommandControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE, BASE_PROTOCOL.OPTION_CODE.NONE), true), null, false, false, false);
                             this.FlowCommandControl.InsertRecvQueue(senderData, null, e.nLABEL, true);
                         }
                     }
@@ -640,7 +640,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
                 // A non-null value means a received packet is still being assembled or handled, so
                 // this pass yields until it is done.
-                XData ucGetDatas = FlowCommandControl.GetCurrentRecvProcessData();
+                XPacket ucGetDatas = FlowCommandControl.GetCurrentRecvProcessData();
                 if (ucGetDatas != null)
                 {
                     return false;
@@ -665,7 +665,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
                 switch (bpRecv.GET_CURRENT_PROTOCOL)
                 {
-                    case BASE_PROTOCOL.PROTOCOL_CODE.PING:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE:
                         {
                             PING_PACKET pkPING = (PING_PACKET)tRecvPacket;
                             strCheckCommandMsg = pkPING.objCheckMsg[0].Data;
@@ -691,7 +691,7 @@ namespace ObroLor.Net.XAdaptor.PC
                             }
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.UNKNOWN:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.NONE:
                         {
                             ;
                         }
@@ -699,7 +699,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     // Login reply. The timeout clock restarts and the state stays false unless the
                     // message contains "[SUCCESS]". A failure therefore leads to an abort
                     // LOGIN_TIMEOUT later through CommandQueueCheck.
-                    case BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_TRANSFER:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.HOST_INFO_CHECK:
                         {
                             thisConnInfo.stLoginTimeOut.Restart();
                             thisConnInfo.bHostLoginState = false;
@@ -761,23 +761,23 @@ namespace ObroLor.Net.XAdaptor.PC
                             }
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.QUERY:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_QUERY:
                         {
                             QUERY_PACKET pkQUERY = (QUERY_PACKET)tRecvPacket;
                             string strQuery = pkQUERY.objQueryText[0].Data;
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.CP_CONTROL:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.USER_QUERY:
                         {
                             ;
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.DATA_TRANSFER:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE:
                         {
                             ;
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.INFORMATION:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.ETC:
                         {
                             ;
                         }
@@ -785,7 +785,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     // Connection information arrives first after connecting and triggers the
                     // login. In UIM distribution the credentials come from LoginID/LoginKEY.
                     // Otherwise they come from the configuration file.
-                    case BASE_PROTOCOL.PROTOCOL_CODE.COM_INFORMATION:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.INITILALIZE_INFO:
                         {
                             ServerPortAccessInfo = (COMM_INFO_PACKET)tRecvPacket;
                             base.GetConnectionInfo = this.ServerPortAccessInfo;
@@ -829,17 +829,17 @@ namespace ObroLor.Net.XAdaptor.PC
                             }
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.REJECT:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE:
                         {
                             ;
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.INFORMATION_RESULT:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.RAW_END:
                         {
                             ;
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.PROCESS:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY:
                         {
                             ;
                         }
@@ -1215,7 +1215,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     xProcess.objProductionCode[0].Data = "";
                     xProcess.objProductID[0].Data = strProductID;
 
-                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS, BASE_PROTOCOL.OPTION_CODE.ISSUANCE), xProcess);
+                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.GET_ISSUANCE_MACADDRESS), xProcess);
                     Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
                     this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
                     if (this.QueryResult.QueryDataSet.isHasRow())
@@ -1302,7 +1302,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     xSystem.objSection[0].Data = strSection;
                     xSystem.objTestCode[0].Data = strTestCode;
 
-                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_TRANSFER, BASE_PROTOCOL.OPTION_CODE.NONE), xSystem);
+                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.HOST_INFO_CHECK, BASE_PROTOCOL.OPTION_CODE.NONE), xSystem);
                     this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, false);
                 }
                 catch (Exception einfo)
@@ -1351,7 +1351,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     xTime = (TIME_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xTime.GetType(), 0);
                     xTime.objMsg[0].Data = "SyncTimeRequest";
 
-                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.TIME_SYNC, BASE_PROTOCOL.OPTION_CODE.NONE), xTime);
+                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SYNC_TIME_SERVER, BASE_PROTOCOL.OPTION_CODE.NONE), xTime);
                     Byte iSendLable = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
 
                     thisConnInfo.OnStreamCheckTime();
@@ -1454,7 +1454,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     xUserPacket.objNames[0].Data = strNames;
                     xUserPacket.objDatas[0].Data = strDatas;
                     xUserPacket.objCommandResult[0].Data = "-";
-                    ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.INFORMATION, BASE_PROTOCOL.OPTION_CODE.NONE), xUserPacket);
+                    ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.ETC, BASE_PROTOCOL.OPTION_CODE.NONE), xUserPacket);
                     this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, false);
                 }
                 catch (Exception einfo)
@@ -1518,7 +1518,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte iSendLable = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS, BASE_PROTOCOL.OPTION_CODE.RESERVED), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
+                    Byte iSendLable = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.CHECK_VAILD_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
                     this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable);
                     if (this.QueryResult.bQueryResult)
                     {
@@ -1563,7 +1563,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte ucGetLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS, BASE_PROTOCOL.OPTION_CODE.RESERVED), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
+                    Byte ucGetLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.CHECK_VAILD_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
                     await this.WaitTaskJoin(this.waitStreamParam, this.FlowStreamControl, ucGetLabel);
                     if (this.QueryResult.bQueryResult)
                     {
@@ -1614,7 +1614,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS, BASE_PROTOCOL.OPTION_CODE.SIMPLE_LOOKUP), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
+                    this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.QUERY_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
                 }
                 catch (Exception einfo)
                 {
@@ -1654,7 +1654,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte iSendLable = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS, BASE_PROTOCOL.OPTION_CODE.SIMPLE_LOOKUP), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
+                    Byte iSendLable = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.QUERY_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
                     this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable);
                     if (this.QueryResult.bQueryResult)
                     {
@@ -1699,7 +1699,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte ucGetLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS, BASE_PROTOCOL.OPTION_CODE.SIMPLE_LOOKUP), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
+                    Byte ucGetLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.QUERY_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
                     await this.WaitTaskJoin(this.waitStreamParam, this.FlowStreamControl, ucGetLabel);
                     if (this.QueryResult.bQueryResult)
                     {
@@ -1793,7 +1793,7 @@ namespace ObroLor.Net.XAdaptor.PC
                             // single CORE packet.
                             if (filesize > 512000)
                             {
-                                List<byte[]> lstByte = XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATA_TRANSFER, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos);
+                                List<byte[]> lstByte = XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos);
                                 if (lstByte.Count() > 0)
                                 {
                                     DateTime refTime = DateTime.Now;
@@ -1806,7 +1806,7 @@ namespace ObroLor.Net.XAdaptor.PC
                             }
                             else
                             {
-                                ucSender = XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CORE, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, null, 0, 1);
+                                ucSender = XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, null, 0, 1);
                                 if (this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, false) == PacketFlowControl.CommonErrCode)
                                     throw new Exception();
                             }
@@ -1927,7 +1927,7 @@ namespace ObroLor.Net.XAdaptor.PC
                             Byte[] ucSender = null;
                             if (filesize > 512000)
                             {
-                                List<byte[]> lstByte = XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATA_TRANSFER, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, xCpPacket);
+                                List<byte[]> lstByte = XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, xCpPacket);
                                 if (lstByte.Count() > 0)
                                 {
                                     DateTime refTime = DateTime.Now;
@@ -1940,7 +1940,7 @@ namespace ObroLor.Net.XAdaptor.PC
                             }
                             else
                             {
-                                ucSender = XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CORE, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, xCpPacket, 0, 1);
+                                ucSender = XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, xCpPacket, 0, 1);
                                 if (FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, false) == PacketFlowControl.CommonErrCode)
                                     throw new Exception();
                             }
@@ -2046,7 +2046,7 @@ namespace ObroLor.Net.XAdaptor.PC
                                 this.FlowStreamControl.STM.GetLabel(PacketFlowControl.TransferResultToken);
                             if (filesize > 512000)
                             {
-                                List<byte[]> lstByte = XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATA_TRANSFER, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos);
+                                List<byte[]> lstByte = XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos);
                                 if (lstByte.Count() > 0)
                                 {
                                     DateTime refTime = DateTime.Now;
@@ -2059,7 +2059,7 @@ namespace ObroLor.Net.XAdaptor.PC
                             }
                             else
                             {
-                                ucSender = XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CORE, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, null, 0, 1);
+                                ucSender = XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos, null, 0, 1);
                                 if (this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, false) == PacketFlowControl.CommonErrCode)
                                     throw new Exception();
                             }
@@ -2246,7 +2246,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     byte[] ucPacketBuffer = new byte[iSize];
                     xSend = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xSend.GetType(), 0);
                     xSend.objCheckMsg[0].Data = "Who?";
-                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PING, BASE_PROTOCOL.OPTION_CODE.NONE), xSend);
+                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xSend);
                     Byte ucGetLabel = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
 
                     // ComWaitResult pumps the message loop while waiting, so a COM host's UI
@@ -2299,7 +2299,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     byte[] ucPacketBuffer = new byte[iSize];
                     xSend = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xSend.GetType(), 0);
                     xSend.objCheckMsg[0].Data = "Who?";
-                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PING, BASE_PROTOCOL.OPTION_CODE.NONE), xSend);
+                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xSend);
                     this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, false);
                 }
                 catch (Exception einfo)
@@ -2347,7 +2347,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 strQuery += strQueryCallID;
 
             xQuery.objQueryText[0].Data = strQuery;
-            ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CP_CONTROL, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
+            ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.USER_QUERY, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
             return this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, true);
         }
 
@@ -2459,7 +2459,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 return null;
 
             // For processes other than XPC, the server's bUserQuery permission is required.
-            if (ServerPortAccessInfo.ProcessType != COMM_INFO_PACKET.PROCESS_TYPE.XPC)
+            if (ServerPortAccessInfo.ProcessType != PROCESS_TYPE.PC)
             {
                 if (!ServerPortAccessInfo.bUserQuery)
                     return null;
@@ -2498,7 +2498,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     byte[] ucPacketBuffer = new byte[iSize];
                     xQuery = (QUERY_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xQuery.GetType(), 0);
                     xQuery.objQueryText[0].Data = strQuery;
-                    ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.QUERY, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
+                    ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_QUERY, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
                     Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, true);
                     this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
                     if (this.QueryResult.QueryDataSet != null)
@@ -2552,7 +2552,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     byte[] ucPacketBuffer = new byte[iSize];
                     xQuery = (QUERY_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xQuery.GetType(), 0);
                     xQuery.objQueryText[0].Data = strQuery;
-                    ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.QUERY, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
+                    ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_QUERY, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
                     Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, true);
                     this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
                     if (this.QueryResult.QueryDataSet != null)
@@ -2699,7 +2699,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     byte[] ucPacketBuffer = new byte[iSize];
                     xPing = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xPing.GetType(), 0);
                     xPing.objCheckMsg[0].Data = "Who?";
-                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PING, BASE_PROTOCOL.OPTION_CODE.NONE), xPing);
+                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xPing);
                     Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, bWaitRespons);
                     if (bWaitRespons)
                     {
@@ -2748,7 +2748,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     byte[] ucPacketBuffer = new byte[iSize];
                     xPing = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xPing.GetType(), 0);
                     xPing.objCheckMsg[0].Data = "Who?";
-                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PING, BASE_PROTOCOL.OPTION_CODE.NONE), xPing);
+                    Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xPing);
                     Byte iSendLable = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, bWaitRespons);
                     if (bWaitRespons)
                     {
@@ -2927,7 +2927,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
                 bTaskStreamWaitLock = true;
 
-                XData ucGetDatas = FlowStreamControl.GetCurrentRecvProcessData();
+                XPacket ucGetDatas = FlowStreamControl.GetCurrentRecvProcessData();
                 if (ucGetDatas != null)
                 {
                     return false;
@@ -2953,7 +2953,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
                 switch (bpRecv.GET_CURRENT_PROTOCOL)
                 {
-                    case BASE_PROTOCOL.PROTOCOL_CODE.PING:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE:
                         {
                             PING_PACKET pkPING = (PING_PACKET)tRecvPacket;
                             strCheckStreamMsg = pkPING.objCheckMsg[0].Data;
@@ -2962,31 +2962,31 @@ namespace ObroLor.Net.XAdaptor.PC
                             RecvWaitEvent?.BeginInvoke(this.waitStreamParam, null, RecvWaitEnd, null);
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.TIME_SYNC:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.SYNC_TIME_SERVER:
                         {
                             TIME_PACKET pkTIME = (TIME_PACKET)tRecvPacket;
                             string strGetTime = pkTIME.objMsg[0].Data;
                             RecvWaitEvent?.BeginInvoke(this.waitStreamParam, null, RecvWaitEnd, null);
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.MESSAGE_TO_CLIENT:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.MIDDLEWARE_MESSAGE:
                         {
                             MESSAGE_PACKET pkMESSAGE = (MESSAGE_PACKET)tRecvPacket;
                             string strMsg = pkMESSAGE.objMessage[0].Data;
                             this.GetMiddlewareMessage = strMsg;
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.CORE:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER:
                         {
                             byte[] ucOtherBuffer = tRecvPacket as byte[];
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.TRANSFER_RESULT:
                         {
                             RecvWaitEvent?.BeginInvoke(this.waitStreamParam, null, RecvWaitEnd, null);
                         }
                         break;
-                    case BASE_PROTOCOL.PROTOCOL_CODE.DATA_TRANSFER:
+                    case BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE:
                         {
                             // uiSourDataNum is the 1-based chunk index and uiDestDataNum the
                             // total. A chunk that is not the next expected one discards the
@@ -2999,7 +2999,7 @@ namespace ObroLor.Net.XAdaptor.PC
                                     {
                                         thisConnInfo.nFileRecvPos = 0;
                                         thisConnInfo.nFileRecvEndPos = 0;
-                                        this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.INFORMATION_RESULT, BASE_PROTOCOL.OPTION_CODE.NONE), false), null, false, false, false);
+                                        this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.RAW_END, BASE_PROTOCOL.OPTION_CODE.NONE), false), null, false, false, false);
                                         break;
                                     }
                                 }
@@ -3054,7 +3054,7 @@ namespace ObroLor.Net.XAdaptor.PC
                                 thisConnInfo.nFileRecvEndPos = 0;
                                 // Acknowledges the completed file so the sender can end its
                                 // transfer.
-                                this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.INFORMATION_RESULT, BASE_PROTOCOL.OPTION_CODE.NONE), true), null, false, false, false);
+                                this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.RAW_END, BASE_PROTOCOL.OPTION_CODE.NONE), true), null, false, false, false);
                             }
                         }
                         break;
@@ -3539,7 +3539,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 this.ClientCommandSock.Socket_Error_Event += new SocketCallEvent(this.ClientCommandErrorEvent);
                 this.ClientCommandSock.Comm_Send_Event += new SendRecvCallEvent(this.SendCommandEvent);
                 this.ClientCommandSock.Comm_Recv_Event += new SendRecvCallEvent(this.RecvCommandEvent);
-                this.FlowCommandControl = new PacketFlowControl(FlowControlType.COMMAND, (ObroLorSocket)this.ClientCommandSock);
+                this.FlowCommandControl = new PacketFlowControl(FlowControlType.Commnad, (ObroLorSocket)this.ClientCommandSock);
             }
             catch (Exception einfo)
             {
@@ -3576,7 +3576,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 this.ClientStreamSock.Socket_Error_Event += new SocketCallEvent(this.ClientStreamErrorEvent);
                 this.ClientStreamSock.Comm_Send_Event += new SendRecvCallEvent(this.SendStreamEvent);
                 this.ClientStreamSock.Comm_Recv_Event += new SendRecvCallEvent(this.RecvStreamEvent);
-                this.FlowStreamControl = new PacketFlowControl(FlowControlType.STREAM, (ObroLorSocket)this.ClientStreamSock);
+                this.FlowStreamControl = new PacketFlowControl(FlowControlType.Stream, (ObroLorSocket)this.ClientStreamSock);
             }
             catch (Exception einfo)
             {
@@ -3713,13 +3713,13 @@ namespace ObroLor.Net.XAdaptor.PC
 
                     if (!e.PROCESS_RESULT)
                     {
-                        this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.REJECT, BASE_PROTOCOL.OPTION_CODE.NONE), false), null, false, false, false);
+                        this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE, BASE_PROTOCOL.OPTION_CODE.NONE), false), null, false, false, false);
                     }
                     else
                     {
                         BASE_PROTOCOL GET_PROTOCOL = XCommons.GetHeaderProtocol(iStoreCnt, recvStoreBuffer);
                         BASE_PROTOCOL.PROTOCOL_CODE GET_CODE = GET_PROTOCOL.GET_CURRENT_PROTOCOL;
-                        if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.REJECT)
+                        if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE)
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowStreamControl.SetSendPacketDrop();
@@ -3727,7 +3727,7 @@ namespace ObroLor.Net.XAdaptor.PC
                                 this.FlowStreamControl.SendPacketCycle();
                             thisConnInfo.OffStreamTime();
                         }
-                        else if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.INFORMATION_RESULT)
+                        else if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.RAW_END)
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowStreamControl.RawStoreQueuePOP();
@@ -3737,7 +3737,7 @@ namespace ObroLor.Net.XAdaptor.PC
                         }
                         else
                         {
-                            this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.REJECT, BASE_PROTOCOL.OPTION_CODE.NONE), true), null, false, false, false);
+                            this.FlowStreamControl.InsertSendQueue(DateTime.Now, XCommons.SetSimpleResponsPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE, BASE_PROTOCOL.OPTION_CODE.NONE), true), null, false, false, false);
                             this.FlowStreamControl.InsertRecvQueue(senderData, null, e.nLABEL, true);
                             thisConnInfo.OffStreamTime();
                         }
@@ -3987,7 +3987,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 this.ClientReadyEndPoint = true;
             }
 
-            LogMessage.MessageOutput.PrintLogLevel = LogMessageLevel.ALL;
+            MessageOutput.PrintLogLevel = LogMessageLevel.ALL;
 
             this.StateClientAutoConnect = bAutoConnect;
             this.StateAdaptorConnect = true;

@@ -1,14 +1,8 @@
 using System;
 using System.Data;
-using System.Runtime.Remoting.Proxying;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
-using ObroLor.Net.Platform.Common.CommonUtil.CommonExtend;
-using ObroLor.Net.Platform.Common.Util.Communication.NetworkCommNode;
-using ObroLor.Net.Platform.Common.Util.Communication.NetworkFileTransfer;
-using ObroLor.Net.Platform.Common.Util.GlobalClass;
 using ObroLor.Net.Platform.Common.Util.LogMessage;
-using ObroLor.Net.Platform.Watcher;
 using ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode;
 
 namespace ObroLor.Net.XAdaptor.PC
@@ -19,18 +13,20 @@ namespace ObroLor.Net.XAdaptor.PC
     }
 
     /// <summary>
-    /// Result defaults to None and DataString to an empty string when the constructor is used
+    /// Result defaults to None, DataString and Message to an empty string when the constructor is used
     /// without arguments.
     /// </summary>
     public struct ResultIssued
     {
         public eResultIssued Result;
         public string DataString;
+        public string Message;
 
-        public ResultIssued(eResultIssued Result = eResultIssued.None, string DataString = "")
+        public ResultIssued(eResultIssued Result = eResultIssued.None, string DataString = "", string Message = "")
         {
             this.Result = Result;
             this.DataString = DataString;
+            this.Message = Message;
         }
     }
 

@@ -1,5 +1,4 @@
 using ObroLor.Net.Platform.Common.Util.LogMessage;
-using ObroLor.Net.XAdaptor.Composite.Functional.Unit.CItemFile;
 using System;
 using System.Collections.Generic;
 using System.Data;

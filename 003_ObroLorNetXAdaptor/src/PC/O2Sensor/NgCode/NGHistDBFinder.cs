@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ObroLor.Net.Platform.Common.Extend;
 using ObroLor.Net.Platform.Common.Util.LogMessage;
 using ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode;
 
