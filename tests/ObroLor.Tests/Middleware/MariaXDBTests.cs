@@ -4,7 +4,7 @@ using MySqlConnector;
 using ObroLor.Net.DB.DBType;
 using Xunit;
 
-namespace ObroLor.Tests.Adaptor
+namespace ObroLor.Tests.Middleware
 {
     [Collection("MiddlewareDb")]
     public class MariaXDBTests
