@@ -41,3 +41,9 @@ mariadb -e "CREATE DATABASE IF NOT EXISTS obrolor;
 stop_started() {
   for p in "${STARTED_PIDS[@]}"; do kill "$p" 2>/dev/null || true; done
 }
+
+# The SetLocalTime stand-in for Mono (stubs/SetLocalTime), mapped for the adaptor's kernel32 call.
+_stubs="$(cd "$(dirname "${BASH_SOURCE[0]}")/../stubs" && pwd)"
+[ "$_stubs/SetLocalTime/libSetLocalTime.so" -nt "$_stubs/SetLocalTime/SetLocalTime.c" ] ||
+  cc -shared -fPIC -o "$_stubs/SetLocalTime/libSetLocalTime.so" "$_stubs/SetLocalTime/SetLocalTime.c"
+export LD_LIBRARY_PATH="$_stubs/SetLocalTime${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"

@@ -32,6 +32,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
             Flow = new PacketFlowControl(type, Socket);
             Socket.Comm_Connect_Event += ConnectEvent;
             Socket.Comm_Recv_Event += RecvEvent;
+            Socket.Socket_Error_Event += (sender, e) => Log("link dropped: " + (sender as Exception)?.Message);
             threadWork = new Thread(Work) { IsBackground = true, Name = "StandIn " + type };
             threadWork.Start();
         }

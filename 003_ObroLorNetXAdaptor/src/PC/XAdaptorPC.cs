@@ -3540,6 +3540,10 @@ namespace ObroLor.Net.XAdaptor.PC
                 this.ClientCommandSock.Comm_Send_Event += new SendRecvCallEvent(this.SendCommandEvent);
                 this.ClientCommandSock.Comm_Recv_Event += new SendRecvCallEvent(this.RecvCommandEvent);
                 this.FlowCommandControl = new PacketFlowControl(FlowControlType.Commnad, (ObroLorSocket)this.ClientCommandSock);
+                // The socket connects from its constructor, so on a fast link the connect can come
+                // before the handler above is hooked and raise no event: take it up here.
+                if (this.ClientCommandSock.CONNECT && !thisConnInfo.ConnectCommandState)
+                    this.ClientCommandConnectEvent(null, null);
             }
             catch (Exception einfo)
             {
@@ -3577,6 +3581,10 @@ namespace ObroLor.Net.XAdaptor.PC
                 this.ClientStreamSock.Comm_Send_Event += new SendRecvCallEvent(this.SendStreamEvent);
                 this.ClientStreamSock.Comm_Recv_Event += new SendRecvCallEvent(this.RecvStreamEvent);
                 this.FlowStreamControl = new PacketFlowControl(FlowControlType.Stream, (ObroLorSocket)this.ClientStreamSock);
+                // The socket connects from its constructor, so on a fast link the connect can come
+                // before the handler above is hooked and raise no event: take it up here.
+                if (this.ClientStreamSock.CONNECT && !thisConnInfo.ConnectStreamState)
+                    this.ClientStreamConnectEvent(null, null);
             }
             catch (Exception einfo)
             {

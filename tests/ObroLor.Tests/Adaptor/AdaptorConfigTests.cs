@@ -8,6 +8,7 @@ using Xunit;
 
 namespace ObroLor.Tests.Adaptor
 {
+    [Collection("XAdaptor")]
     public class AdaptorConfigTests
     {
         internal static string ShippedConfig

@@ -175,10 +175,11 @@ namespace ObroLor.Net.Comm
                         if (ClientSock.Connected == true)
                         {
                             // Disconnect(false) leaves the socket unusable for a new connection,
-                            // so a reconnect needs a new instance.
+                            // so a reconnect needs a new instance. It also leaves the socket not
+                            // connected, so a Shutdown after it throws and skips Close; without
+                            // Close a pending receive keeps the connection open under Mono.
                             ClientSock.Disconnect(false);
 
-                            ClientSock.Shutdown(SocketShutdown.Both);
                             ClientSock.Close();
 
                             ClientSock = null;

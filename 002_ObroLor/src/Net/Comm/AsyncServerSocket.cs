@@ -163,11 +163,12 @@ namespace ObroLor.Net.Comm
         }
 
         /// <summary>
-        /// 클라이언트 연결을 해제한다.
+        /// 클라이언트 연결을 해제한다. The listening socket is closed as well, so nothing connects
+        /// after Dispose.
         /// </summary>
         public void Dispose()
         {
-            Dispose(true, false);
+            Dispose(true, true);
         }
 
         /// <summary>
@@ -212,7 +213,8 @@ namespace ObroLor.Net.Comm
                     {
                         if (ServerSock != null)
                         {
-                            ServerSock.Shutdown(SocketShutdown.Both);
+                            // A listening socket has no connection to shut down (Shutdown would
+                            // throw and skip Close), so it is only closed.
                             ServerSock.Close();
                             ServerSock = null;
                         }
