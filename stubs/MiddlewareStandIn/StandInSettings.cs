@@ -3,7 +3,8 @@
 // CommandPort, StreamPort, Database (MariaDB connection text; default: the OBROLOR_DB variable),
 // SqlFolder (schema and seed files run at start; default: Sql beside the program), ProcessName,
 // ProcessType, UserQuery, FileTransferUse (COMM_INFO flags), PortDistribution with FinalCommandPort
-// and FinalStreamPort (a port-distribution server handing the adaptor over to a final server).
+// and FinalStreamPort (a port-distribution server handing the adaptor over to a final server),
+// ReceiveFolder (where files the adaptor sends are saved; default: Received beside the program).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,5 +68,6 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         public string Database { get { return Text("Database", Environment.GetEnvironmentVariable("OBROLOR_DB") ?? string.Empty); } }
         public string SqlFolder { get { return Text("SqlFolder", Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Sql")); } }
         public string ProcessName { get { return Text("ProcessName", "MiddlewareStandIn"); } }
+        public string ReceiveFolder { get { return Text("ReceiveFolder", Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Received")); } }
     }
 }
