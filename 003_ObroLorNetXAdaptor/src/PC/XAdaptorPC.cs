@@ -1968,7 +1968,8 @@ namespace ObroLor.Net.XAdaptor.PC
                 if (bLockToken)
                     Monitor.Exit(objCommonWait);
             }
-            if (bResultWait)
+            // A send that failed before the wait keeps its error (QueryResult then holds an older reply).
+            if (bResultWait && retSendRecv == eFileSendRecvResult.None)
             {
                 if (!QueryResult.bFileRecvResult)
                     retSendRecv = eFileSendRecvResult.OppoentRecvNG;
@@ -3128,13 +3129,6 @@ namespace ObroLor.Net.XAdaptor.PC
                         {
                             bool bResult = this.QueryRecvStreamQueue();
                         }
-                        // When both folder scans are enabled, this branch skips the two scans
-                        // below on every pass.
-                        if (base.LoadInfo.SCAN_DEVICE_FOLDER && base.LoadInfo.SCAN_LOG_FOLDER)
-                        {
-                            await Task.Delay(10);
-                            continue;
-                        }
                         if (base.LoadInfo.SCAN_DEVICE_FOLDER)
                         {
                             if (this.stDeviceFileScanTime.ElapsedMilliseconds >= DEVICE_SCAN_TIME)
@@ -3147,8 +3141,11 @@ namespace ObroLor.Net.XAdaptor.PC
                         {
                             if (this.stLogFileScanTime.ElapsedMilliseconds >= FILE_SCAN_TIME)
                             {
-                                await this.WatchLogFolderScan();
-                                this.stLogFileScanTime.Restart();
+                                // Not awaited: its transfer waits for TRANSFER_RESULT, which only this
+                                // loop's QueryRecvStreamQueue hands on. The clock stands still until
+                                // the scan ends, so scans do not overlap.
+                                this.stLogFileScanTime.Reset();
+                                this.WatchLogFolderScan().ContinueWith(t => this.stLogFileScanTime.Restart());
                             }
                         }
                     }

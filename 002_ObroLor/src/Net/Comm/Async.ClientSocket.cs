@@ -520,6 +520,7 @@ namespace ObroLor.Net.Comm
                     bool Checker = false;
                     byte cIdx = 0;
 
+                TakeStoredFrame:
                     try
                     {
                         // Appends the new bytes after anything kept from earlier reads.
@@ -586,9 +587,9 @@ namespace ObroLor.Net.Comm
                                     // 40 stored bytes and a 32-byte frame leave 7.
                                     iStoreCnt -= iLen + 1;
                                     Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen + 1);
-                                    Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, (USER_MAX_SIZE - iStoreCnt));
-                                    // One frame at most per receive, even if more are already
-                                    // complete.
+                                    Buffer.BlockCopy(recvStoreBuffer, iLen + 1, recvStoreBuffer, 0, (USER_MAX_SIZE - (iLen + 1)));
+                                    // One frame per pass; a further frame already stored is
+                                    // taken after this one is handed on.
                                     break;
                                 }
                                 else
@@ -653,6 +654,15 @@ namespace ObroLor.Net.Comm
 
                         Comm_Recv_Event?.BeginInvoke(baDatas2, args, null, null);
                         AwaitRecvEvent?.BeginInvoke(baDatas2, args, null, null);
+
+                        // A read can carry more than one frame: take the next stored one before
+                        // reading again.
+                        if (iStoreCnt > 0)
+                        {
+                            iRecvLen = 0;
+                            Checker = false;
+                            goto TakeStoredFrame;
+                        }
                     }
 
                     // The next read is posted only after handling, so reads never overlap with
