@@ -62,8 +62,8 @@ namespace ObroLor.Stubs.MiddlewareStandIn
             return Convert.ToBoolean(Text(strKey, bDefault.ToString()));
         }
 
-        public int CommandPort { get { return Number("CommandPort", 9100); } }
-        public int StreamPort { get { return Number("StreamPort", 9101); } }
+        public int CommandPort { get { return Number("CommandPort", 20001); } }
+        public int StreamPort { get { return Number("StreamPort", 20002); } }
         public string Database { get { return Text("Database", Environment.GetEnvironmentVariable("OBROLOR_DB") ?? string.Empty); } }
         public string SqlFolder { get { return Text("SqlFolder", Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Sql")); } }
         public string ProcessName { get { return Text("ProcessName", "MiddlewareStandIn"); } }

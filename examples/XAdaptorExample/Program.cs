@@ -1,0 +1,72 @@
+// Example station program: loads the adaptor as a station program does (XAdaptorManager), connects
+// with a configuration file, waits for the login while pumping the adaptor's window messages, then
+// runs the adaptor's jobs against the middleware server and prints each result.
+// Usage: XAdaptorExample.exe [configuration file]  (default: Configure\ClientInformation.xml beside it)
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using ObroLor.Net.XAdaptor;
+using ObroLor.Net.XAdaptor.Manager;
+
+namespace XAdaptorExample
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string strConfig = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configure", "ClientInformation.xml");
+            XAdaptorManager mgr = new XAdaptorManager();
+            bool bLoginReply = false;
+            mgr.GetAdaptorHandler.LoginAlarmEvent += (s, e) => bLoginReply = true;
+
+            Print("Connect(" + strConfig + ")", mgr.Connect(strConfig));
+            Pump(() => bLoginReply && mgr.GetClientInfoState(), 15000);
+            Print("Login", ClientConnInfo.LOGIN_RESULT + " " + ClientConnInfo.LOGIN_MESSAGE);
+            if (!ClientConnInfo.LOGIN_RESULT)
+            {
+                mgr.Disconnect();
+                return 1;
+            }
+            Print("ProcessName", mgr.ProcessName);
+            Print("IsConnect", mgr.IsConnect);
+
+            // Server checks and time
+            Print("CheckServerState", mgr.CheckServerState());
+            Print("ComCheckConnectState", mgr.MgrComConn.ComCheckConnectState());
+            Print("ComGetCommandMessage", mgr.MgrComConn.ComGetCommandMessage());
+            Print("WaitSyncTimeServer(false)", mgr.MgrConn.WaitSyncTimeServer(false));
+            Print("WaitSyncTimeServer(true)", mgr.MgrConn.WaitSyncTimeServer(true));
+
+            // Server messages and test-list reload marks (sent by the server when it has them)
+            string strNoMessage = mgr.GetAdaptorHandler.GetMiddlewareMessage;
+            Pump(() => mgr.GetAdaptorHandler.GetMiddlewareMessage != strNoMessage, 10000);
+            Pump(() => mgr.GetAdaptorHandler.GetReloadNeedStation().Length > 0, 2000);
+            Print("GetMiddlewareMessage", mgr.GetAdaptorHandler.GetMiddlewareMessage);
+            foreach (int nStation in mgr.GetAdaptorHandler.GetReloadNeedStation())
+            {
+                Print("CheckStationTestListReload(" + nStation + ")", mgr.CheckStationTestListReload(nStation));
+                mgr.SetStationTestListReloadStateOff(nStation);
+            }
+
+            Print("Disconnect", mgr.Disconnect());
+            return 0;
+        }
+
+        private static void Pump(Func<bool> condition, int nTimeoutMs)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!condition() && sw.ElapsedMilliseconds < nTimeoutMs)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private static void Print(string strJob, object objResult)
+        {
+            Console.WriteLine("[example] " + strJob + ": " + objResult);
+        }
+    }
+}
