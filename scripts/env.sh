@@ -7,7 +7,7 @@ command -v mono >/dev/null || need+=(mono-devel)
 [ -e /usr/lib/mono/4.5/System.Data.DataSetExtensions.dll ] || need+=(libmono-system-data-datasetextensions4.0-cil)
 command -v Xvfb >/dev/null || need+=(xvfb xauth)
 command -v mariadbd >/dev/null || need+=(mariadb-server)
-python3 -c "import pyftpdlib" 2>/dev/null || need+=(python3-pyftpdlib)
+/usr/bin/python3 -c "import pyftpdlib" 2>/dev/null || need+=(python3-pyftpdlib)
 command -v cc >/dev/null || need+=(gcc)
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update

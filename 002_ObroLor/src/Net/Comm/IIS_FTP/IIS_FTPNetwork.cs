@@ -220,7 +220,8 @@ namespace ObroLor.Net.Comm.IIS_FTP
         {
             List<string> listCheckFile = new List<string>();
 
-            string[] strTokSplit = { System.Environment.NewLine };
+            // FTP listing lines end in "\r\n" whatever the local newline is.
+            string[] strTokSplit = { "\r\n" };
             string[] strSpliteData = sb.ToString().Split(strTokSplit, StringSplitOptions.RemoveEmptyEntries);
             foreach (string strProcessData in strSpliteData)
             {
@@ -411,9 +412,7 @@ namespace ObroLor.Net.Comm.IIS_FTP
                 ftpRequest.KeepAlive = false;
                 ftpRequest.UsePassive = true;
                 ftpRequest.Method = WebRequestMethods.Ftp.MakeDirectory;
-                // This request logs in with its own fixed credentials, not the account given to
-                // the constructor.
-                ftpRequest.Credentials = new NetworkCredential("FTP_USER_PLACEHOLDER", "FTP_PASSWORD_PLACEHOLDER");
+                ftpRequest.Credentials = new NetworkCredential(UseInfo.InfoUseUserAccount, UseInfo.InfoUseUserPassword);
 
                 StringBuilder sbCommandOutput = new StringBuilder();
                 using (ftpResponse = (FtpWebResponse)ftpRequest.GetResponse())
