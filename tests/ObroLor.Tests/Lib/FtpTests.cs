@@ -21,7 +21,7 @@ namespace ObroLor.Tests.Lib
         {
             Directory.CreateDirectory(Folder);
             string python = File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3";
-            server = Process.Start(new ProcessStartInfo(python, $"\"{Lib.Stub("IisFtpStandIn/iis_ftp.py")}\" {Port} station secret \"{Folder}\"") { UseShellExecute = false });
+            server = Process.Start(new ProcessStartInfo(python, $"\"{LibFiles.Repo("stubs/IisFtpStandIn/iis_ftp.py")}\" {Port} station secret \"{Folder}\"") { UseShellExecute = false });
             for (int i = 0; i < 100; i++)
             {
                 try { using (var c = new TcpClient("127.0.0.1", Port)) return; }
@@ -122,18 +122,6 @@ namespace ObroLor.Tests.Lib
             Assert.False(c.FTPConnState);
             Assert.IsType<WebException>(c.GetLastestException());
             Assert.Empty(c.PositionRootCheckList());
-        }
-    }
-
-    static class Lib
-    {
-        /// <summary>Full path of a file under the repository's stubs/ folder.</summary>
-        internal static string Stub(string relative)
-        {
-            for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
-                if (Directory.Exists(Path.Combine(d.FullName, "stubs")))
-                    return Path.Combine(d.FullName, "stubs", relative);
-            throw new DirectoryNotFoundException("stubs");
         }
     }
 }

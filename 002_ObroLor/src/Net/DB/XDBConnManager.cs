@@ -19,7 +19,7 @@ namespace ObroLor.Net.DB
 
         /// <summary>
         /// Both start false; OpenConnection sets them true first and then overwrites them with each
-        /// connection's result.
+        /// connection's result, or with false when the config file can't be read.
         /// </summary>
         private bool MAIN_CONNECT_STATE { get; set; } = false;
         private bool LONGTERM_CONNECT_STATE { get; set; } = false;
@@ -277,6 +277,8 @@ namespace ObroLor.Net.DB
                     if (InfoConnection.ReadConfig(ConfigPath) == false)
                     {
                         MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "Fail read DB info file.[ObroLor.Net.DB : XDBConnManager.OpenConnection]", ConsoleColor.Yellow, LogMessageLevel.DEBUG);
+                        SET_CONNECT_STATE(eConnCategory.Main, false);
+                        SET_CONNECT_STATE(eConnCategory.LongTerm, false);
                         throw new Exception("Failed ReadConfig()");
                     }
                 }
@@ -329,6 +331,8 @@ namespace ObroLor.Net.DB
                     if (InfoConnection.ReadConfig(ConfigPath) == false)
                     {
                         MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "Fail read DB info file.[ObroLor.Net.DB : XDBConnManager.OpenConnection]", ConsoleColor.Yellow, LogMessageLevel.DEBUG);
+                        SET_CONNECT_STATE(eConnCategory.Main, false);
+                        SET_CONNECT_STATE(eConnCategory.LongTerm, false);
                         throw new Exception("Failed ReadConfig()");
                     }
                 }
