@@ -34,7 +34,7 @@ namespace ObroLor.Common.Protocol
         {
             var metaData = String.Empty;
 
-            metaData = @"No,TestDT,DataLog";
+            metaData = @"No,TestDT,LogData";
 
             var paramList = string.Join(",", metaData.Split(',').Select(i => string.Format("@{0}", i)));
 
@@ -52,8 +52,6 @@ namespace ObroLor.Common.Protocol
 
             sqlps[0] = CommonParamSet.GetMakeSqlParameterInfo(CommonParamSet.fParam, "No", itemData["No"]);
             sqlps[1] = CommonParamSet.GetMakeSqlParameterInfo(CommonParamSet.fParam, "TestDT", itemData["TestDT"]);
-            // The command names the column and parameter DataLog, but this lookup uses "LogData",
-            // which is not the name in the SQL text.
             sqlps[2] = CommonParamSet.GetMakeSqlParameterInfo(CommonParamSet.fParam, "LogData", itemData["LogData"]);
 
             insertSqlCommand.Parameters.AddRange(sqlps);
