@@ -156,7 +156,9 @@ namespace ObroLor.Common.Archive {
                 if (type.IsPrimitive || type.IsEnum && type.Assembly == typeof(DataSet).Assembly)
                     return true;
                 if (type == typeof(object) || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
-                    || type == typeof(TimeSpan) || type == typeof(Guid))
+                    || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Version)
+                    || type == typeof(System.Collections.ArrayList) || type == typeof(System.Collections.BitArray)
+                    || type == typeof(System.Collections.Hashtable)) // held in a DataSet's binary form
                     return true;
                 return type.Assembly == typeof(DataSet).Assembly && type.Namespace == "System.Data";
             }
