@@ -50,6 +50,27 @@ namespace XAdaptorExample
                 mgr.SetStationTestListReloadStateOff(nStation);
             }
 
+            // Files (stream link): a CP log with and without waiting for the server's result, a custom file
+            string strLog = Path.Combine(Path.GetTempPath(), "XAdaptorExample.CpLog");
+            File.WriteAllText(strLog, "STEP,ITEM,VALUE,RESULT\r\n1,VOLTAGE,4.98,OK\r\n");
+            Print("CPLogFileTransfer(wait)", mgr.MgrConn.CPLogFileTransfer(strLog, "ST01", 1, "P-001", "C-001", "FT", "T01", "1.0", "PC01", true));
+            Print("CPLogFileTransfer", mgr.MgrConn.CPLogFileTransfer(strLog, "ST01", 1, "P-001", "C-001", "FT", "T01", "1.0", "PC01", false));
+            Print("SendCustomFile", mgr.MgrConn.SendCustomFile(strLog));
+            // Folder scans (LogFileScan / DeviceFileScan on in the configuration): a file put in the folder is
+            // sent and moved to the folder's "Backup Folder"
+            ObroLor.Net.ClientInfo info = new ObroLor.Net.ClientInfo(strConfig);
+            info.Load();
+            foreach (var scan in new[] { Tuple.Create("LogFileScan", info.SCAN_LOG_FOLDER, info.SCAN_LOG_FOLDER_POS, "XAdaptorExampleScan.CpLog"),
+                                         Tuple.Create("DeviceFileScan", info.SCAN_DEVICE_FOLDER, info.SCAN_DEVICE_FOLDER_POS, "XAdaptorExampleScan.dat") })
+            {
+                if (!scan.Item2)
+                    continue;
+                string strPut = Path.Combine(scan.Item3, scan.Item4);
+                File.Copy(strLog, strPut, true);
+                Pump(() => !File.Exists(strPut), 10000);
+                Print(scan.Item1 + " sent and backed up", !File.Exists(strPut));
+            }
+
             Print("Disconnect", mgr.Disconnect());
             return 0;
         }
