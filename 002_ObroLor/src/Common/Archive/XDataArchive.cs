@@ -140,7 +140,8 @@ namespace ObroLor.Common.Archive {
         }
 
         /// <summary>
-        /// Restricts deserialization to data set types and simple values
+        /// Restricts deserialization to data set types and simple values, with the version and
+        /// collection types a data set writes in binary remoting format
         /// </summary>
         private sealed class DataSetOnlyBinder : SerializationBinder {
             public override Type BindToType(string assemblyName, string typeName) {
@@ -156,7 +157,8 @@ namespace ObroLor.Common.Archive {
                 if (type.IsPrimitive || type.IsEnum && type.Assembly == typeof(DataSet).Assembly)
                     return true;
                 if (type == typeof(object) || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
-                    || type == typeof(TimeSpan) || type == typeof(Guid))
+                    || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Version)
+                    || type == typeof(System.Collections.ArrayList) || type == typeof(System.Collections.Hashtable) || type == typeof(System.Collections.BitArray))
                     return true;
                 return type.Assembly == typeof(DataSet).Assembly && type.Namespace == "System.Data";
             }
