@@ -1555,40 +1555,9 @@ namespace ObroLor.Net.XAdaptor.PC
             if (Monitor.IsEntered(objCommonWait))
                 return false;
 
-            bool bLockToken = false;
-            bool bResult = false;
-            try
-            {
-                Monitor.Enter(objCommonWait, ref bLockToken);
-                thisConnInfo.OnCommandTime();
-                try
-                {
-                    Byte ucGetLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.CHECK_VAILD_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
-                    await this.WaitTaskJoin(this.waitStreamParam, this.FlowStreamControl, ucGetLabel);
-                    if (this.QueryResult.bQueryResult)
-                    {
-                        if (this.CurrentTestList().getTestListDataSet().isHasRow())
-                            bResult = true;
-                    }
-                }
-                catch (Exception einfo)
-                {
-                    bResult = false;
-                    MessageOutput.ConsoleWrite(
-                        DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ">>" + "Wait TestList - Release List Lookup Attempt Error." + " [ObroLor.Net.XAdaptor.PC - IXPCAdaptor : WaitQueryTestList]" +
-                        "\\r\\n" +
-                        einfo.Message, ConsoleColor.Yellow, LogMessageLevel.Error);
-                }
-                finally { ; }
-            }
-            finally
-            {
-                if (bLockToken)
-                    Monitor.Exit(objCommonWait);
-
-                await Task.Delay(0);
-            }
-            return bResult;
+            // A monitor is left on the thread that entered it, and an await may resume on another
+            // one: the locked request runs whole as WaitCheckTestList on a worker thread.
+            return await Task.Run(() => this.WaitCheckTestList(nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode));
         }
 
         /// <summary>
@@ -1691,40 +1660,9 @@ namespace ObroLor.Net.XAdaptor.PC
             if (Monitor.IsEntered(objCommonWait))
                 return false;
 
-            bool bLockToken = false;
-            bool bResult = false;
-            try
-            {
-                Monitor.Enter(objCommonWait, ref bLockToken);
-                thisConnInfo.OnCommandTime();
-                try
-                {
-                    Byte ucGetLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.QUERY_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
-                    await this.WaitTaskJoin(this.waitStreamParam, this.FlowStreamControl, ucGetLabel);
-                    if (this.QueryResult.bQueryResult)
-                    {
-                        if (this.CurrentTestList().getTestListDataSet().isHasRow())
-                            bResult = true;
-                    }
-                }
-                catch (Exception einfo)
-                {
-                    bResult = false;
-                    MessageOutput.ConsoleWrite(
-                        DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ">>" + "Wait TestList - Release List Lookup Attempt Error." + " [ObroLor.Net.XAdaptor.PC - IXPCAdaptor : WaitQueryTestList]" +
-                        "\\r\\n" +
-                        einfo.Message, ConsoleColor.Yellow, LogMessageLevel.Error);
-                }
-                finally { ; }
-            }
-            finally
-            {
-                if (bLockToken)
-                    Monitor.Exit(objCommonWait);
-
-                await Task.Delay(0);
-            }
-            return bResult;
+            // A monitor is left on the thread that entered it, and an await may resume on another
+            // one: the locked request runs whole as WaitQueryTestList on a worker thread.
+            return await Task.Run(() => this.WaitQueryTestList(nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode));
         }
 
         /// <summary>
