@@ -36,16 +36,28 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         }
 
         /// <summary>
-        /// DATASET_TRANSEFER under the request's label; the header's bResponsState says whether it
-        /// has rows (a failed query gives an empty set). The extras go to VarParam1..3.
+        /// The set a reply carries: an empty one for a failed query, and without the text columns'
+        /// maximum lengths, which Mono's binary data-set serialisation can't write.
         /// </summary>
-        internal void ReplyDataSet(StandInLink link, XData request, DataSet ds, params string[] strParameters)
+        internal static DataSet Sendable(DataSet ds)
         {
             if (ds == null)
             {
                 ds = new DataSet();
                 ds.Tables.Add(new DataTable());
             }
+            foreach (DataColumn dc in ds.Tables.Cast<DataTable>().SelectMany(t => t.Columns.Cast<DataColumn>()))
+                dc.MaxLength = -1;
+            return ds;
+        }
+
+        /// <summary>
+        /// DATASET_TRANSEFER under the request's label; the header's bResponsState says whether it
+        /// has rows. The extras go to VarParam1..3.
+        /// </summary>
+        internal void ReplyDataSet(StandInLink link, XData request, DataSet ds, params string[] strParameters)
+        {
+            ds = Sendable(ds);
             link.Send(XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER), ds, null, 0, 0, ds.isHasRow(), 0, strParameters), request.nLabel);
         }
 

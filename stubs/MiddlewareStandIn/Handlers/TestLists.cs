@@ -33,12 +33,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
             PROCESS_PACKET xProcess = (PROCESS_PACKET)request.objData;
             string strSql = new CustomProtocol_().QueryFindTestList(xProcess, option == BASE_PROTOCOL.OPTION_CODE.CHECK_VAILD_TESTLIST);
             int nAffected;
-            DataSet ds = Query(strSql, out nAffected);
-            if (ds == null)
-            {
-                ds = new DataSet();
-                ds.Tables.Add(new DataTable());
-            }
+            DataSet ds = Sendable(Query(strSql, out nAffected));
             link.Log("test list " + option + " for " + xProcess.objProdNo_C[0].Data + ": " + ds.Tables[0].Rows.Count + " rows");
             foreach (byte[] ucChunk in XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE), ds))
                 Stream.Send(ucChunk, PacketFlowControl.TestListResultToken);
