@@ -140,8 +140,7 @@ namespace ObroLor.Common.Archive {
         }
 
         /// <summary>
-        /// Restricts deserialization to data set types and simple values, with the version and
-        /// collection types a data set writes in binary remoting format
+        /// Restricts deserialization to data set types and simple values
         /// </summary>
         private sealed class DataSetOnlyBinder : SerializationBinder {
             public override Type BindToType(string assemblyName, string typeName) {
@@ -158,7 +157,8 @@ namespace ObroLor.Common.Archive {
                     return true;
                 if (type == typeof(object) || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
                     || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Version)
-                    || type == typeof(System.Collections.ArrayList) || type == typeof(System.Collections.Hashtable) || type == typeof(System.Collections.BitArray))
+                    || type == typeof(System.Collections.ArrayList) || type == typeof(System.Collections.BitArray)
+                    || type == typeof(System.Collections.Hashtable)) // held in a DataSet's binary form
                     return true;
                 return type.Assembly == typeof(DataSet).Assembly && type.Namespace == "System.Data";
             }
