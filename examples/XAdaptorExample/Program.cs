@@ -3,12 +3,14 @@
 // runs the adaptor's jobs against the middleware server and prints each result.
 // Usage: XAdaptorExample.exe [configuration file]  (default: Configure\ClientInformation.xml beside it)
 using System;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using ObroLor.Net.XAdaptor;
 using ObroLor.Net.XAdaptor.Manager;
+using ObroLor.Net.XAdaptor.PC;
 
 namespace XAdaptorExample
 {
@@ -50,8 +52,41 @@ namespace XAdaptorExample
                 mgr.SetStationTestListReloadStateOff(nStation);
             }
 
+            QueriesAndTestLists(mgr);
+
             Print("Disconnect", mgr.Disconnect());
             return 0;
+        }
+
+        /// <summary>
+        /// User and system queries, a custom record and the test lists of product C-100 (the
+        /// stand-in's seed rows).
+        /// </summary>
+        private static void QueriesAndTestLists(XAdaptorManager mgr)
+        {
+            DataSet ds = mgr.MgrConn.WaitUserQuery("SELECT ProdNo_P, TestType, Version FROM PROD_TestList");
+            Print("WaitUserQuery", ds == null ? "null" : ds.Tables[0].Rows.Count + " rows");
+            ds = ((XAdaptorPC)mgr.MgrConn).WaitSystemQuery("SELECT TOP 1 FileName FROM PROD_TestList ORDER BY UpdateDT DESC");
+            Print("WaitSystemQuery", ds == null ? "null" : ds.Tables[0].Rows[0]["FileName"]);
+            Print("SetCustomPacket", mgr.MgrConn.SetCustomPacket("INSERT", "HIST_CustomRecord", "6",
+                "StationName,ProdNo_C,ProductID,TestCode,Result,Value", "ST01,C-100,EXAMPLE-0001,T01,OK,4.98"));
+
+            Print("WaitCheckTestList", mgr.MgrConn.WaitCheckTestList(1, "C-100", "", "", "", ""));
+            var tCheck = mgr.MgrConn.AsyncWaitCheckTestList(1, "C-100", "FCT", "", "", "");
+            Pump(() => tCheck.IsCompleted, 25000);
+            Print("AsyncWaitCheckTestList", tCheck.IsCompleted && tCheck.Result);
+            Print("WaitQueryTestList", mgr.MgrConn.WaitQueryTestList(1, "C-100", "", "", "", ""));
+            Print("GetTestListDataSet", mgr.GetTestListDataSet().Tables[0].Rows.Count + " rows");
+            IControlTestListDataSet list = mgr.GetTestListContainer();
+            Print("GetPRODTestList(FCT)", list.GetPRODTestList("P-100", "C-100", "FCT", "", "", "").Length + " rows");
+            Print("getTestListFileBytes", list.getTestListFileBytes().Length + " bytes");
+            // A Windows folder; under Mono MONO_IOMAP maps \\tmp\TestLists\ to /tmp/TestLists/.
+            Print("MakeTestListFile", list.MakeTestListFile(Environment.OSVersion.Platform == PlatformID.Unix ? @"\\tmp\TestLists\" : @"C:\TestLists\"));
+            var tQuery = mgr.MgrConn.AsyncWaitQueryTestList(1, "C-100", "EOL", "", "", "");
+            Pump(() => tQuery.IsCompleted, 25000);
+            Print("AsyncWaitQueryTestList", (tQuery.IsCompleted && tQuery.Result) + " " + list.getTestListFileFullName());
+            Print("WaitQueryTestList(no list)", mgr.MgrConn.WaitQueryTestList(1, "C-999", "", "", "", ""));
+            Print("QueryTestList", mgr.MgrConn.QueryTestList(1, "C-100", "FCT", "", "", ""));
         }
 
         private static void Pump(Func<bool> condition, int nTimeoutMs)

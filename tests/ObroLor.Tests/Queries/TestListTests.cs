@@ -46,8 +46,8 @@ namespace ObroLor.Tests.Queries
                 Assert.Equal("O2S100_FCT", list.ReadInfo().FileName);
                 Assert.Equal(FctFile, Encoding.ASCII.GetString(list.getTestListFileBytes()));
 
-                // the path is taken as a Windows folder; Mono keeps its backslashes in one file name
-                string folder = "\\\\obrolor_tl_" + Guid.NewGuid().ToString("N") + "\\";
+                // a Windows folder (MONO_IOMAP maps it to the temp folder)
+                string folder = "\\" + Path.GetTempPath().Replace('/', '\\') + "obrolor_tl_" + Guid.NewGuid().ToString("N") + "\\";
                 string path = list.MakeTestListFile(folder);
                 try
                 {
