@@ -1,5 +1,5 @@
 using ObroLor.Net.Platform.Common.Util.LogMessage;
-using ObroLor.PLC.Model.ModelSetupTemplate;
+using static ObroLor.PLC.Model.ModelSetupTemplate;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -109,8 +109,8 @@ namespace ObroLor.PLC.Interface
             // Length must be numeric even though this method does not use it; a non-numeric value
             // throws here.
             int nLength = Convert.ToInt32(this.Length);
-            // DataType must match an eDataType name exactly (case-sensitive); BIT gives no values,
-            // so nothing is written.
+            // DataType must match an eDataType name exactly (case-sensitive); BIT takes its value
+            // like DECIMAL, 0 or 1.
             PLCCommDefinition.eDataType datatype = (PLCCommDefinition.eDataType)Enum.Parse(typeof(PLCCommDefinition.eDataType), this.DataType);
 
             if (datatype == PLCCommDefinition.eDataType.ASCII)
@@ -118,7 +118,7 @@ namespace ObroLor.PLC.Interface
                 // ASCII input is taken as a hex string and each byte becomes one slot.
                 nValues = CommonUtil.HexStringToBytes(strValue).Select(value => Convert.ToInt32(value)).ToList();
             }
-            else if (datatype == PLCCommDefinition.eDataType.DECIMAL)
+            else if (datatype == PLCCommDefinition.eDataType.DECIMAL || datatype == PLCCommDefinition.eDataType.BIT)
             {
                 // A blank string stores 0; any other non-integer text throws FormatException.
                 int nResult = string.IsNullOrWhiteSpace(strValue) ? 0 : Convert.ToInt32(strValue);

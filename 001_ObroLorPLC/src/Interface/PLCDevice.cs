@@ -1,5 +1,4 @@
 using ObroLor.Net.Platform.Common.Event;
-using ObroLor.Net.Platform.Common.Util.CommunicationHelper;
 using ObroLor.Net.Platform.Common.Util.LogMessage;
 using Dsu.PLC.Common;
 using Dsu.PLC.Melsec;

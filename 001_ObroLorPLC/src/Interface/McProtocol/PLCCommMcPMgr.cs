@@ -309,23 +309,24 @@ namespace ObroLor.PLC.Interface.McProtocol
 
         #region Writes
         /// <summary>
-        /// With verification the device is read back and the new Value compared as a string, so a
-        /// formatting difference counts as a failed write.
+        /// With verification the device is read back and its Value compared with the Value the
+        /// input gave the template (for ASCII the text, not the hex input).
         /// </summary>
         public override bool WriteDevice(PLCAddressTemplate tmplt, string strValue, bool bVerification = false)
         {
             try
             {
                 tmplt.SetStringValue(strValue);
+                var strIntent = tmplt.Value;
 
                 WriteDevice(tmplt);
                 if (bVerification)
                 {
                     var rdValue = ReadDevice(tmplt.PLCAddress, true);
 
-                    if (rdValue != strValue)
+                    if (rdValue != strIntent)
                     {
-                        MessageOutput.ConsoleWrite("The Address: " + tmplt.PLCAddress + " has not been written #Intent:" + strValue + " - #Actual:" + tmplt.Value + " by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Information);
+                        MessageOutput.ConsoleWrite("The Address: " + tmplt.PLCAddress + " has not been written #Intent:" + strIntent + " - #Actual:" + tmplt.Value + " by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Information);
                         return false;
                     }
                 }
