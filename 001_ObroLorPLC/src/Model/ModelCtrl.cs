@@ -116,7 +116,7 @@ namespace ObroLor.PLC.Model
                 if (rtype == null)
                     return;
 
-                dtResult.Columns.Add(model_tmpstd.ModelDataDictionary[strModelName].Name, rtype, model_tmpstd.ModelDataDictionary[strModelName].Desc);
+                dtResult.Columns.Add(model_tmpstd.ModelDataDictionary[strModelName].Name, rtype).Caption = model_tmpstd.ModelDataDictionary[strModelName].Desc;
                 // Only the ID key column is made unique, so two rows with the same key cannot both
                 // be added to the table.
                 if (model_tmpstd.ModelDataDictionary[strModelName].IsIDKey)

@@ -56,7 +56,7 @@ namespace ObroLor.Tests.Plc
         public McLink()
         {
             Plc = PlcKit.StartStandIn(out int read, out int write);
-            Plc.Set("D200", 7);
+            Plc.Set("M100", 1);
             _path = PlcKit.Config("PLCAddress.xml", read.ToString(), write.ToString());
             Mgr = (PLCCommMcPMgr)PLCInstanciation.CreatePLCCommManager(ConnectionType.Mitsubishi_McProtocol, _path);
             Mgr.EventChangeUpdate.OnReceive += (s, d) => Changes.Add((string)d);
@@ -88,7 +88,7 @@ namespace ObroLor.Tests.Plc
             Assert.True(_link.Mgr.PLCManagers[PLCCommDefinition.ePLCRWType.Read].IsOpened);
             Assert.True(_link.Mgr.PLCManagers[PLCCommDefinition.ePLCRWType.Write].IsOpened);
             // The first scan filled the template and reported it.
-            Assert.Equal("7", Tmplt("COUNT").Value);
+            Assert.Equal("1", Tmplt("READY").Value);
             Assert.True(PlcKit.WaitFor(() => _link.Changes.ToArray().Length >= 9));
             Assert.Contains("D214", _link.Changes.ToArray());
         }
@@ -97,11 +97,11 @@ namespace ObroLor.Tests.Plc
         public void ReadsDecimalAsciiAndBitByKeyAndTemplate()
         {
             _link.Plc.Set("D200", 1234);
-            PlcKit.SetAscii(_link.Plc, "D", 210, "AB12CD");
+            PlcKit.SetAscii(_link.Plc, "D", 210, "AB12CD34EF");
             _link.Plc.Set("M200", 1);
 
             Assert.Equal("1234", _link.Mgr.ReadDevice("D200"));
-            Assert.Equal("AB12CD", _link.Mgr.ReadDevice(Tmplt("MODEL")));
+            Assert.Equal("AB12CD34EF", _link.Mgr.ReadDevice(Tmplt("MODEL")));
             Assert.Equal("1", _link.Mgr.ReadDevice(Tmplt("RESULT_OK")));
             Assert.Equal(string.Empty, _link.Mgr.ReadDevice("D9999"));
         }

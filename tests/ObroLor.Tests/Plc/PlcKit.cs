@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using ObroLor.Tests.Base;
 
@@ -43,8 +44,8 @@ namespace ObroLor.Tests.Plc
         internal static string Config(string sample, string readPort, string writePort)
         {
             string xml = File.ReadAllText(RepoFile("001_ObroLorPLC/" + sample));
-            xml = xml.Replace("RWType=\"Read\" IP=\"127.0.0.1\" Port=\"5010\"", "RWType=\"Read\" IP=\"127.0.0.1\" Port=\"" + readPort + "\"")
-                     .Replace("RWType=\"Write\" IP=\"127.0.0.1\" Port=\"5011\"", "RWType=\"Write\" IP=\"127.0.0.1\" Port=\"" + writePort + "\"");
+            xml = Regex.Replace(xml, "(RWType=\"Read\" IP=\"[^\"]*\" Port=\")[^\"]*", "${1}" + readPort);
+            xml = Regex.Replace(xml, "(RWType=\"Write\" IP=\"[^\"]*\" Port=\")[^\"]*", "${1}" + writePort);
             string path = Path.Combine(Path.GetTempPath(), "plc_" + Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(path, xml);
             return path;

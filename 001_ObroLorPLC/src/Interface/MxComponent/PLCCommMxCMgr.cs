@@ -332,16 +332,18 @@ namespace ObroLor.PLC.Interface.MxComponent
 
                 if (bVerification)
                 {
+                    // The value the input gives the zero-padded template (for ASCII the text, not
+                    // the hex input), as the write sent it.
+                    tmplt.SetAssocationKeys();
+                    tmplt.SetStringValue(strValue);
+                    string strIntent = tmplt.Value;
                     string strRet = "";
                     if (findType(PLCCommDefinition.ePLCRWType.Read)) strRet = findMgr(PLCCommDefinition.ePLCRWType.Read).ReadDevice(tmplt, false);
                     else if (findType(PLCCommDefinition.ePLCRWType.ReadWrite)) strRet = findMgr(PLCCommDefinition.ePLCRWType.ReadWrite).ReadDevice(tmplt, false);
 
-                    // Verification compares the read-back string with the exact text written, so a
-                    // value with a different format (such as "05" versus "5") counts as a failed
-                    // write.
-                    if (strRet != strValue)
+                    if (strRet != strIntent)
                     {
-                        MessageOutput.ConsoleWrite("The Address: " + tmplt.PLCAddress + " has not been written #Intent:" + strValue + " - #Actual:" + tmplt.Value +
+                        MessageOutput.ConsoleWrite("The Address: " + tmplt.PLCAddress + " has not been written #Intent:" + strIntent + " - #Actual:" + tmplt.Value +
                                                    " by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Debug);
                         return false;
                     }
