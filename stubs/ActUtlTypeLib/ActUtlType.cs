@@ -53,7 +53,7 @@ namespace ActUtlTypeLib
                 for (int i = 0; i < size && i < names.Length; i++)
                 {
                     int value = 0;
-                    int ret = Call(() => _conn.McProtocol.GetDevice(names[i], out value));
+                    int ret = Call(mc => mc.GetDevice(names[i], out value));
                     if (ret != 0) return ret;
                     p[i] = (short)value;
                 }
@@ -67,7 +67,7 @@ namespace ActUtlTypeLib
         {
             first = 0;
             int[] values = new int[size];
-            int ret = Call(() => _conn.McProtocol.ReadDeviceBlock(device, size, values));
+            int ret = Call(mc => mc.ReadDeviceBlock(device, size, values));
             if (ret != 0) return ret;
 
             fixed (short* p = &first) for (int i = 0; i < size; i++) p[i] = (short)values[i];
@@ -81,7 +81,7 @@ namespace ActUtlTypeLib
                 for (int i = 0; i < size && i < names.Length; i++)
                 {
                     int value = p[i];
-                    int ret = Call(() => _conn.McProtocol.SetDevice(names[i], value));
+                    int ret = Call(mc => mc.SetDevice(names[i], value));
                     if (ret != 0) return ret;
                 }
             return 0;
@@ -92,13 +92,17 @@ namespace ActUtlTypeLib
             int[] values = new int[size];
             fixed (short* p = &first) for (int i = 0; i < size; i++) values[i] = p[i];
 
-            return Call(() => _conn.McProtocol.WriteDeviceBlock(device, size, values));
+            return Call(mc => mc.WriteDeviceBlock(device, size, values));
         }
 
-        private int Call(Func<int> call)
+        /// <summary>
+        /// Takes the link once, so a Close on another thread never leaves a call half-way.
+        /// </summary>
+        private int Call(Func<McProtocol, int> call)
         {
-            if (_conn == null) return ErrNotOpen;
-            try { return call() == 0 ? 0 : ErrNotOpen; }
+            MxConnection conn = _conn;
+            if (conn == null) return ErrNotOpen;
+            try { return call(conn.McProtocol) == 0 ? 0 : ErrNotOpen; }
             catch (ArgumentException) { return ErrDevice; }
         }
     }

@@ -99,6 +99,9 @@ namespace ObroLor.Tests.Plc
 
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "58593939", true));
             Assert.Equal(new[] { 'X', 'Y', '9', '9', '\0' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
+
+            Assert.True(_link.Mgr.WriteDevice(Tmplt("RESULT_OK"), "1", true));
+            Assert.Equal(1, _link.Plc.Get("M200"));
         }
     }
 

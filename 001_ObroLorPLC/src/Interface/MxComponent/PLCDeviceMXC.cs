@@ -228,7 +228,7 @@ namespace ObroLor.PLC.Interface.MxComponent
                 // Each byte of the hex text becomes its own word, e.g. "4142" gives {0x41, 0x42}.
                 rtnVal = CommonUtil.HexStringToBytes(strValue).Select(value => Convert.ToInt16(value)).ToList();
             }
-            else if (eType == PLCCommDefinition.eDataType.DECIMAL)
+            else if (eType == PLCCommDefinition.eDataType.DECIMAL || eType == PLCCommDefinition.eDataType.BIT)
             {
                 // Blank input writes 0; values outside the short range make Convert throw.
                 var iData = !string.IsNullOrWhiteSpace(strValue) ? Convert.ToInt16(strValue) : 0;
