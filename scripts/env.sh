@@ -7,7 +7,7 @@ command -v mono >/dev/null || need+=(mono-devel)
 [ -e /usr/lib/mono/4.5/System.Data.DataSetExtensions.dll ] || need+=(libmono-system-data-datasetextensions4.0-cil)
 command -v Xvfb >/dev/null || need+=(xvfb xauth)
 command -v mariadbd >/dev/null || need+=(mariadb-server)
-python3 -c "import pyftpdlib" 2>/dev/null || need+=(python3-pyftpdlib)
+/usr/bin/python3 -c "import pyftpdlib" 2>/dev/null || need+=(python3-pyftpdlib)
 command -v cc >/dev/null || need+=(gcc)
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update
@@ -41,3 +41,9 @@ mariadb -e "CREATE DATABASE IF NOT EXISTS obrolor;
 stop_started() {
   for p in "${STARTED_PIDS[@]}"; do kill "$p" 2>/dev/null || true; done
 }
+
+# The SetLocalTime stand-in for Mono (stubs/SetLocalTime), mapped for the adaptor's kernel32 call.
+_stubs="$(cd "$(dirname "${BASH_SOURCE[0]}")/../stubs" && pwd)"
+[ "$_stubs/SetLocalTime/libSetLocalTime.so" -nt "$_stubs/SetLocalTime/SetLocalTime.c" ] ||
+  cc -shared -fPIC -o "$_stubs/SetLocalTime/libSetLocalTime.so" "$_stubs/SetLocalTime/SetLocalTime.c"
+export LD_LIBRARY_PATH="$_stubs/SetLocalTime${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
