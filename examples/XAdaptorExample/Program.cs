@@ -3,12 +3,14 @@
 // runs the adaptor's jobs against the middleware server and prints each result.
 // Usage: XAdaptorExample.exe [configuration file]  (default: Configure\ClientInformation.xml beside it)
 using System;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using ObroLor.Net.XAdaptor;
 using ObroLor.Net.XAdaptor.Manager;
+using ObroLor.Net.XAdaptor.PC;
 
 namespace XAdaptorExample
 {
@@ -50,14 +52,56 @@ namespace XAdaptorExample
                 mgr.SetStationTestListReloadStateOff(nStation);
             }
 
-            // Files (stream link): a CP log with and without waiting for the server's result, a custom file
+            QueriesAndTestLists(mgr);
+            FilesAndScans(mgr, strConfig);
+
+            Print("Disconnect", mgr.Disconnect());
+            return 0;
+        }
+
+        /// <summary>
+        /// User and system queries, a custom record and the test lists of product C-100 (the
+        /// stand-in's seed rows).
+        /// </summary>
+        private static void QueriesAndTestLists(XAdaptorManager mgr)
+        {
+            DataSet ds = mgr.MgrConn.WaitUserQuery("SELECT ProdNo_P, TestType, Version FROM PROD_TestList");
+            Print("WaitUserQuery", ds == null ? "null" : ds.Tables[0].Rows.Count + " rows");
+            ds = ((XAdaptorPC)mgr.MgrConn).WaitSystemQuery("SELECT TOP 1 FileName FROM PROD_TestList ORDER BY UpdateDT DESC");
+            Print("WaitSystemQuery", ds == null ? "null" : ds.Tables[0].Rows[0]["FileName"]);
+            Print("SetCustomPacket", mgr.MgrConn.SetCustomPacket("INSERT", "HIST_CustomRecord", "6",
+                "StationName,ProdNo_C,ProductID,TestCode,Result,Value", "ST01,C-100,EXAMPLE-0001,T01,OK,4.98"));
+
+            Print("WaitCheckTestList", mgr.MgrConn.WaitCheckTestList(1, "C-100", "", "", "", ""));
+            var tCheck = mgr.MgrConn.AsyncWaitCheckTestList(1, "C-100", "FCT", "", "", "");
+            Pump(() => tCheck.IsCompleted, 25000);
+            Print("AsyncWaitCheckTestList", tCheck.IsCompleted && tCheck.Result);
+            Print("WaitQueryTestList", mgr.MgrConn.WaitQueryTestList(1, "C-100", "", "", "", ""));
+            Print("GetTestListDataSet", mgr.GetTestListDataSet().Tables[0].Rows.Count + " rows");
+            IControlTestListDataSet list = mgr.GetTestListContainer();
+            Print("GetPRODTestList(FCT)", list.GetPRODTestList("P-100", "C-100", "FCT", "", "", "").Length + " rows");
+            Print("getTestListFileBytes", list.getTestListFileBytes().Length + " bytes");
+            // A Windows folder; under Mono MONO_IOMAP maps \\tmp\TestLists\ to /tmp/TestLists/.
+            Print("MakeTestListFile", list.MakeTestListFile(Environment.OSVersion.Platform == PlatformID.Unix ? @"\\tmp\TestLists\" : @"C:\TestLists\"));
+            var tQuery = mgr.MgrConn.AsyncWaitQueryTestList(1, "C-100", "EOL", "", "", "");
+            Pump(() => tQuery.IsCompleted, 25000);
+            Print("AsyncWaitQueryTestList", (tQuery.IsCompleted && tQuery.Result) + " " + list.getTestListFileFullName());
+            Print("WaitQueryTestList(no list)", mgr.MgrConn.WaitQueryTestList(1, "C-999", "", "", "", ""));
+            Print("QueryTestList", mgr.MgrConn.QueryTestList(1, "C-100", "FCT", "", "", ""));
+        }
+
+        /// <summary>
+        /// A CP log with and without waiting for the server's result, a custom file, and the folder
+        /// scans when the configuration turns them on (a file put in the folder is sent and moved to
+        /// the folder's "Backup Folder").
+        /// </summary>
+        private static void FilesAndScans(XAdaptorManager mgr, string strConfig)
+        {
             string strLog = Path.Combine(Path.GetTempPath(), "XAdaptorExample.CpLog");
             File.WriteAllText(strLog, "STEP,ITEM,VALUE,RESULT\r\n1,VOLTAGE,4.98,OK\r\n");
-            Print("CPLogFileTransfer(wait)", mgr.MgrConn.CPLogFileTransfer(strLog, "ST01", 1, "P-001", "C-001", "FT", "T01", "1.0", "PC01", true));
-            Print("CPLogFileTransfer", mgr.MgrConn.CPLogFileTransfer(strLog, "ST01", 1, "P-001", "C-001", "FT", "T01", "1.0", "PC01", false));
+            Print("CPLogFileTransfer(wait)", mgr.MgrConn.CPLogFileTransfer(strLog, "ST01", 1, "P-100", "C-100", "FCT", "T01", "1.0", "PC01", true));
+            Print("CPLogFileTransfer", mgr.MgrConn.CPLogFileTransfer(strLog, "ST01", 1, "P-100", "C-100", "FCT", "T01", "1.0", "PC01", false));
             Print("SendCustomFile", mgr.MgrConn.SendCustomFile(strLog));
-            // Folder scans (LogFileScan / DeviceFileScan on in the configuration): a file put in the folder is
-            // sent and moved to the folder's "Backup Folder"
             ObroLor.Net.ClientInfo info = new ObroLor.Net.ClientInfo(strConfig);
             info.Load();
             foreach (var scan in new[] { Tuple.Create("LogFileScan", info.SCAN_LOG_FOLDER, info.SCAN_LOG_FOLDER_POS, "XAdaptorExampleScan.CpLog"),
@@ -70,9 +114,6 @@ namespace XAdaptorExample
                 Pump(() => !File.Exists(strPut), 10000);
                 Print(scan.Item1 + " sent and backed up", !File.Exists(strPut));
             }
-
-            Print("Disconnect", mgr.Disconnect());
-            return 0;
         }
 
         private static void Pump(Func<bool> condition, int nTimeoutMs)

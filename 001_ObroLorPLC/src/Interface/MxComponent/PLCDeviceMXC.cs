@@ -228,7 +228,7 @@ namespace ObroLor.PLC.Interface.MxComponent
                 // Each byte of the hex text becomes its own word, e.g. "4142" gives {0x41, 0x42}.
                 rtnVal = CommonUtil.HexStringToBytes(strValue).Select(value => Convert.ToInt16(value)).ToList();
             }
-            else if (eType == PLCCommDefinition.eDataType.DECIMAL)
+            else if (eType == PLCCommDefinition.eDataType.DECIMAL || eType == PLCCommDefinition.eDataType.BIT)
             {
                 // Blank input writes 0; values outside the short range make Convert throw.
                 var iData = !string.IsNullOrWhiteSpace(strValue) ? Convert.ToInt16(strValue) : 0;
@@ -253,7 +253,12 @@ namespace ObroLor.PLC.Interface.MxComponent
                 strReadValue = vReadValues[0].ToString();
 
             string strValue = bRefineWrongChar ? RefineInvalidChars(strReadValue) : strReadValue;
-            tmplt.SetStringValue(strValue);
+            // ASCII words are stored as read, their byte pairs swapped when reversed, because
+            // SetStringValue takes ASCII input as hex.
+            if (eType == PLCCommDefinition.eDataType.ASCII)
+                tmplt.SetAssociatedValues(bAsciiReverseBit ? vReadValues.Select(w => ((w & 0xFF) << 8) | ((w >> 8) & 0xFF)).ToList() : vReadValues);
+            else
+                tmplt.SetStringValue(strValue);
         }
 
         private string RefineInvalidChars(string strSource)
