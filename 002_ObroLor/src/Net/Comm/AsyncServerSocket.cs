@@ -629,6 +629,7 @@ namespace ObroLor.Net.Comm
 
                     byte iEventNum = 0;
 
+                TakeStoredFrame:
                     try
                     {
                         //소켓으로부터 받은 데이터는 최대 8192byte.(소켓)
@@ -700,8 +701,8 @@ namespace ObroLor.Net.Comm
                                     // 남은 데이터 옮기기.
                                     Buffer.BlockCopy(recvStoreBuffer, packet_cnt + 1, recvStoreBuffer, 0, USER_MAX_SIZE - (packet_cnt + 1));
                                     bMessage = true;
-                                    // At most one frame is taken per completed receive. Further
-                                    // complete frames stay stored until more bytes arrive.
+                                    // One frame per pass; a further frame already stored is
+                                    // taken after this one is handed on.
                                     break;
                                 }
 
@@ -769,6 +770,16 @@ namespace ObroLor.Net.Comm
                         // CpPacket is null when the copy failed.
                         Comm_Recv_Event?.BeginInvoke(CpPacket, eEventData, null, null);
                         AwaitRecvEvent?.BeginInvoke(CpPacket, eEventData, null, null);
+
+                        // A read can carry more than one frame: take the next stored one before
+                        // reading again.
+                        if (iStoreCnt > 0)
+                        {
+                            iRecvValue = 0;
+                            bSuccess = false;
+                            bMessage = false;
+                            goto TakeStoredFrame;
+                        }
                     }
 
                     // The next receive on this socket is armed only after the chunk has been
