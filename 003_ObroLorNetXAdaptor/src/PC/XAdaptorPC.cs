@@ -3956,8 +3956,14 @@ namespace ObroLor.Net.XAdaptor.PC
             }
         }
 
+        /// <summary>
+        /// Made on the first call once the server's connection information has arrived, when it
+        /// can answer the manager's first query (INFO_NGCode); a reconnect drops it.
+        /// </summary>
         public NGCodeMgr GetNgCodeMgr()
         {
+            if (dbNgCodeFinder == null && thisConnInfo.InitialInfoState)
+                dbNgCodeFinder = new NGCodeMgr(this);
             if (dbNgCodeFinder != null)
                 return dbNgCodeFinder;
             else
