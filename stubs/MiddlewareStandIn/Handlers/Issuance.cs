@@ -14,8 +14,6 @@ namespace ObroLor.Stubs.MiddlewareStandIn
 {
     public partial class StandInServer
     {
-        partial void OnIssuance(StandInLink link, XData xData);
-
         partial void OnIssuance(StandInLink link, XData xData)
         {
             PROCESS_PACKET xProcess = (PROCESS_PACKET)xData.objData;
@@ -56,7 +54,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
                 Query("INSERT INTO HIST_MacIssuance (MacAddress, IssueType, ProductID) VALUES (@MacAddress, @IssueType, @ProductID)", out nAffected,
                     new MySqlParameter("@MacAddress", ds.Tables[0].Rows[0]["MacAddress"]), new MySqlParameter("@IssueType", bReissuance ? "REISSUANCE" : "ISSUANCE"), pID.Clone());
             link.Log((bReissuance ? "reissuance " : "issuance ") + pID.Value + ": " + nCode + " " + strMessage);
-            ReplyRows(link, xData, ds ?? new DataSet(), "MacAddress", strMessage, nCode.ToString());
+            ReplyDataSet(link, xData, ds, "MacAddress", strMessage, nCode.ToString());
         }
     }
 }

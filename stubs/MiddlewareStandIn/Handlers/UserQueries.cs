@@ -44,16 +44,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
                 ds = Query(strQuery[0], out nAffected, strCall.Skip(2).Select((p, i) => new MySqlParameter("@p" + (i + 1), p)).ToArray());
             }
             link.Log("user query " + string.Join(";", strCall.Skip(1)) + ": " + (ds == null ? "refused" : ds.Tables[0].Rows.Count + " rows"));
-            ReplyRows(link, request, ds ?? new DataSet(), ds == null ? "" : strQuery[1]);
-        }
-
-        /// <summary>
-        /// Answers DATASET_TRANSEFER under the request's label: bResponsState is whether it has
-        /// rows, the header's objVarParam1..3 carry strVarParams.
-        /// </summary>
-        private static void ReplyRows(StandInLink link, XData request, DataSet ds, params string[] strVarParams)
-        {
-            link.Send(XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER), ds, null, 0, 0, ds.isHasRow(), 0, strVarParams), request.nLabel);
+            ReplyDataSet(link, request, ds, ds == null ? "" : strQuery[1]);
         }
     }
 }
