@@ -46,6 +46,10 @@ namespace ObroLor.Stubs.MiddlewareStandIn
                 ds = new DataSet();
                 ds.Tables.Add(new DataTable());
             }
+            // Mono can't serialise a column's length limit (System.Data.SimpleType) in the binary
+            // remoting format, and the rows don't need it.
+            foreach (DataColumn col in ds.Tables.Cast<DataTable>().SelectMany(t => t.Columns.Cast<DataColumn>()))
+                col.MaxLength = -1;
             link.Send(XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER), ds, null, 0, 0, ds.isHasRow(), 0, strParameters), request.nLabel);
         }
 
