@@ -65,7 +65,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         public int CommandPort { get { return Number("CommandPort", 9100); } }
         public int StreamPort { get { return Number("StreamPort", 9101); } }
         public string Database { get { return Text("Database", Environment.GetEnvironmentVariable("OBROLOR_DB") ?? string.Empty); } }
-        public string SqlFolder { get { return Text("SqlFolder", Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Sql")); } }
+        public string SqlFolder { get { return Text("SqlFolder", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sql")); } }
         public string ProcessName { get { return Text("ProcessName", "MiddlewareStandIn"); } }
     }
 }
