@@ -88,6 +88,8 @@ INSERT IGNORE INTO HIST_TestNgResult VALUES
   (3, 'KEY-FT-0001', '240', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'FT', 0, 'NG', '2024-01-02 08:20:00');
 INSERT IGNORE INTO HIST_Leak VALUES
   (1, 'KEY-LK-0001', '200', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'A', 'NG', 'LK', 0, '2024-01-02 08:10:00', '0.0', '2.0', '3.5');
+INSERT IGNORE INTO HIST_TestResultDatail_200 VALUES
+  (1, 'KEY-LK-0001', 1, '1', 'M1', 'LeakFlow', '0.0', '3.5', '2.0', 'ccm', 'NG', '1.5', '', '2024-01-02 08:10:00');
 INSERT IGNORE INTO HIST_TestResultDatail_240 VALUES
   (1, 'KEY-FT-0001', 3, '1', 'M1', 'HeaterCurrent', '0.5', '0.8', '1.2', 'A', 'OK', '0.2', '', '2024-01-02 08:20:00'),
   (2, 'KEY-FT-0001', 5, '1', 'M1', 'SensorVoltage', '0.4', '0.1', '0.9', 'V', 'NG', '0.3', '', '2024-01-02 08:20:01');

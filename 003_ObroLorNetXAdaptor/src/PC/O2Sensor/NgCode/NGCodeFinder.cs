@@ -598,11 +598,10 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
             {
                 MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "NgCode<Exception> - NGCodeFinder - GetReworkType()\r\n" + e.Message, ConsoleColor.Yellow, LogMessageLevel.Error);
             }
-            // Enum.TryParse is case-sensitive here. When it fails, currenttype holds the enum's
-            // default value, which is not necessarily Unknown.
+            // Enum.TryParse is case-sensitive here. A type it can't parse is Unknown.
             if (!Enum.TryParse(strType, out currenttype))
             {
-                return currenttype;
+                return DBSchemaMap.eReworkType.Unknown;
             }
             return currenttype;
         }
