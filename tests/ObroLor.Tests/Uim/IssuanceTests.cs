@@ -8,7 +8,7 @@ namespace ObroLor.Tests.Uim
 {
     /// <summary>
     /// One logged-in adaptor for the class. The pool (Sql/30_Issuance.sql) holds 8 addresses, two
-    /// issued to SN2401-0001/0002; products named UIMTEST-… are this class's own and are dropped.
+    /// issued to SN2401-0001/0002 by the seed rows; later issues (tests, the example) are dropped.
     /// </summary>
     public sealed class UimSession : IDisposable
     {
@@ -17,7 +17,7 @@ namespace ObroLor.Tests.Uim
         internal void DropTestIssues()
         {
             int n;
-            S.Server.Query("DELETE FROM HIST_MacIssuance WHERE ProductID LIKE 'UIMTEST-%'", out n);
+            S.Server.Query("DELETE FROM HIST_MacIssuance WHERE ProductID NOT LIKE 'SN2401-%'", out n);
         }
         public void Dispose() { S.Dispose(); }
     }
