@@ -9,6 +9,8 @@ using System.Threading;
 using System.Windows.Forms;
 using ObroLor.Net.XAdaptor;
 using ObroLor.Net.XAdaptor.Manager;
+using ObroLor.Net.XAdaptor.PC;
+using ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode;
 
 namespace XAdaptorExample
 {
@@ -48,6 +50,36 @@ namespace XAdaptorExample
             {
                 Print("CheckStationTestListReload(" + nStation + ")", mgr.CheckStationTestListReload(nStation));
                 mgr.SetStationTestListReloadStateOff(nStation);
+            }
+
+            // MAC address and product ID issuance (IUIM)
+            IUIM uim = mgr.MgrUIMConn;
+            Print("CheckIssuedID(SN2401-0001)", uim.CheckIssuedID("SN2401-0001"));
+            Print("IsMacAddressForm(00:AA:BB:00:00:08)", uim.IsMacAddressForm("00:AA:BB:00:00:08"));
+            Print("CheckListMacAddress(00:AA:BB:00:00:08)", uim.CheckListMacAddress("00:AA:BB:00:00:08"));
+            Print("CheckIssuedMacAddress(00AABB000001)", uim.CheckIssuedMacAddress("00AABB000001"));
+            Print("Addresses total/issued/remaining", uim.GetTotalAddressNumber() + "/" + uim.GetCurrentIssuedAddressNumber() + "/" + uim.GetRemainAddressNumber());
+            Print("GetToBeIssuedMacAddress(Colon)", uim.GetToBeIssuedMacAddress(eMacAddressType.Colon));
+            foreach (bool bReissuance in new[] { false, true })
+            {
+                ResultIssued issued = uim.IssuanceRequest("EXAMPLE-0001", bReissuance, eMacAddressType.Colon);
+                Print("IssuanceRequest(EXAMPLE-0001, reissuance " + bReissuance + ")", issued.Result + " " + issued.DataString + " " + issued.Message);
+            }
+            Print("LookUpIDbyMacAddress(00-AA-BB-00-00-02)", uim.LookUpIDbyMacAddress("00-AA-BB-00-00-02"));
+            string strID = "EXAMPLE";
+            Print("LookUpMacAddressbyID(EXAMPLE, StartWith)", uim.LookUpMacAddressbyID(ref strID, eLookUpOption.StartWith, eMacAddressType.Hyphen) + " " + strID);
+
+            // NG codes of a product on a pallet (NGCodeMgr)
+            NGCodeMgr ng = ((XAdaptorPC)mgr.GetAdaptorHandler).GetNgCodeMgr();
+            Print("GetNGCodeHistory(O2S-0001)", string.Join(",", ng.GetNGCodeHistory("O2S-0001")));
+            Print("GetNGProcess(O2S-0001, PLT01)", ng.GetNGProcess("O2S-0001", "PLT01").Item1);
+            Print("GetProcResult(first only)", string.Join(",", ng.GetProcResult("O2S-0001", "PLT01", true).Keys));
+            foreach (var step in ng.GetProcResult("O2S-0001", "PLT01", false))
+            {
+                if (step.Value == null)
+                    continue;
+                string strCode = ng.GetNGCode(step.Key, step.Value);
+                Print("GetNGCode(" + step.Key + ")", strCode + " " + ng.GetReworkType(strCode) + " " + string.Join(",", ng.GetNGCodeDictionary(step.Key, step.Value)));
             }
 
             Print("Disconnect", mgr.Disconnect());
