@@ -3,6 +3,7 @@
 // runs the adaptor's jobs against the middleware server and prints each result.
 // Usage: XAdaptorExample.exe [configuration file]  (default: Configure\ClientInformation.xml beside it)
 using System;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -52,7 +53,50 @@ namespace XAdaptorExample
                 mgr.SetStationTestListReloadStateOff(nStation);
             }
 
-            // MAC address and product ID issuance (IUIM)
+            QueriesAndTestLists(mgr);
+            IssuanceAndNgCodes(mgr);
+
+            Print("Disconnect", mgr.Disconnect());
+            return 0;
+        }
+
+        /// <summary>
+        /// User and system queries, a custom record and the test lists of product C-100 (the
+        /// stand-in's seed rows).
+        /// </summary>
+        private static void QueriesAndTestLists(XAdaptorManager mgr)
+        {
+            DataSet ds = mgr.MgrConn.WaitUserQuery("SELECT ProdNo_P, TestType, Version FROM PROD_TestList");
+            Print("WaitUserQuery", ds == null ? "null" : ds.Tables[0].Rows.Count + " rows");
+            ds = ((XAdaptorPC)mgr.MgrConn).WaitSystemQuery("SELECT TOP 1 FileName FROM PROD_TestList ORDER BY UpdateDT DESC");
+            Print("WaitSystemQuery", ds == null ? "null" : ds.Tables[0].Rows[0]["FileName"]);
+            Print("SetCustomPacket", mgr.MgrConn.SetCustomPacket("INSERT", "HIST_CustomRecord", "6",
+                "StationName,ProdNo_C,ProductID,TestCode,Result,Value", "ST01,C-100,EXAMPLE-0001,T01,OK,4.98"));
+
+            Print("WaitCheckTestList", mgr.MgrConn.WaitCheckTestList(1, "C-100", "", "", "", ""));
+            var tCheck = mgr.MgrConn.AsyncWaitCheckTestList(1, "C-100", "FCT", "", "", "");
+            Pump(() => tCheck.IsCompleted, 25000);
+            Print("AsyncWaitCheckTestList", tCheck.IsCompleted && tCheck.Result);
+            Print("WaitQueryTestList", mgr.MgrConn.WaitQueryTestList(1, "C-100", "", "", "", ""));
+            Print("GetTestListDataSet", mgr.GetTestListDataSet().Tables[0].Rows.Count + " rows");
+            IControlTestListDataSet list = mgr.GetTestListContainer();
+            Print("GetPRODTestList(FCT)", list.GetPRODTestList("P-100", "C-100", "FCT", "", "", "").Length + " rows");
+            Print("getTestListFileBytes", list.getTestListFileBytes().Length + " bytes");
+            // A Windows folder; under Mono MONO_IOMAP maps \\tmp\TestLists\ to /tmp/TestLists/.
+            Print("MakeTestListFile", list.MakeTestListFile(Environment.OSVersion.Platform == PlatformID.Unix ? @"\\tmp\TestLists\" : @"C:\TestLists\"));
+            var tQuery = mgr.MgrConn.AsyncWaitQueryTestList(1, "C-100", "EOL", "", "", "");
+            Pump(() => tQuery.IsCompleted, 25000);
+            Print("AsyncWaitQueryTestList", (tQuery.IsCompleted && tQuery.Result) + " " + list.getTestListFileFullName());
+            Print("WaitQueryTestList(no list)", mgr.MgrConn.WaitQueryTestList(1, "C-999", "", "", "", ""));
+            Print("QueryTestList", mgr.MgrConn.QueryTestList(1, "C-100", "FCT", "", "", ""));
+        }
+
+        /// <summary>
+        /// MAC address and product ID issuance (IUIM), then the NG codes of a product on a pallet
+        /// (NGCodeMgr).
+        /// </summary>
+        private static void IssuanceAndNgCodes(XAdaptorManager mgr)
+        {
             IUIM uim = mgr.MgrUIMConn;
             Print("CheckIssuedID(SN2401-0001)", uim.CheckIssuedID("SN2401-0001"));
             Print("IsMacAddressForm(00:AA:BB:00:00:08)", uim.IsMacAddressForm("00:AA:BB:00:00:08"));
@@ -69,7 +113,6 @@ namespace XAdaptorExample
             string strID = "EXAMPLE";
             Print("LookUpMacAddressbyID(EXAMPLE, StartWith)", uim.LookUpMacAddressbyID(ref strID, eLookUpOption.StartWith, eMacAddressType.Hyphen) + " " + strID);
 
-            // NG codes of a product on a pallet (NGCodeMgr)
             NGCodeMgr ng = ((XAdaptorPC)mgr.GetAdaptorHandler).GetNgCodeMgr();
             Print("GetNGCodeHistory(O2S-0001)", string.Join(",", ng.GetNGCodeHistory("O2S-0001")));
             Print("GetNGProcess(O2S-0001, PLT01)", ng.GetNGProcess("O2S-0001", "PLT01").Item1);
@@ -81,9 +124,6 @@ namespace XAdaptorExample
                 string strCode = ng.GetNGCode(step.Key, step.Value);
                 Print("GetNGCode(" + step.Key + ")", strCode + " " + ng.GetReworkType(strCode) + " " + string.Join(",", ng.GetNGCodeDictionary(step.Key, step.Value)));
             }
-
-            Print("Disconnect", mgr.Disconnect());
-            return 0;
         }
 
         private static void Pump(Func<bool> condition, int nTimeoutMs)
