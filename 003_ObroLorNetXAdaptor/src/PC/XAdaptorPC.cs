@@ -479,10 +479,10 @@ namespace ObroLor.Net.XAdaptor.PC
 
         /// <summary>
         /// Receive callback for the command link; it runs the link-level acknowledgement. A frame
-        /// that failed processing is answered with REJECT(false), which asks the peer to send it
-        /// again. A REJECT from the peer means true, drop the sent packet (it was accepted), or
-        /// false, resend it. An INFORMATION_RESULT ends a raw-store transfer whatever its flag. Any
-        /// other frame is acknowledged with REJECT(true) and queued for QueryRecvCommandQueue under
+        /// that failed processing is answered with SIMPLE_RESPONSE(false), which asks the peer to send it
+        /// again. A SIMPLE_RESPONSE from the peer means true, drop the sent packet (it was accepted), or
+        /// false, resend it. A RAW_END ends a raw-store transfer whatever its flag. Any
+        /// other frame is acknowledged with SIMPLE_RESPONSE(true) and queued for QueryRecvCommandQueue under
         /// its label.
         /// </summary>
         private async void RecvCommandEvent(Byte[] senderData, ScheduleEvent e)
@@ -510,14 +510,14 @@ namespace ObroLor.Net.XAdaptor.PC
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowCommandControl.SetSendPacketDrop();
-                            else // SNT REJECT
+                            else // SNT SIMPLE_RESPONSE
                                 this.FlowCommandControl.SendPacketCycle();
                         }
                         else if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.RAW_END)
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowCommandControl.RawStoreQueuePOP();
-                            else // SNT REJECT
+                            else // SNT SIMPLE_RESPONSE
                                 this.FlowCommandControl.RawStoreQueuePOP();
                         }
                         else
@@ -570,7 +570,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     {
                         if (!COMMON.FIX_INFO_MODE)
                         {
-                            // Outside FIX_INFO_MODE, sends a keep-alive PING without waiting when
+                            // Outside FIX_INFO_MODE, sends a keep-alive CONNECT_STATE without waiting when
                             // nothing has arrived on the command link for 60000 ms.
                             if (thisConnInfo.stCommandCheckTime.ElapsedMilliseconds >= 60000)
                             {
@@ -1174,7 +1174,7 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// Sends an ISSUANCE or REISSUANCE PROCESS packet and blocks for the reply. nErrCode stays
+        /// Sends an ISSUANCE or REISSUANCE PROCESS_QUERY packet and blocks for the reply. nErrCode stays
         /// int.MinValue when no numeric code comes back.
         /// </summary>
         private string RequestMacAddressIssuance(string strProductID, ref string strRetrunMessage, out int nErrCode, bool bReissuance = false)
@@ -1274,7 +1274,7 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// Queues the login packet without waiting. The reply is handled by the SYSTEM_TRANSFER
+        /// Queues the login packet without waiting. The reply is handled by the HOST_INFO_CHECK
         /// case in QueryRecvCommandQueue.
         /// </summary>
         private bool Login(string strHostID, string strSection, string strTestCode, bool bUseUIM = false, bool bSimpleLookupOption = false)
@@ -1475,7 +1475,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
         /// <summary>
         /// Reserves the TestListResultToken label for the reply. The test list itself comes back on
-        /// the stream link as a DATA_TRANSFER with pallet index 65535.
+        /// the stream link as a RAW_SIZE with pallet index 65535.
         /// </summary>
         private Byte SendTestListPacket(BASE_PROTOCOL bp, uint nStationID, string strProdNo_C, string strTestType, string strTestCode, string strTestListVersion, string strProductionCode)
         {
@@ -1495,7 +1495,7 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// RESERVED option. It waits on the stream link's parameter because the test-list reply is
+        /// CHECK_VAILD_TESTLIST option. It waits on the stream link's parameter because the test-list reply is
         /// completed by the stream receive loop. Returns true only if the stored test list has
         /// rows.
         /// </summary>
@@ -1561,7 +1561,7 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// SIMPLE_LOOKUP request without waiting. The return value says only whether the
+        /// QUERY_TESTLIST request without waiting. The return value says only whether the
         /// preconditions passed, not whether a list arrived.
         /// </summary>
         public bool QueryTestList(uint nStationID, string strProdNo_C, string strTestType, string strTestCode, string strTestListVersion, string strProductionCode)
@@ -1726,9 +1726,9 @@ namespace ObroLor.Net.XAdaptor.PC
                                 this.FlowStreamControl.STM.GetLabel(PacketFlowControl.TransferResultToken);
                             int filesize = File.ReadAllBytes(strFilePos).Length;
                             Byte[] ucSender = null;
-                            // Files over 512000 bytes are split into DATA_TRANSFER chunks that
+                            // Files over 512000 bytes are split into RAW_SIZE chunks that
                             // share one timestamp and are queued in order. Smaller files go as a
-                            // single CORE packet.
+                            // single FILE_TRANSFER packet.
                             if (filesize > 512000)
                             {
                                 List<byte[]> lstByte = XCommons.ObjectToByteStreamList(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE, BASE_PROTOCOL.OPTION_CODE.NONE), strFilePos);
@@ -2853,7 +2853,7 @@ namespace ObroLor.Net.XAdaptor.PC
             return true;
         }
         /// <summary>
-        /// Stream counterpart of QueryRecvCommandQueue. It also rebuilds chunked DATA_TRANSFER
+        /// Stream counterpart of QueryRecvCommandQueue. It also rebuilds chunked RAW_SIZE
         /// payloads.
         /// </summary>
         private bool QueryRecvStreamQueue()
@@ -2929,7 +2929,7 @@ namespace ObroLor.Net.XAdaptor.PC
                         {
                             // uiSourDataNum is the 1-based chunk index and uiDestDataNum the
                             // total. A chunk that is not the next expected one discards the
-                            // partial file and replies INFORMATION_RESULT(false).
+                            // partial file and replies RAW_END(false).
                             if (xRecvHeader.uiSourDataNum > 1)
                             {
                                 if (thisConnInfo.nFileRecvPos > 0)
@@ -3056,7 +3056,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 {
                     if (this.StateClientStreamSocketConnect)
                     {
-                        // Sends a keep-alive PING without waiting when nothing has arrived on the
+                        // Sends a keep-alive CONNECT_STATE without waiting when nothing has arrived on the
                         // stream link for 60000 ms.
                         if (thisConnInfo.stStreamCheckTime.ElapsedMilliseconds >= 60000)
                         {
@@ -3666,7 +3666,7 @@ namespace ObroLor.Net.XAdaptor.PC
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowStreamControl.SetSendPacketDrop();
-                            else // SNT REJECT
+                            else // SNT SIMPLE_RESPONSE
                                 this.FlowStreamControl.SendPacketCycle();
                             thisConnInfo.OffStreamTime();
                         }
@@ -3674,7 +3674,7 @@ namespace ObroLor.Net.XAdaptor.PC
                         {
                             if (XCommons.GetSimpleResponsResult(iStoreCnt, recvStoreBuffer)) // RSP RESULT
                                 this.FlowStreamControl.RawStoreQueuePOP();
-                            else // SNT REJECT
+                            else // SNT SIMPLE_RESPONSE
                                 this.FlowStreamControl.RawStoreQueuePOP();
                             thisConnInfo.OffStreamTime();
                         }
