@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -40,7 +41,7 @@ namespace ObroLor.Tests.Base
         }
 
         [Fact]
-        public void PingFrameCrossesLoopbackBothWays()
+        public void PingFramesCrossLoopbackBothWays()
         {
             int port = FreePort();
             var atServer = new BlockingCollection<Tuple<byte[], ScheduleEvent>>();
@@ -65,6 +66,16 @@ namespace ObroLor.Tests.Base
                 Assert.Equal(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, down.BaseProtocol.GET_CURRENT_PROTOCOL);
                 Assert.Equal(9, down.nLabel);
                 Assert.Equal("TLRL;12", ((PING_PACKET)down.objData).objCheckMsg[0].Data);
+
+                // A file's replies follow each other closely and can reach the peer in one read:
+                // each side hands on every frame of it.
+                byte[] twoFrames = PingFrame("first", 3).Concat(PingFrame("second", 4)).ToArray();
+                Assert.True(client.BeginSend(twoFrames));
+                var ups = new[] { Read(atServer), Read(atServer) };
+                Assert.Equal(new[] { "first", "second" }, ups.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
+                Assert.True(server.BeginSend(twoFrames));
+                var downs = new[] { Read(atClient), Read(atClient) };
+                Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
             }
             finally
             {
