@@ -52,13 +52,13 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         }
 
         /// <summary>
-        /// DATASET_TRANSEFER under the request's label; the header's bResponsState says whether it
-        /// has rows. The extras go to VarParam1..3.
+        /// DATASET_TRANSEFER under the request's label; the header's bResponsState says whether the
+        /// query gave a result (it has columns), rows or not. The extras go to VarParam1..3.
         /// </summary>
         internal void ReplyDataSet(StandInLink link, XData request, DataSet ds, params string[] strParameters)
         {
             ds = Sendable(ds);
-            link.Send(XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER), ds, null, 0, 0, ds.isHasRow(), 0, strParameters), request.nLabel);
+            link.Send(XCommons.ObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER), ds, null, 0, 0, ds.Tables[0].Columns.Count > 0, 0, strParameters), request.nLabel);
         }
 
         /// <summary>

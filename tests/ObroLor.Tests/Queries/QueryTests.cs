@@ -50,8 +50,10 @@ namespace ObroLor.Tests.Queries
                 ds = ((XAdaptorPC)s.Mgr.MgrConn).WaitSystemQuery("SELECT TOP 1 FileName FROM PROD_TestList WHERE ProdNo_P = 'P-100' ORDER BY No DESC");
                 Assert.Equal(new[] { "O2S100_FCT" }, Column(ds, "FileName"));
 
-                // no rows: null
-                Assert.Null(s.Mgr.MgrConn.WaitUserQuery("SELECT No FROM PROD_TestList WHERE ProdNo_P = 'NONE'"));
+                // no rows: the columns without rows
+                ds = s.Mgr.MgrConn.WaitUserQuery("SELECT No FROM PROD_TestList WHERE ProdNo_P = 'NONE'");
+                Assert.Equal("No", ds.Tables[0].Columns[0].ColumnName);
+                Assert.Empty(Column(ds, "No"));
 
                 // a statement that changes data is refused with a message box, and nothing runs
                 DataSet refused = new DataSet();

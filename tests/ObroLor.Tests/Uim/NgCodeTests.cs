@@ -51,6 +51,8 @@ namespace ObroLor.Tests.Uim
             Assert.Equal(P.HIST_ProdLoad, ng.Item1);
             Assert.Equal("PL", ng.Item2["TestID"]);
             Assert.False(ng.Item3);
+            // a product with no history: the first step, without a row
+            Assert.Equal(System.Tuple.Create(P.HIST_ProdLoad, (DataRow)null, true), mgr.GetNGProcess("O2S-NONE", "PLT01"));
         }
 
         [Fact]
