@@ -26,7 +26,7 @@ namespace ObroLor.Net.XAdaptor
         /// <returns></returns>        
         public static T ConvertTextToTryValue<T>(string strText, object objFailValue)
         {
-            object type = typeof(T);
+            object type = strText;
             int nResult = 0; uint unResult = 0; double dResult = 0;
 
             // Type Check For Entity Property

@@ -69,6 +69,7 @@ namespace ObroLor.Tests.Adaptor
             Assert.Equal(7u, COMMON.ConvertTextToTryValue<uint>("7", 0u));
             Assert.Equal(2.5, COMMON.ConvertTextToTryValue<double>("2.5", 0.0));
             Assert.Equal(-1, COMMON.ConvertTextToTryValue<int>("x", -1));
+            Assert.True(COMMON.ConvertTextToTryValue<bool>("True", false));
         }
 
         private class Holder { private string secret = "found"; }
