@@ -1772,7 +1772,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 if (bLockToken)
                     Monitor.Exit(objCommonWait);
             }
-            if (bResultWait)
+            if (bResultWait && retSendRecv == eFileSendRecvResult.None)
             {
                 if (!this.QueryResult.bFileRecvResult)
                     retSendRecv = eFileSendRecvResult.OppoentRecvNG;
@@ -2026,7 +2026,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 if (bLockToken)
                     Monitor.Exit(objCommonWait);
             }
-            if (bResultWait)
+            if (bResultWait && retSendRecv == eFileSendRecvResult.None)
             {
                 if (!this.QueryResult.bFileRecvResult)
                     retSendRecv = eFileSendRecvResult.OppoentRecvNG;

@@ -86,6 +86,8 @@ namespace ObroLor.Tests.Files
                 string strFile = MakeFile("custom.bin", 5000);
                 Assert.Equal(eFileSendRecvResult.SendSuccess, s.Mgr.MgrConn.SendCustomFile(strFile));
                 AssertReceived(strFile);
+                // waiting, a file that can't be read keeps its error
+                Assert.Equal(eFileSendRecvResult.FileAccessError, s.Mgr.MgrConn.SendCustomFile(Path.Combine(strRoot, "missing.bin"), true));
             }
         }
 
