@@ -116,6 +116,9 @@ namespace XAdaptorExample
                 Pump(() => !File.Exists(strPut), 10000);
                 Print(scan.Item1 + " sent and backed up", !File.Exists(strPut));
             }
+            // A send without waiting only queues, and Disconnect drops the queue: the stream link's
+            // check is answered after the server has taken every file queued before it.
+            Print("CheckServerState", mgr.CheckServerState());
         }
 
         /// <summary>
