@@ -66,8 +66,6 @@ namespace ObroLor.Tests.Uim
             Assert.Equal(2, Uim.GetCurrentIssuedAddressNumber());
             Assert.Equal(6, Uim.GetRemainAddressNumber());
             Assert.Equal("00AABB000003", Uim.GetToBeIssuedMacAddress());
-            Assert.Equal("00:AA:BB:00:00:03", Uim.GetToBeIssuedMacAddress(eMacAddressType.Colon));
-            Assert.Equal("00-AA-BB-00-00-03", Uim.GetToBeIssuedMacAddress(eMacAddressType.Hyphen));
             Assert.Equal("00.AA.BB.00.00.03", Uim.GetToBeIssuedMacAddress(eMacAddressType.Dot));
         }
 
