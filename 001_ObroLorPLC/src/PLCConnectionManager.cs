@@ -1,6 +1,7 @@
 using System;
 using ObroLor.PLC.Interface;
 using ObroLor.PLC.Interface.McProtocol;
+using ObroLor.PLC.Interface.MxComponent;
 
 namespace ObroLor.PLC
 { 
@@ -26,7 +27,7 @@ namespace ObroLor.PLC
             switch (type)
             {
                 case ConnectionType.Mitsubishi_McProtocol: return new PLCCommMcPMgr(strPLCConnInfoXmlPath);
-                case ConnectionType.Mitsubishi_MxComponent: return new PLCCommMcPMgr(strPLCConnInfoXmlPath);
+                case ConnectionType.Mitsubishi_MxComponent: return new PLCCommMxCMgr(strPLCConnInfoXmlPath);
                 default:
                     throw new Exception("ConnectionType Not Matched.");
             }

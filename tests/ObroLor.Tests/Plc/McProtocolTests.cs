@@ -39,6 +39,7 @@ namespace ObroLor.Tests.Plc
             var mgr = (PLCCommMcPMgr)PLCConnectionManager.CreateCommManager(ConnectionType.Mitsubishi_McProtocol, path);
             Assert.Equal(2, mgr.PLCManagers.Count);
             Assert.Equal(5, mgr.AddrMgr.DataDictionary.Count + mgr.AddrMgr.OperationDictionary.Count);
+            Assert.IsType<PLCCommMxCMgr>(PLCConnectionManager.CreateCommManager(ConnectionType.Mitsubishi_MxComponent, path));
         }
     }
 
