@@ -116,6 +116,10 @@ namespace ObroLor.Tests.Plc
             // ASCII is written from hex, one character a word.
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "5859393941", true));
             Assert.Equal(new[] { 'X', 'Y', '9', '9', 'A' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
+            // A shorter value clears the words after it.
+            Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "5859", true));
+            Assert.Equal(new[] { 'X', 'Y', '\0', '\0', '\0' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
+            Assert.Equal("XY", _link.Mgr.ReadDevice(Tmplt("MODEL")));
 
             Assert.True(_link.Mgr.WriteDevice(Tmplt("RESULT_OK"), "1", true));
             Assert.Equal(1, _link.Plc.Get("M200"));

@@ -316,6 +316,7 @@ namespace ObroLor.PLC.Interface.McProtocol
         {
             try
             {
+                tmplt.SetAssocationKeys();
                 tmplt.SetStringValue(strValue);
                 var strIntent = tmplt.Value;
 
