@@ -226,7 +226,7 @@ namespace ObroLor.PLC.Interface
             {
                 // Every slot is handed to the ASCII decoder, so Length sets how much text can come
                 // back.
-                strResult = CommonUtil.GetStringFromASCII(this.KeyAddressValues.ToArray(), false);
+                strResult = this.RefineInvalidChars(CommonUtil.GetStringFromASCII(this.KeyAddressValues.ToArray(), false));
             }
             else if (datatype == PLCCommDefinition.eDataType.BIT)
             {
@@ -255,8 +255,7 @@ namespace ObroLor.PLC.Interface
             strResult = new string(strResult.ToCharArray().Where(cCode => (Convert.ToInt32(cCode) >= 48) && (Convert.ToInt32(cCode) <= 95)).ToArray());
 
             // After trimming, only characters from '0' (48) through '_' (95) remain, so lowercase
-            // letters, spaces and '-' are removed as well. A negative DECIMAL such as -5 comes
-            // back as "5".
+            // letters, spaces and '-' are removed as well; only ASCII values are refined.
             return strResult;
         }
 
@@ -279,7 +278,7 @@ namespace ObroLor.PLC.Interface
         public string Value
         {
             // Recomputed from the stored slots on every read.
-            get { return this.RefineInvalidChars(this.MakeResultValue()); }
+            get { return this.MakeResultValue(); }
         }
 
         /// <summary>

@@ -112,6 +112,8 @@ namespace ObroLor.Tests.Plc
         {
             Assert.True(_link.Mgr.WriteDevice(Tmplt("COUNT"), "321", true));
             Assert.Equal(321, _link.Plc.Get("D200"));
+            Assert.True(_link.Mgr.WriteDevice(Tmplt("COUNT"), "-5", true));
+            Assert.Equal("-5", _link.Mgr.ReadDevice("D200"));
 
             // ASCII is written from hex, one character a word.
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "5859393941", true));

@@ -61,6 +61,10 @@ namespace ObroLor.Tests.Plc
             Assert.IsType<PLCDeviceMXC>(change.Item1);
             Assert.Same(Tmplt("COMMAND"), change.Item2);
             Assert.Equal("77", change.Item2.Value);
+
+            _link.Plc.Set("D100", -77);
+            Assert.True(_link.Changes.TryTake(out change, 5000));
+            Assert.Equal("-77", change.Item2.Value);
         }
 
         [Fact]
@@ -96,6 +100,7 @@ namespace ObroLor.Tests.Plc
         {
             Assert.True(_link.Mgr.WriteDevice(Tmplt("COUNT"), "-321", true));
             Assert.Equal(-321, _link.Plc.Get("D200"));
+            Assert.Equal("-321", _link.Mgr.ReadDevice(Tmplt("COUNT")));
 
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "58593939", true));
             Assert.Equal(new[] { 'X', 'Y', '9', '9', '\0' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));

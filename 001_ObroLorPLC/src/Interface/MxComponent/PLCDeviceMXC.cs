@@ -252,13 +252,12 @@ namespace ObroLor.PLC.Interface.MxComponent
             else if (eType == PLCCommDefinition.eDataType.DECIMAL)
                 strReadValue = vReadValues[0].ToString();
 
-            string strValue = bRefineWrongChar ? RefineInvalidChars(strReadValue) : strReadValue;
             // ASCII words are stored as read, their byte pairs swapped when reversed, because
             // SetStringValue takes ASCII input as hex.
             if (eType == PLCCommDefinition.eDataType.ASCII)
                 tmplt.SetAssociatedValues(bAsciiReverseBit ? vReadValues.Select(w => ((w & 0xFF) << 8) | ((w >> 8) & 0xFF)).ToList() : vReadValues);
             else
-                tmplt.SetStringValue(strValue);
+                tmplt.SetStringValue(strReadValue);
         }
 
         private string RefineInvalidChars(string strSource)
