@@ -77,6 +77,9 @@ namespace ObroLor.Tests.Plc
             Assert.Equal("BA21DC43FE", _link.Mgr.ReadDevice(Tmplt("MODEL"), true));
             Assert.Equal("1", _link.Mgr.ReadDevice(Tmplt("RESULT_OK")));
             Assert.Equal("1", _link.Mgr.GetDeviceValue(Tmplt("RESULT_OK")));
+            // A BIT entry reads its own point, not the word of 16 points from it.
+            _link.Plc.Set("M201", 1);
+            Assert.Equal("1", _link.Mgr.ReadDevice(Tmplt("RESULT_OK")));
         }
 
         [Fact]
@@ -105,8 +108,10 @@ namespace ObroLor.Tests.Plc
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "58593939", true));
             Assert.Equal(new[] { 'X', 'Y', '9', '9', '\0' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
 
+            _link.Plc.Set("M201", 1);
             Assert.True(_link.Mgr.WriteDevice(Tmplt("RESULT_OK"), "1", true));
             Assert.Equal(1, _link.Plc.Get("M200"));
+            Assert.Equal(1, _link.Plc.Get("M201"));
         }
     }
 

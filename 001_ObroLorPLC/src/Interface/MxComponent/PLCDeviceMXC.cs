@@ -179,8 +179,12 @@ namespace ObroLor.PLC.Interface.MxComponent
             short[] readbuf = new short[nSize];
 
             // The result of the read is ignored; on failure the buffer keeps its zeros and those
-            // are reported as the value.
-            _conn.BlockReadData(template.PLCAddress, nSize, ref readbuf);
+            // are reported as the value. A BIT entry reads its own point: a block read on a bit
+            // device covers 16 points.
+            if (template.DataType == PLCCommDefinition.eDataType.BIT.ToString())
+                _conn.ReadData(template.PLCAddress, nSize, ref readbuf);
+            else
+                _conn.BlockReadData(template.PLCAddress, nSize, ref readbuf);
 
             return readbuf;
         }
@@ -190,12 +194,14 @@ namespace ObroLor.PLC.Interface.MxComponent
             if (_conn == null) return false;
 
             int nSize = Convert.ToInt32(template.Length);
-            bool bRes = _conn.BlockWriteData(template.PLCAddress, nSize, arnWriteData);
+            // A BIT entry writes only its own point, as it reads.
+            Func<string, int, short[], bool> write = template.DataType == PLCCommDefinition.eDataType.BIT.ToString() ? _conn.WriteData : (Func<string, int, short[], bool>)_conn.BlockWriteData;
+            bool bRes = write(template.PLCAddress, nSize, arnWriteData);
 
             // On failure the write is tried once more, but only the first result is returned.
             if (!bRes)
             {
-                _conn.BlockWriteData(template.PLCAddress, nSize, arnWriteData);
+                write(template.PLCAddress, nSize, arnWriteData);
                 Thread.Sleep(30);
             }
 
