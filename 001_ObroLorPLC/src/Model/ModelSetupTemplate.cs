@@ -136,9 +136,10 @@ namespace ObroLor.PLC.Model
                         // assignment to a bool is stored as given.
                         if (!string.IsNullOrWhiteSpace(this.Value))
                         {
-                            // Anything but exactly "True" becomes "0", so "1" or "true" written
-                            // over an existing value is stored as "0".
-                            var nValue = (sValue == Boolean.TrueString) ? 1 : 0;
+                            // What ChangeType takes as true ("True", "true", "1", ...) is stored as "1".
+                            bool result = false;
+                            int nResult = 0;
+                            var nValue = ((bool.TryParse(sValue, out result) && result) || (int.TryParse(sValue, out nResult) && nResult != 0)) ? 1 : 0;
                             this.InternalValue = nValue.ToString();
                         }
                         else

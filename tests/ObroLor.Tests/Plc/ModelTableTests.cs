@@ -54,6 +54,12 @@ namespace ObroLor.Tests.Plc
             var reloaded = new ModelCtrl(_template, _models);
             Assert.Equal("MDL-100;12.5;30;True", reloaded.FindElement("MDL-100").GetSaveModelValue());
             Assert.Equal(2, reloaded.ModelTable.Rows.Count);
+
+            // A bool written over a value takes "true" and "1" as ChangeType does.
+            ctrl.FindElement("MDL-200").FindKey("UseScanner").Value = "true";
+            Assert.Equal(true, ctrl.FindElement("MDL-200").FindKey("UseScanner").RValue);
+            ctrl.FindElement("MDL-100").FindKey("UseScanner").Value = "1";
+            Assert.Equal(true, ctrl.FindElement("MDL-100").FindKey("UseScanner").RValue);
         }
     }
 }
