@@ -291,8 +291,7 @@ namespace ObroLor.PLC.Model
         {
             string strModelPath = string.IsNullOrEmpty(strPath) ? this.ModelPath : strPath;
 
-            // Truncate needs an existing file, so saving to a new path throws.
-            FileStream aFile = new FileStream(strModelPath, FileMode.Truncate, FileAccess.ReadWrite);
+            FileStream aFile = new FileStream(strModelPath, FileMode.Create, FileAccess.ReadWrite);
             StreamWriter sr = new StreamWriter(aFile);
 
             // model template column

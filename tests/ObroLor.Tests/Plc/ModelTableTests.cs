@@ -60,6 +60,10 @@ namespace ObroLor.Tests.Plc
             Assert.Equal(true, ctrl.FindElement("MDL-200").FindKey("UseScanner").RValue);
             ctrl.FindElement("MDL-100").FindKey("UseScanner").Value = "1";
             Assert.Equal(true, ctrl.FindElement("MDL-100").FindKey("UseScanner").RValue);
+            string fresh = _models + ".new";
+            ctrl.SaveModel(fresh);
+            Assert.Equal(true, new ModelCtrl(_template, fresh).FindElement("MDL-200").FindKey("UseScanner").RValue);
+            File.Delete(fresh);
         }
     }
 }
