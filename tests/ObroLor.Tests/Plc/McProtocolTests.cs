@@ -174,6 +174,7 @@ namespace ObroLor.Tests.Plc
             Assert.False(mgr.OpenPLCConnection());
             Assert.InRange(sw.ElapsedMilliseconds, 2900, 15000);
             Assert.False(mgr.OperationStarted);
+            Assert.True(mgr.ClosePLCConnection());
             File.Delete(path);
         }
     }

@@ -37,6 +37,9 @@ namespace ObroLor.PLC.Interface.McProtocol
         /// </summary>
         public bool CloseDevice()
         {
+            if (plcDev == null)
+                return true;
+
             //  PLC 장비 연결 종료  
             var res = plcDev.DevClose();
             // IsOpened becomes false only when Disconnect reports success; the method still
@@ -120,8 +123,6 @@ namespace ObroLor.PLC.Interface.McProtocol
                 IsOpened = plcDev.DevOpen();
                 if (!IsOpened)
                 {
-                    // After a failed open plcDev is null, so CloseDevice on this manager would
-                    // throw.
                     plcDev = null;
                     return false;
                 }
