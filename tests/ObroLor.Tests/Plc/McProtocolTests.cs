@@ -39,6 +39,7 @@ namespace ObroLor.Tests.Plc
             var mgr = (PLCCommMcPMgr)PLCConnectionManager.CreateCommManager(ConnectionType.Mitsubishi_McProtocol, path);
             Assert.Equal(2, mgr.PLCManagers.Count);
             Assert.Equal(5, mgr.AddrMgr.DataDictionary.Count + mgr.AddrMgr.OperationDictionary.Count);
+            Assert.IsType<PLCCommMxCMgr>(PLCConnectionManager.CreateCommManager(ConnectionType.Mitsubishi_MxComponent, path));
         }
     }
 
@@ -111,10 +112,16 @@ namespace ObroLor.Tests.Plc
         {
             Assert.True(_link.Mgr.WriteDevice(Tmplt("COUNT"), "321", true));
             Assert.Equal(321, _link.Plc.Get("D200"));
+            Assert.True(_link.Mgr.WriteDevice(Tmplt("COUNT"), "-5", true));
+            Assert.Equal("-5", _link.Mgr.ReadDevice("D200"));
 
             // ASCII is written from hex, one character a word.
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "5859393941", true));
             Assert.Equal(new[] { 'X', 'Y', '9', '9', 'A' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
+            // A shorter value clears the words after it.
+            Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "5859", true));
+            Assert.Equal(new[] { 'X', 'Y', '\0', '\0', '\0' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
+            Assert.Equal("XY", _link.Mgr.ReadDevice(Tmplt("MODEL")));
 
             Assert.True(_link.Mgr.WriteDevice(Tmplt("RESULT_OK"), "1", true));
             Assert.Equal(1, _link.Plc.Get("M200"));
@@ -167,6 +174,7 @@ namespace ObroLor.Tests.Plc
             Assert.False(mgr.OpenPLCConnection());
             Assert.InRange(sw.ElapsedMilliseconds, 2900, 15000);
             Assert.False(mgr.OperationStarted);
+            Assert.True(mgr.ClosePLCConnection());
             File.Delete(path);
         }
     }

@@ -61,6 +61,10 @@ namespace ObroLor.Tests.Plc
             Assert.IsType<PLCDeviceMXC>(change.Item1);
             Assert.Same(Tmplt("COMMAND"), change.Item2);
             Assert.Equal("77", change.Item2.Value);
+
+            _link.Plc.Set("D100", -77);
+            Assert.True(_link.Changes.TryTake(out change, 5000));
+            Assert.Equal("-77", change.Item2.Value);
         }
 
         [Fact]
@@ -73,6 +77,9 @@ namespace ObroLor.Tests.Plc
             Assert.Equal("BA21DC43FE", _link.Mgr.ReadDevice(Tmplt("MODEL"), true));
             Assert.Equal("1", _link.Mgr.ReadDevice(Tmplt("RESULT_OK")));
             Assert.Equal("1", _link.Mgr.GetDeviceValue(Tmplt("RESULT_OK")));
+            // A BIT entry reads its own point, not the word of 16 points from it.
+            _link.Plc.Set("M201", 1);
+            Assert.Equal("1", _link.Mgr.ReadDevice(Tmplt("RESULT_OK")));
         }
 
         [Fact]
@@ -96,12 +103,15 @@ namespace ObroLor.Tests.Plc
         {
             Assert.True(_link.Mgr.WriteDevice(Tmplt("COUNT"), "-321", true));
             Assert.Equal(-321, _link.Plc.Get("D200"));
+            Assert.Equal("-321", _link.Mgr.ReadDevice(Tmplt("COUNT")));
 
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "58593939", true));
             Assert.Equal(new[] { 'X', 'Y', '9', '9', '\0' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
 
+            _link.Plc.Set("M201", 1);
             Assert.True(_link.Mgr.WriteDevice(Tmplt("RESULT_OK"), "1", true));
             Assert.Equal(1, _link.Plc.Get("M200"));
+            Assert.Equal(1, _link.Plc.Get("M201"));
         }
     }
 
