@@ -76,6 +76,12 @@ namespace ObroLor.Tests.Base
                 Assert.True(server.BeginSend(twoFrames));
                 var downs = new[] { Read(atClient), Read(atClient) };
                 Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
+
+                // When the server drops its client, the client hears of it.
+                var dropped = new ManualResetEventSlim();
+                client.Socket_Error_Event += (s, e) => dropped.Set();
+                server.ServerSocketUnknownError(false);
+                Assert.True(dropped.Wait(10000), "the client was not told of the drop");
             }
             finally
             {

@@ -208,6 +208,7 @@ namespace ObroLor.Net.Comm
 
                 if (bDisposing)
                 {
+                    ClientSock?.Close();
                     ClientSock = null;                    
                     if (bClearServer)
                     {
@@ -276,7 +277,6 @@ namespace ObroLor.Net.Comm
                 {
                     if (ClientSock.Connected)
                     {
-                        ClientSock.Disconnect(false);
                         ClientSock.Shutdown(SocketShutdown.Both);
                         ClientSock.Close();
                         ClientSock = null;
