@@ -77,6 +77,20 @@ namespace ObroLor.Tests.Base
                 var downs = new[] { Read(atClient), Read(atClient) };
                 Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
 
+                // A client accepted after another keeps the link when the other then drops.
+                var first = client;
+                client = new AsyncClientSocket(new IPEndPoint(IPAddress.Loopback, port));
+                client.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
+                for (int i = 0; i < 100 && !client.CONNECT; i++) Thread.Sleep(50);
+                Assert.True(client.BeginSend(PingFrame("accepted", 6)));
+                Assert.Equal("accepted", ((PING_PACKET)Read(atServer).objData).objCheckMsg[0].Data);
+                first.Dispose();
+                Thread.Sleep(500);
+                Assert.True(server.BeginSend(PingFrame("down", 7)));
+                Assert.Equal("down", ((PING_PACKET)Read(atClient).objData).objCheckMsg[0].Data);
+                Assert.True(client.BeginSend(PingFrame("up", 8)));
+                Assert.Equal("up", ((PING_PACKET)Read(atServer).objData).objCheckMsg[0].Data);
+
                 // When the server drops its client, the client hears of it.
                 var dropped = new ManualResetEventSlim();
                 client.Socket_Error_Event += (s, e) => dropped.Set();

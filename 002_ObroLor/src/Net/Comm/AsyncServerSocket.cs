@@ -786,7 +786,7 @@ namespace ObroLor.Net.Comm
                     // copied out of recvBuffer.
                     Receive();
                 }
-                else
+                else if (handleRecvSock == ClientSock)
                 {
                     // Zero bytes means the peer closed its side. Dispose(true, false) drops the
                     // client and frees one slot flag, and the listening socket stays open.
@@ -795,7 +795,7 @@ namespace ObroLor.Net.Comm
                     ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
                 }    
             }
-            else
+            else if (handleRecvSock == ClientSock)
             {
                 Dispose(true, false);
                 ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
