@@ -32,7 +32,8 @@ namespace ObroLor.Tests.Lib
                 Assert.True(info.bHasPCServerInfo && !info.bUsePCServer && info.nPCServerCommandPort == 9007);
                 Assert.Equal("HIST_Summary", info.ProcessInfo[0].strDataSaveTableName);
                 Assert.True(info.ProcessInfo[0].bFileTransferUse);
-                Assert.Null(info.ProcessInfo[1]);
+                // the LSU builders find each port's process by its number
+                Assert.Equal(new[] { "PREV_PROCESS" }, new ObroLor.Common.Protocol.LSU.CustomProtocol_().GetProcessPPITableList(3, info, null));
             }
         }
 
