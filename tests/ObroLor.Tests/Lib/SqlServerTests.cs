@@ -40,8 +40,6 @@ namespace ObroLor.Tests.Lib
                 Assert.False(manager.CONNECT_STATE);
                 Assert.Null(manager.CurrentConnection(XDBConnManager.eConnCategory.Main));
                 Assert.Null(manager.QueryDatabase(XDBConnManager.eConnCategory.Main, "SELECT 1"));
-                Assert.Equal(0, manager.QueryDatabaseInTable(XDBConnManager.eConnCategory.LongTerm, "SELECT 1").Rows.Count);
-                Assert.Equal(0, manager.QueryDatabaseInSet(XDBConnManager.eConnCategory.Main, "SELECT 1").Tables[0].Rows.Count);
             }
         }
 

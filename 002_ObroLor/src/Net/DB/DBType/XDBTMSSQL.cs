@@ -314,7 +314,7 @@ namespace ObroLor.Net.DB.DBType
             SqlDataReader dbReader = QueryDatabase(strSQL);
 
             queryDataTable = new DataTable();
-            if (dbReader != null) queryDataTable.Load(dbReader);
+            queryDataTable.Load(dbReader);
 
             return queryDataTable;
         }
@@ -347,7 +347,7 @@ namespace ObroLor.Net.DB.DBType
             SqlDataReader dbReader = QueryDatabase(strSQL);
 
             queryDataTable = new DataTable();
-            if (dbReader != null) queryDataTable.Load(dbReader);
+            queryDataTable.Load(dbReader);
 
             queryDataSet = new DataSet();
             queryDataSet.Tables.Add(queryDataTable);
