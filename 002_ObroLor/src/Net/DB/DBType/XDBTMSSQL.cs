@@ -158,6 +158,17 @@ namespace ObroLor.Net.DB.DBType
             bool bHasRows = false;
             int iRecordsAffected = 0;
 
+            return QueryDatabase(strSQL, out bHasRows, out iRecordsAffected);
+        }
+
+        /// <summary>
+        /// QueryDatabase that also gives whether rows came back and the affected-row count.
+        /// </summary>
+        public SqlDataReader QueryDatabase(string strSQL, out bool bHasRows, out int iRecordsAffected)
+        {
+            bHasRows = false;
+            iRecordsAffected = 0;
+
             SqlDataReader dbReader = null;
 
             try
@@ -321,21 +332,24 @@ namespace ObroLor.Net.DB.DBType
 
         public DataTable QueryDataTable(string strSQL, out bool bHasRows)
         {
-            bHasRows = false;
-            return null;
+            int iRecordsAffected = 0;
+            return QueryDataTable(strSQL, out bHasRows, out iRecordsAffected);
         }
 
         public DataTable QueryDataTable(string strSQL, out int iRecordsAffected)
         {
-            iRecordsAffected = 0;
-            return null;
+            bool bHasRows = false;
+            return QueryDataTable(strSQL, out bHasRows, out iRecordsAffected);
         }
 
         public DataTable QueryDataTable(string strSQL, out bool bHasRows, out int iRecordsAffected)
         {
-            bHasRows = false;
-            iRecordsAffected = 0;
-            return null;
+            SqlDataReader dbReader = QueryDatabase(strSQL, out bHasRows, out iRecordsAffected);
+
+            queryDataTable = new DataTable();
+            queryDataTable.Load(dbReader);
+
+            return queryDataTable;
         }
 
         /// <summary>
@@ -357,21 +371,22 @@ namespace ObroLor.Net.DB.DBType
 
         public DataSet QueryDataSet(string strSQL, out bool bHasRows)
         {
-            bHasRows = false;
-            return null;
+            int iRecordsAffected = 0;
+            return QueryDataSet(strSQL, out bHasRows, out iRecordsAffected);
         }
 
         public DataSet QueryDataSet(string strSQL, out int iRecordsAffected)
         {
-            iRecordsAffected = 0;
-            return null;
+            bool bHasRows = false;
+            return QueryDataSet(strSQL, out bHasRows, out iRecordsAffected);
         }
 
         public DataSet QueryDataSet(string strSQL, out bool bHasRows, out int iRecordsAffected)
         {
-            bHasRows = false;
-            iRecordsAffected = 0;
-            return null;
+            queryDataSet = new DataSet();
+            queryDataSet.Tables.Add(QueryDataTable(strSQL, out bHasRows, out iRecordsAffected));
+
+            return queryDataSet;
         }
 
         #endregion
