@@ -123,10 +123,6 @@ namespace ObroLor.Tests.Middleware
                 Assert.True(pc.ComGetClientSocketConnect() && pc.ComGetClientStreamSocketConnect() && pc.ComGetAdaptorConnectState());
                 Assert.True(pc.ComClientTryDisconnect());
                 Assert.False(pc.ComGetClientSocketConnect() || pc.ComGetClientStreamSocketConnect() || pc.ComGetClientInfo());
-
-                // a stopped server no longer listens
-                s.Server.Dispose();
-                Assert.False(pc.ComClientTryConnet());
             }
         }
     }

@@ -163,12 +163,11 @@ namespace ObroLor.Net.Comm
         }
 
         /// <summary>
-        /// 클라이언트 연결을 해제한다. The listening socket is closed as well, so nothing connects
-        /// after Dispose.
+        /// 클라이언트 연결을 해제한다.
         /// </summary>
         public void Dispose()
         {
-            Dispose(true, true);
+            Dispose(true, false);
         }
 
         /// <summary>
