@@ -1,8 +1,9 @@
 // Middleware stand-in (stubs/MiddlewareStandIn): plays the middleware server's side of the
 // adaptor's protocol (../shared/protocol.md) on a command and a stream port, keeping its data in
-// MariaDB through MariaXDB. The real server is not in this tree. Each protocol code gets its
-// handler in one place: a method of this partial class marked [Handles(code)], one file per
-// group under Handlers/; Dispatch finds it in the table built from those marks.
+// MariaDB (MySqlConnector; Query binds the values as parameters itself). The real server is not in
+// this tree. Each protocol code gets its handler in one place: a method of this partial class
+// marked [Handles(code)], one file per group under Handlers/; Dispatch finds it in the table built
+// from those marks.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,7 +13,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using MySqlConnector;
 using ObroLor.Net.BaseProtocol;
-using ObroLor.Net.DB.DBType;
 using ObroLor.Net.Schedule;
 
 namespace ObroLor.Stubs.MiddlewareStandIn
@@ -28,7 +28,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
     {
         private readonly Dictionary<BASE_PROTOCOL.PROTOCOL_CODE, Action<StandInLink, XData>> dicHandlers = new Dictionary<BASE_PROTOCOL.PROTOCOL_CODE, Action<StandInLink, XData>>();
         private readonly object objDbLock = new object();
-        private MariaXDB db;
+        private MySqlConnection db;
 
         public StandInSettings Settings { get; private set; }
         public StandInLink Command { get; private set; }
@@ -51,9 +51,9 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         {
             if (Settings.Database.Length > 0)
             {
-                db = new MariaXDB(Settings.Database);
-                if (!db.ConnectDatabase())
-                    throw new InvalidOperationException("Database connection failed: " + Settings.Database);
+                db = new MySqlConnection(Settings.Database);
+                try { db.Open(); }
+                catch (Exception ex) { throw new InvalidOperationException("Database connection failed: " + Settings.Database, ex); }
                 if (Directory.Exists(Settings.SqlFolder))
                 {
                     foreach (string strFile in Directory.GetFiles(Settings.SqlFolder, "*.sql").OrderBy(f => f))
@@ -75,12 +75,35 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         }
 
         /// <summary>
-        /// Runs a command on the stand-in's database (one at a time: both links share it).
+        /// Runs a command on the stand-in's database (one at a time: both links share it), binding
+        /// the values given as its parameters (@name in the command text). Gives one table with the
+        /// rows read and, in nAffected, the rows changed; null (logged) when the command fails.
         /// </summary>
         public DataSet Query(string strSql, out int nAffected, params MySqlParameter[] parameters)
         {
+            nAffected = 0;
             lock (objDbLock)
-                return db.Query(strSql, out nAffected, parameters);
+            {
+                try
+                {
+                    using (MySqlCommand cmd = new MySqlCommand(strSql, db))
+                    {
+                        cmd.Parameters.AddRange(parameters);
+                        using (MySqlDataReader reader = cmd.ExecuteReader())
+                        {
+                            DataSet ds = new DataSet();
+                            ds.Tables.Add().Load(reader);
+                            nAffected = reader.RecordsAffected;
+                            return ds;
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log("query failed: " + ex.Message + " [" + strSql + "]");
+                    return null;
+                }
+            }
         }
 
         internal void Dispatch(StandInLink link, XData xData)
@@ -110,7 +133,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         {
             Command?.Dispose();
             Stream?.Dispose();
-            db?.ChkCloseConnect();
+            db?.Close();
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using MySqlConnector;
 using ObroLor.Net.DB.DBType;
 using Xunit;
 
@@ -25,10 +24,10 @@ namespace ObroLor.Tests.Middleware
                 int affected;
                 Assert.NotNull(db.Query("CREATE TABLE IF NOT EXISTS TEST_MariaXDB (Id INT PRIMARY KEY, Name VARCHAR(32))", out affected));
                 db.Query("DELETE FROM TEST_MariaXDB", out affected);
-                db.Query("INSERT INTO TEST_MariaXDB VALUES (1, @a), (2, @b)", out affected, new MySqlParameter("@a", "one"), new MySqlParameter("@b", "two"));
+                db.Query("INSERT INTO TEST_MariaXDB VALUES (1, 'one'), (2, 'two')", out affected);
                 Assert.Equal(2, affected);
 
-                DataSet ds = db.Query("SELECT Name FROM TEST_MariaXDB WHERE Id = @id", out affected, new MySqlParameter("@id", 2));
+                DataSet ds = db.Query("SELECT Name FROM TEST_MariaXDB WHERE Id = 2", out affected);
                 Assert.Equal("two", ds.Tables[0].Rows[0]["Name"]);
                 Assert.Single(ds.Tables[0].Rows);
 

@@ -96,10 +96,9 @@ namespace ObroLor.Net.DB.DBType
         /// <summary>
         /// Runs the command on the open connection and returns a DataSet holding one table with the
         /// rows it read (empty for a command that reads none); iRecordsAffect is the number of rows
-        /// the command inserted, changed or deleted. Returns null when the command fails. Values
-        /// go in as parameters (@name in the command text).
+        /// the command inserted, changed or deleted. Returns null when the command fails.
         /// </summary>
-        public DataSet Query(string strSetCommand, out int iRecordsAffect, params MySqlParameter[] setParameters)
+        public DataSet Query(string strSetCommand, out int iRecordsAffect)
         {
             iRecordsAffect = 0;
             sqlDataSet = null;
@@ -108,8 +107,6 @@ namespace ObroLor.Net.DB.DBType
             {
                 using (MySqlCommand dbCommand = new MySqlCommand(strSetCommand, dbConnection))
                 {
-                    dbCommand.Parameters.AddRange(setParameters);
-
                     using (MySqlDataReader dbReader = dbCommand.ExecuteReader())
                     {
                         sqlDataTable = new DataTable();
