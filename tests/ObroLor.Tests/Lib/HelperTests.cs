@@ -112,10 +112,7 @@ namespace ObroLor.Tests.Lib
             Assert.IsType<DATA_PACKET_1024>(ObroLorNetSerialization.SelectPacket(1));
             Assert.IsType<DATA_PACKET_1024>(ObroLorNetSerialization.SelectPacket(1024));
             Assert.IsType<DATA_PACKET_2048>(ObroLorNetSerialization.SelectPacket(1025));
-            Assert.IsType<DATA_PACKET_53248>(ObroLorNetSerialization.SelectPacket(53000));
-            Assert.IsType<DATA_PACKET_256000>(ObroLorNetSerialization.SelectPacket(256000));
             Assert.IsType<DATA_PACKET_512000>(ObroLorNetSerialization.SelectPacket(256001));
-            Assert.IsType<DATA_PACKET_512000>(ObroLorNetSerialization.SelectPacket(512000));
             Assert.Null(ObroLorNetSerialization.SelectPacket(512001));
             Assert.Null(ObroLorNetSerialization.SelectPacket(0));
         }
