@@ -163,12 +163,11 @@ namespace ObroLor.Net.Comm
         }
 
         /// <summary>
-        /// 클라이언트 연결을 해제한다. The listening socket is closed as well, so nothing connects
-        /// after Dispose.
+        /// 클라이언트 연결을 해제한다.
         /// </summary>
         public void Dispose()
         {
-            Dispose(true, true);
+            Dispose(true, false);
         }
 
         /// <summary>
@@ -208,6 +207,7 @@ namespace ObroLor.Net.Comm
 
                 if (bDisposing)
                 {
+                    ClientSock?.Close();
                     ClientSock = null;                    
                     if (bClearServer)
                     {
@@ -276,7 +276,6 @@ namespace ObroLor.Net.Comm
                 {
                     if (ClientSock.Connected)
                     {
-                        ClientSock.Disconnect(false);
                         ClientSock.Shutdown(SocketShutdown.Both);
                         ClientSock.Close();
                         ClientSock = null;
@@ -786,7 +785,7 @@ namespace ObroLor.Net.Comm
                     // copied out of recvBuffer.
                     Receive();
                 }
-                else
+                else if (handleRecvSock == ClientSock)
                 {
                     // Zero bytes means the peer closed its side. Dispose(true, false) drops the
                     // client and frees one slot flag, and the listening socket stays open.
@@ -795,7 +794,7 @@ namespace ObroLor.Net.Comm
                     ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
                 }    
             }
-            else
+            else if (handleRecvSock == ClientSock)
             {
                 Dispose(true, false);
                 ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
