@@ -3848,7 +3848,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     START_EVENT_TRIGGER[1] = false;
                     this.OnStreamConnectAlarm(null, null);
                 }
-                if (this.StateClientAutoConnect)
+                if (this.StateClientAutoConnect && this.StateAdaptorConnect)
                 {
                     // Every RETRY_TIME a down link is checked. No task means start one. A finished
                     // task is disposed so the next period can start a new one. A connect attempt

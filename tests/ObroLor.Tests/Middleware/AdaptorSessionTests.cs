@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using ObroLor.Net.XAdaptor;
 using ObroLor.Net.XAdaptor.PC;
@@ -123,6 +124,20 @@ namespace ObroLor.Tests.Middleware
                 Assert.True(pc.ComGetClientSocketConnect() && pc.ComGetClientStreamSocketConnect() && pc.ComGetAdaptorConnectState());
                 Assert.True(pc.ComClientTryDisconnect());
                 Assert.False(pc.ComGetClientSocketConnect() || pc.ComGetClientStreamSocketConnect() || pc.ComGetClientInfo());
+
+                // made as COM makes it where Configure\ClientInformation.xml does not load (or is missing): its
+                // reconnect timer connects only once a configuration is set
+                string strFolder = Directory.GetCurrentDirectory();
+                string strConfigure = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Configure")).FullName;
+                File.Copy(AdaptorConfigTests.WriteConfig(s.Server.Settings.CommandPort, s.Server.Settings.StreamPort, c => c.Element("HostID").Remove()), Path.Combine(strConfigure, "ClientInformation.xml"));
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(strConfigure));
+                IComXPCAdaptor com = new XAdaptorPC();
+                Directory.SetCurrentDirectory(strFolder);
+                Assert.False(StandInSession.WaitFor(() => com.ComGetClientSocketConnect(), 6500));
+                Assert.Equal(s.ConfigPath, com.ComSetConfigureFile(s.ConfigPath));
+                Assert.True(com.ComClientTryConnet());
+                Assert.True(StandInSession.WaitFor(() => ClientConnInfo.LOGIN_MESSAGE.Contains("[SUCCESS]")));
+                ((IDisposable)com).Dispose();
 
                 // a stopped server no longer listens
                 s.Server.Dispose();
