@@ -2143,6 +2143,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
             try
             {
+                this.StateClientAutoConnect = false;
                 this.ClearCommonVar();
                 this.ClearCommandWatchTask();
                 this.ClearStreamWatchTask();

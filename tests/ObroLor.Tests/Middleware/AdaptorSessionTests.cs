@@ -126,7 +126,7 @@ namespace ObroLor.Tests.Middleware
                 Assert.False(pc.ComGetClientSocketConnect() || pc.ComGetClientStreamSocketConnect() || pc.ComGetClientInfo());
 
                 // made as COM makes it where Configure\ClientInformation.xml does not load (or is missing): its
-                // reconnect timer connects only once a configuration is set
+                // reconnect timer connects only once a configuration is set, and not after ComClientTryDisconnect
                 string strFolder = Directory.GetCurrentDirectory();
                 string strConfigure = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Configure")).FullName;
                 File.Copy(AdaptorConfigTests.WriteConfig(s.Server.Settings.CommandPort, s.Server.Settings.StreamPort, c => c.Element("HostID").Remove()), Path.Combine(strConfigure, "ClientInformation.xml"));
@@ -137,6 +137,8 @@ namespace ObroLor.Tests.Middleware
                 Assert.Equal(s.ConfigPath, com.ComSetConfigureFile(s.ConfigPath));
                 Assert.True(com.ComClientTryConnet());
                 Assert.True(StandInSession.WaitFor(() => ClientConnInfo.LOGIN_MESSAGE.Contains("[SUCCESS]")));
+                Assert.True(com.ComClientTryDisconnect());
+                Assert.False(StandInSession.WaitFor(() => com.ComGetClientSocketConnect(), 7000));
                 ((IDisposable)com).Dispose();
 
                 // a stopped server no longer listens
