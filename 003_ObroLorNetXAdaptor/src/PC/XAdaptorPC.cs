@@ -3800,6 +3800,11 @@ namespace ObroLor.Net.XAdaptor.PC
             this.ClearCommonVar();
             this.ClearCommandWatchTask();
             this.ClearStreamWatchTask();
+            thisConnInfo.ConnectCommandState = false;
+            thisConnInfo.ConnectStreamState = false;
+            this.StateClientSocketConnect = false;
+            this.StateClientStreamSocketConnect = false;
+            this.StateClientGetInformation = false;
             this.OnCommandDisconnectAlarm(null, null);
             this.OnStreamDisconnectAlarm(null, null);
             this.ClearCommandClientInstance();

@@ -44,6 +44,9 @@ namespace ObroLor.Tests.Middleware
                 Assert.DoesNotContain("[SUCCESS]", ClientConnInfo.LOGIN_MESSAGE);
                 // LOGIN_TIMEOUT (3 s) later the adaptor drops both links
                 Assert.True(StandInSession.WaitFor(() => drops > 0 && !s.Server.Command.Connected && !s.Server.Stream.Connected));
+                // the abort leaves the state a drop leaves, and the next connect works
+                Assert.False(s.Mgr.IsConnect || s.Mgr.CommandSocketConn || s.Mgr.StreamSocketConn || s.Mgr.GetClientInfoState());
+                Assert.True(s.Mgr.Connect(s.ConfigPath));
             }
         }
 
