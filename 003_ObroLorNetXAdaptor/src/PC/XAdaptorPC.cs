@@ -2217,7 +2217,7 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// Fire-and-forget ping. It returns true even if the send fails or no reply comes.
+        /// Waits for the ping's reply as SendStreamConnectState(true) does; false when none comes.
         /// </summary>
         [ComVisible(true)]
         public bool ComCheckConnectStreamState()
@@ -2226,6 +2226,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 return false;
 
             bool bLockToken = false;
+            bool bReToken = false;
             try
             {
                 Monitor.Enter(objStreamWait, ref bLockToken);
@@ -2240,7 +2241,10 @@ namespace ObroLor.Net.XAdaptor.PC
                     xSend = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xSend.GetType(), 0);
                     xSend.objCheckMsg[0].Data = "Who?";
                     Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xSend);
-                    this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, false);
+                    Byte iSendLable = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
+                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable, false);
+                    if (this.QueryResult.bQueryResult)
+                        bReToken = true;
                 }
                 catch (Exception einfo)
                 {
@@ -2256,7 +2260,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 if (bLockToken)
                     Monitor.Exit(objStreamWait);
             }
-            return true;
+            return bReToken;
         }
 
         /// <summary>

@@ -76,8 +76,9 @@ namespace ObroLor.Tests.Middleware
         {
             using (var s = new StandInSession(null, "ProcessName=CheckedServer"))
             {
-                s.ConnectAndLogin();
                 var pc = s.Mgr.MgrComConn;
+                Assert.False(pc.ComCheckConnectStreamState());
+                s.ConnectAndLogin();
                 Assert.True(s.Mgr.CheckServerState());
                 Assert.Equal("CheckedServer", pc.ComGetCommandMessage());
                 Assert.True(StandInSession.WaitFor(() => pc.ComGetStreamMessage() == "CheckedServer"));
