@@ -64,20 +64,20 @@ namespace ObroLor.Net.XAdaptor.Manager
         }
 
         /// <summary>
-        /// XAdaptor 커맨드 소켓이 Receive하고 후처리가 완료된 시각을 Tick형태로 받는다 
-        /// 초기화 상태 : int.minvalue    |    에러시 : -1
+        /// Milliseconds from the start of the last command request to the handling of the last frame
+        /// received on the command socket: the request's time once its reply is handled. 0 until then.
         /// </summary>
-        /// <returns>Tick Type DateTime</returns>
+        /// <returns>milliseconds</returns>
         public long GetLastCommandTime()
         {
             return xAdaptor.GetLastCommandTime(); 
         }
 
         /// <summary>
-        /// XAdaptor의 스트림 소켓이 Receive하고 후처리가 완료된 시각을 Tick형태로 받는다 
-        /// 초기화 상태 : int.minvalue    |    에러시 : -1
+        /// Milliseconds from the start of the last stream request to the handling of the last frame
+        /// received on the stream socket: the request's time once its reply is handled. 0 until then.
         /// </summary>
-        /// <returns>Tick Type DateTime</returns>
+        /// <returns>milliseconds</returns>
         public long GetLastStreamTime()
         {
             return xAdaptor.GetLastStreamTime();

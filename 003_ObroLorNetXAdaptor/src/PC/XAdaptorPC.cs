@@ -2887,7 +2887,6 @@ namespace ObroLor.Net.XAdaptor.PC
                 XData ucReceiveData = FlowStreamControl.GetResultPacketData();
                 if (ucReceiveData == null)
                     return false;
-                thisConnInfo.stStreamProcessTime.Restart();
 
                 BASE_PROTOCOL bpRecv = ucReceiveData.BaseProtocol;
                 HEADER_PACKET xRecvHeader = ucReceiveData.HeaderPacket;

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using ObroLor.Net.XAdaptor;
@@ -84,7 +85,10 @@ namespace ObroLor.Tests.Middleware
                 Assert.True(StandInSession.WaitFor(() => pc.ComGetStreamMessage() == "CheckedServer"));
 
                 Assert.True(pc.ComCheckConnectState());
+                var sw = Stopwatch.StartNew();
                 Assert.True(pc.ComCheckConnectStreamState());
+                // the last stream time is that request's, not the handling of its reply
+                Assert.True(s.Mgr.GetLastStreamTime() >= sw.ElapsedMilliseconds / 2);
 
                 Assert.True(s.Mgr.MgrConn.WaitSyncTimeServer(false));
                 // applying the time goes through kernel32 SetLocalTime: the stubs/SetLocalTime stand-in under Mono
