@@ -2143,6 +2143,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
             try
             {
+                this.StateClientAutoConnect = false;
                 this.ClearCommonVar();
                 this.ClearCommandWatchTask();
                 this.ClearStreamWatchTask();
@@ -2216,7 +2217,7 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// Fire-and-forget ping. It returns true even if the send fails or no reply comes.
+        /// Waits for the ping's reply as SendStreamConnectState(true) does; false when none comes.
         /// </summary>
         [ComVisible(true)]
         public bool ComCheckConnectStreamState()
@@ -2225,6 +2226,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 return false;
 
             bool bLockToken = false;
+            bool bReToken = false;
             try
             {
                 Monitor.Enter(objStreamWait, ref bLockToken);
@@ -2239,7 +2241,10 @@ namespace ObroLor.Net.XAdaptor.PC
                     xSend = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xSend.GetType(), 0);
                     xSend.objCheckMsg[0].Data = "Who?";
                     Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xSend);
-                    this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, false);
+                    Byte iSendLable = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
+                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable, false);
+                    if (this.QueryResult.bQueryResult)
+                        bReToken = true;
                 }
                 catch (Exception einfo)
                 {
@@ -2255,7 +2260,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 if (bLockToken)
                     Monitor.Exit(objStreamWait);
             }
-            return true;
+            return bReToken;
         }
 
         /// <summary>
@@ -2882,7 +2887,6 @@ namespace ObroLor.Net.XAdaptor.PC
                 XData ucReceiveData = FlowStreamControl.GetResultPacketData();
                 if (ucReceiveData == null)
                     return false;
-                thisConnInfo.stStreamProcessTime.Restart();
 
                 BASE_PROTOCOL bpRecv = ucReceiveData.BaseProtocol;
                 HEADER_PACKET xRecvHeader = ucReceiveData.HeaderPacket;
@@ -3799,6 +3803,11 @@ namespace ObroLor.Net.XAdaptor.PC
             this.ClearCommonVar();
             this.ClearCommandWatchTask();
             this.ClearStreamWatchTask();
+            thisConnInfo.ConnectCommandState = false;
+            thisConnInfo.ConnectStreamState = false;
+            this.StateClientSocketConnect = false;
+            this.StateClientStreamSocketConnect = false;
+            this.StateClientGetInformation = false;
             this.OnCommandDisconnectAlarm(null, null);
             this.OnStreamDisconnectAlarm(null, null);
             this.ClearCommandClientInstance();
@@ -3848,7 +3857,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     START_EVENT_TRIGGER[1] = false;
                     this.OnStreamConnectAlarm(null, null);
                 }
-                if (this.StateClientAutoConnect)
+                if (this.StateClientAutoConnect && this.StateAdaptorConnect)
                 {
                     // Every RETRY_TIME a down link is checked. No task means start one. A finished
                     // task is disposed so the next period can start a new one. A connect attempt

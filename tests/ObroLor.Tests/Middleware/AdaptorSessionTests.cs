@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using ObroLor.Net.XAdaptor;
 using ObroLor.Net.XAdaptor.PC;
@@ -43,6 +45,9 @@ namespace ObroLor.Tests.Middleware
                 Assert.DoesNotContain("[SUCCESS]", ClientConnInfo.LOGIN_MESSAGE);
                 // LOGIN_TIMEOUT (3 s) later the adaptor drops both links
                 Assert.True(StandInSession.WaitFor(() => drops > 0 && !s.Server.Command.Connected && !s.Server.Stream.Connected));
+                // the abort leaves the state a drop leaves, and the next connect works
+                Assert.False(s.Mgr.IsConnect || s.Mgr.CommandSocketConn || s.Mgr.StreamSocketConn || s.Mgr.GetClientInfoState());
+                Assert.True(s.Mgr.Connect(s.ConfigPath));
             }
         }
 
@@ -72,14 +77,18 @@ namespace ObroLor.Tests.Middleware
         {
             using (var s = new StandInSession(null, "ProcessName=CheckedServer"))
             {
-                s.ConnectAndLogin();
                 var pc = s.Mgr.MgrComConn;
+                Assert.False(pc.ComCheckConnectStreamState());
+                s.ConnectAndLogin();
                 Assert.True(s.Mgr.CheckServerState());
                 Assert.Equal("CheckedServer", pc.ComGetCommandMessage());
                 Assert.True(StandInSession.WaitFor(() => pc.ComGetStreamMessage() == "CheckedServer"));
 
                 Assert.True(pc.ComCheckConnectState());
+                var sw = Stopwatch.StartNew();
                 Assert.True(pc.ComCheckConnectStreamState());
+                // the last stream time is that request's, not the handling of its reply
+                Assert.True(s.Mgr.GetLastStreamTime() >= sw.ElapsedMilliseconds / 2);
 
                 Assert.True(s.Mgr.MgrConn.WaitSyncTimeServer(false));
                 // applying the time goes through kernel32 SetLocalTime: the stubs/SetLocalTime stand-in under Mono
@@ -123,6 +132,22 @@ namespace ObroLor.Tests.Middleware
                 Assert.True(pc.ComGetClientSocketConnect() && pc.ComGetClientStreamSocketConnect() && pc.ComGetAdaptorConnectState());
                 Assert.True(pc.ComClientTryDisconnect());
                 Assert.False(pc.ComGetClientSocketConnect() || pc.ComGetClientStreamSocketConnect() || pc.ComGetClientInfo());
+
+                // made as COM makes it where Configure\ClientInformation.xml does not load (or is missing): its
+                // reconnect timer connects only once a configuration is set, and not after ComClientTryDisconnect
+                string strFolder = Directory.GetCurrentDirectory();
+                string strConfigure = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Configure")).FullName;
+                File.Copy(AdaptorConfigTests.WriteConfig(s.Server.Settings.CommandPort, s.Server.Settings.StreamPort, c => c.Element("HostID").Remove()), Path.Combine(strConfigure, "ClientInformation.xml"));
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(strConfigure));
+                IComXPCAdaptor com = new XAdaptorPC();
+                Directory.SetCurrentDirectory(strFolder);
+                Assert.False(StandInSession.WaitFor(() => com.ComGetClientSocketConnect(), 6500));
+                Assert.Equal(s.ConfigPath, com.ComSetConfigureFile(s.ConfigPath));
+                Assert.True(com.ComClientTryConnet());
+                Assert.True(StandInSession.WaitFor(() => ClientConnInfo.LOGIN_MESSAGE.Contains("[SUCCESS]")));
+                Assert.True(com.ComClientTryDisconnect());
+                Assert.False(StandInSession.WaitFor(() => com.ComGetClientSocketConnect(), 7000));
+                ((IDisposable)com).Dispose();
             }
         }
     }
