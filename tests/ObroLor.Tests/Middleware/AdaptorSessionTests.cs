@@ -48,6 +48,7 @@ namespace ObroLor.Tests.Middleware
                 // the abort leaves the state a drop leaves, and the next connect works
                 Assert.False(s.Mgr.IsConnect || s.Mgr.CommandSocketConn || s.Mgr.StreamSocketConn || s.Mgr.GetClientInfoState());
                 Assert.True(s.Mgr.Connect(s.ConfigPath));
+                Assert.True(StandInSession.WaitFor(() => drops > 1 && !s.Server.Command.Connected && !s.Server.Stream.Connected));
             }
         }
 
