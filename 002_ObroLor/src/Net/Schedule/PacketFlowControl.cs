@@ -860,20 +860,21 @@ namespace ObroLor.Net.Schedule
                         byteS[0] = xPacket.nLabel;
                         Array.Copy(xPacket.ucPacketBytes, 0, byteS, 1, xPacket.ucPacketBytes.Count());
 
-                        if (refControlSocket.BeginSend(byteS))
+                        #region 개별처리
+                        // Only packets expecting a reply are recorded as in flight. That
+                        // record is what holds back the next SendQueue packet. It is made before
+                        // the send, since the acknowledgement can come back before BeginSend returns.
+                        if (xPacket.bReplayPacket)
                         {
-                            #region 개별처리
-                            // Only packets expecting a reply are recorded as in flight. That
-                            // record is what holds back the next SendQueue packet.
-                            if (xPacket.bReplayPacket)
-                            {
-                                LastSendInfo = xPacket;
-                                LastDT = DateTime.Now;
-                                LastByte = LastSendInfo.ucPacketBytes;
-                                nLastLabel = LastSendInfo.nLabel;
-                            }
-                            #endregion
+                            LastSendInfo = xPacket;
+                            LastDT = DateTime.Now;
+                            LastByte = LastSendInfo.ucPacketBytes;
+                            nLastLabel = LastSendInfo.nLabel;
                         }
+                        #endregion
+
+                        if (!refControlSocket.BeginSend(byteS))
+                            LastSendInfo = null;
                         
                     }
                     catch (Exception e)
