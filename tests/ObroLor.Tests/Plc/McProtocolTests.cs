@@ -177,5 +177,22 @@ namespace ObroLor.Tests.Plc
             Assert.True(mgr.ClosePLCConnection());
             File.Delete(path);
         }
+
+        [Fact]
+        public void ReadsAndWritesFailWhenThePlcIsGone()
+        {
+            var plc = PlcKit.StartStandIn(out int read, out int write);
+            string path = PlcKit.Config("PLCAddress.xml", read.ToString(), write.ToString());
+            var mgr = PLCInstanciation.CreatePLCCommManager(ConnectionType.Mitsubishi_McProtocol, path);
+            Assert.True(mgr.OpenPLCConnection());
+            plc.Dispose();
+
+            // A word the PLC no longer answers reads as nothing, not as 0; a block read by key
+            // throws rather than giving zeros.
+            Assert.Equal(string.Empty, mgr.ReadDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT")));
+            Assert.ThrowsAny<Exception>(() => mgr.ReadDevice("D210"));
+            Assert.True(mgr.ClosePLCConnection());
+            File.Delete(path);
+        }
     }
 }

@@ -128,13 +128,12 @@ namespace ObroLor.PLC.Interface.McProtocol
         }
 
         /// <summary>
-        /// The return code of GetDevice is ignored, so the value comes back even when the read
-        /// failed.
+        /// A read the PLC does not answer throws, so no value comes back for it.
         /// </summary>
         public int ReadDevice(string strDeviceRead)
         {
             int value;
-            _conn.McProtocol.GetDevice(strDeviceRead, out value);
+            if (_conn.McProtocol.GetDevice(strDeviceRead, out value) != 0) throw new Exception("Cannot read " + strDeviceRead);
 
             return value;
         }
@@ -145,6 +144,7 @@ namespace ObroLor.PLC.Interface.McProtocol
             {
                 int[] readValue = new int[nLength];
                 int returnValue = _conn.McProtocol.ReadDeviceBlock(strDeviceRead, nLength, readValue);
+                if (returnValue != 0) throw new Exception("Cannot read " + strDeviceRead);
 
                 return readValue;
             }
@@ -153,9 +153,7 @@ namespace ObroLor.PLC.Interface.McProtocol
                 MessageOutput.ConsoleWrite(string.Format("Trouble in McComponent during ReadBlockDevice:{0} - {1}", strDeviceRead, nLength), ConsoleColor.White, LogMessageLevel.Critical);
                 MessageOutput.ConsoleWrite("\t- Error Message " + e.Message, ConsoleColor.White, LogMessageLevel.Critical);
 
-                // On error this returns a single zero word in place of nLength words, and callers
-                // cannot tell it apart from real data.
-                return new int[1];
+                throw;
             }
         }
 
