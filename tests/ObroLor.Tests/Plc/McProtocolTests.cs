@@ -191,6 +191,7 @@ namespace ObroLor.Tests.Plc
             // throws rather than giving zeros.
             Assert.Equal(string.Empty, mgr.ReadDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT")));
             Assert.ThrowsAny<Exception>(() => mgr.ReadDevice("D210"));
+            Assert.False(mgr.WriteDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT"), "5"));
             Assert.True(mgr.ClosePLCConnection());
             File.Delete(path);
         }

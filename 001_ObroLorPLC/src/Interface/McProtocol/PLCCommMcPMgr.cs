@@ -285,7 +285,7 @@ namespace ObroLor.PLC.Interface.McProtocol
             }
             catch (Exception e)
             {
-                MessageOutput.ConsoleWrite(@"PLC Manager is failed to Read Device. The Address: " + tmplt.AddressKey + " has not been read by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Critical);
+                MessageOutput.ConsoleWrite(@"PLC Manager is failed to Read Device. The Address: " + tmplt?.AddressKey + " has not been read by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Critical);
                 MessageOutput.ConsoleWrite(" - Error Message: " + e.Message, ConsoleColor.Red, LogMessageLevel.Critical);
                 return string.Empty;
             }
@@ -320,7 +320,7 @@ namespace ObroLor.PLC.Interface.McProtocol
                 tmplt.SetStringValue(strValue);
                 var strIntent = tmplt.Value;
 
-                WriteDevice(tmplt);
+                if (!WriteDevice(tmplt)) return false;
                 if (bVerification)
                 {
                     var rdValue = ReadDevice(tmplt.PLCAddress, true);
@@ -335,7 +335,7 @@ namespace ObroLor.PLC.Interface.McProtocol
             }
             catch (Exception e)
             {
-                MessageOutput.ConsoleWrite(@"PLC Manager is failed to Write Device. The Address: " + tmplt.AddressKey + " has not been written by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Critical);
+                MessageOutput.ConsoleWrite(@"PLC Manager is failed to Write Device. The Address: " + tmplt?.AddressKey + " has not been written by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Critical);
                 MessageOutput.ConsoleWrite(" - Error Message: " + e.Message, ConsoleColor.Red, LogMessageLevel.Critical  );
                 return false;
             }
@@ -364,8 +364,7 @@ namespace ObroLor.PLC.Interface.McProtocol
 
         /// <summary>
         /// Lengths over 1 go out as one block write; a length of 1 or less goes word by word. The
-        /// result of either write is not passed up, so this returns true unless an exception is
-        /// thrown.
+        /// result of either write is returned.
         /// </summary>
         public bool WriteDevice(PLCAddressTemplate tmplt)
         {
@@ -384,14 +383,12 @@ namespace ObroLor.PLC.Interface.McProtocol
 
                 int nLength = Convert.ToInt32(tmplt.Length);
 
-                if (nLength > 1) WriteBlockDevice(tmplt, nLength, tmplt.RawValue);
-                else WriteDeviceSequence(tmplt, nLength, tmplt.RawValue);
-
-                return true;
+                if (nLength > 1) return WriteBlockDevice(tmplt, nLength, tmplt.RawValue);
+                else return WriteDeviceSequence(tmplt, nLength, tmplt.RawValue);
             }
             catch (Exception e)
             {
-                MessageOutput.ConsoleWrite(@"PLC Manager is failed to Write Device. The Address: " + tmplt.AddressKey + " has not been written by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Critical);
+                MessageOutput.ConsoleWrite(@"PLC Manager is failed to Write Device. The Address: " + tmplt?.AddressKey + " has not been written by unidentified errors. ", ConsoleColor.Red, LogMessageLevel.Critical);
                 MessageOutput.ConsoleWrite(" - Error Message: " + e.Message, ConsoleColor.Red, LogMessageLevel.Critical);
                 return false;
             }
