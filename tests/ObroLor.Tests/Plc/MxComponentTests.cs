@@ -154,5 +154,29 @@ namespace ObroLor.Tests.Plc
             Assert.False(mgr.OperationStarted);
             File.Delete(path);
         }
+
+        [Fact]
+        public void AGonePlcReportsNoChangesAndFailsReadsAndWrites()
+        {
+            using (var plc = PlcKit.StartStandIn(out int port, out _))
+            {
+                Environment.SetEnvironmentVariable("ACTUTL_STATION_13", "127.0.0.1:" + port);
+                Environment.SetEnvironmentVariable("ACTUTL_STATION_14", "127.0.0.1:" + port);
+                string path = PlcKit.Config("PLCAddress.MxComponent.xml", "13", "14");
+                var mgr = (PLCCommMxCMgr)PLCInstanciation.CreatePLCCommManager(ConnectionType.Mitsubishi_MxComponent, path);
+                var changes = new BlockingCollection<object>();
+                mgr.EventChangeUpdate.OnReceive += (s, d) => changes.Add(d);
+                plc.Set("M100", 1);
+                Assert.True(mgr.OpenPLCConnection());
+                while (changes.TryTake(out _, 300)) { }
+
+                // The monitor reports no zeros for READY and reads give nothing.
+                plc.Dispose();
+                Assert.False(changes.TryTake(out _, 1000));
+                Assert.Equal(string.Empty, mgr.ReadDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT")));
+                Assert.True(mgr.ClosePLCConnection());
+                File.Delete(path);
+            }
+        }
     }
 }

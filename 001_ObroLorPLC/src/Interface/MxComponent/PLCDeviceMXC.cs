@@ -172,21 +172,20 @@ namespace ObroLor.PLC.Interface.MxComponent
 
         private short[] ReadPLCData(PLCAddressTemplate template)
         {
-            // Before a successful open this returns null, and GetReadValues then throws on Select.
+            // Before a successful open, and when the read fails, this returns null.
             if (_conn == null) return null;
 
             int nSize = Convert.ToInt32(template.Length);
             short[] readbuf = new short[nSize];
 
-            // The result of the read is ignored; on failure the buffer keeps its zeros and those
-            // are reported as the value. A BIT entry reads its own point: a block read on a bit
-            // device covers 16 points.
+            // A BIT entry reads its own point: a block read on a bit device covers 16 points.
+            bool bRead;
             if (template.DataType == PLCCommDefinition.eDataType.BIT.ToString())
-                _conn.ReadData(template.PLCAddress, nSize, ref readbuf);
+                bRead = _conn.ReadData(template.PLCAddress, nSize, ref readbuf);
             else
-                _conn.BlockReadData(template.PLCAddress, nSize, ref readbuf);
+                bRead = _conn.BlockReadData(template.PLCAddress, nSize, ref readbuf);
 
-            return readbuf;
+            return bRead ? readbuf : null;
         }
 
         private bool WritePLCData(PLCAddressTemplate template, short[] arnWriteData)
@@ -215,7 +214,7 @@ namespace ObroLor.PLC.Interface.MxComponent
         {
             int nSize = Convert.ToInt32(tmplt.Length);
 
-            var result = ReadPLCData(tmplt).Select(value => new { value, value32 = Convert.ToInt32(value) }).
+            var result = ReadPLCData(tmplt)?.Select(value => new { value, value32 = Convert.ToInt32(value) }).
                 Select(t => t.value32).ToList();
                 
             return result;
@@ -244,9 +243,11 @@ namespace ObroLor.PLC.Interface.MxComponent
             return rtnVal;
         }
 
-        private void UpdateValue(PLCAddressTemplate tmplt, bool bRefineWrongChar, bool bAsciiReverseBit = false)
+        private bool UpdateValue(PLCAddressTemplate tmplt, bool bRefineWrongChar, bool bAsciiReverseBit = false)
         {
             List<int> vReadValues = GetReadValues(tmplt);
+            // A failed read leaves the template as it was.
+            if (vReadValues == null) return false;
 
             var eType = (PLCCommDefinition.eDataType)Enum.Parse(typeof(PLCCommDefinition.eDataType), tmplt.DataType);
 
@@ -264,6 +265,7 @@ namespace ObroLor.PLC.Interface.MxComponent
                 tmplt.SetAssociatedValues(bAsciiReverseBit ? vReadValues.Select(w => ((w & 0xFF) << 8) | ((w >> 8) & 0xFF)).ToList() : vReadValues);
             else
                 tmplt.SetStringValue(strReadValue);
+            return true;
         }
 
         private string RefineInvalidChars(string strSource)
@@ -296,9 +298,8 @@ namespace ObroLor.PLC.Interface.MxComponent
                 return null;
             }
 
-            UpdateValue(tmplt, bRefineWrongChar, bAsciiReverse);
-
-            return tmplt;
+            // Null as well when the read failed.
+            return UpdateValue(tmplt, bRefineWrongChar, bAsciiReverse) ? tmplt : null;
         }
 
         public bool WriteDevice(PLCAddressTemplate tmplt, string strValue)

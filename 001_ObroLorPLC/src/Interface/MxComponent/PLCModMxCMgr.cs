@@ -206,7 +206,8 @@ namespace ObroLor.PLC.Interface.MxComponent
             {
                 if (!this.IsOpened) return string.Empty;
 
-                this.plcMXCompDev.UpdateDevice(tmplt, true, bAsciiReverse);
+                // A read that failed gives nothing, as a closed link does.
+                if (this.plcMXCompDev.UpdateDevice(tmplt, true, bAsciiReverse) == null) return string.Empty;
                 return tmplt.Value;
             }
             catch (Exception e)
