@@ -170,10 +170,11 @@ namespace ObroLor.Tests.Plc
                 Assert.True(mgr.OpenPLCConnection());
                 while (changes.TryTake(out _, 300)) { }
 
-                // The monitor reports no zeros for READY and reads give nothing.
+                // The monitor reports no zeros for READY, reads give nothing and writes fail.
                 plc.Dispose();
                 Assert.False(changes.TryTake(out _, 1000));
                 Assert.Equal(string.Empty, mgr.ReadDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT")));
+                Assert.False(mgr.WriteDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT"), "5"));
                 Assert.True(mgr.ClosePLCConnection());
                 File.Delete(path);
             }

@@ -324,11 +324,13 @@ namespace ObroLor.PLC.Interface.MxComponent
             {
                 if (!CheckConnectionState(tmplt)) return false;
 
-                // Writes prefer the Write connection and fall back to ReadWrite. If neither
-                // exists, nothing is written, but true is still returned unless verification
-                // fails.
-                if (findType(PLCCommDefinition.ePLCRWType.Write)) findMgr(PLCCommDefinition.ePLCRWType.Write).WriteDevice(tmplt, strValue);
-                else if (findType(PLCCommDefinition.ePLCRWType.ReadWrite)) findMgr(PLCCommDefinition.ePLCRWType.ReadWrite).WriteDevice(tmplt, strValue);
+                // Writes prefer the Write connection and fall back to ReadWrite; a write that
+                // failed returns false. If neither exists, nothing is written, but true is still
+                // returned unless verification fails.
+                bool bWritten = true;
+                if (findType(PLCCommDefinition.ePLCRWType.Write)) bWritten = findMgr(PLCCommDefinition.ePLCRWType.Write).WriteDevice(tmplt, strValue);
+                else if (findType(PLCCommDefinition.ePLCRWType.ReadWrite)) bWritten = findMgr(PLCCommDefinition.ePLCRWType.ReadWrite).WriteDevice(tmplt, strValue);
+                if (!bWritten) return false;
 
                 if (bVerification)
                 {

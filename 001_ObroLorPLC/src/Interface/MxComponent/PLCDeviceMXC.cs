@@ -197,10 +197,10 @@ namespace ObroLor.PLC.Interface.MxComponent
             Func<string, int, short[], bool> write = template.DataType == PLCCommDefinition.eDataType.BIT.ToString() ? _conn.WriteData : (Func<string, int, short[], bool>)_conn.BlockWriteData;
             bool bRes = write(template.PLCAddress, nSize, arnWriteData);
 
-            // On failure the write is tried once more, but only the first result is returned.
+            // On failure the write is tried once more, and its result is returned.
             if (!bRes)
             {
-                write(template.PLCAddress, nSize, arnWriteData);
+                bRes = write(template.PLCAddress, nSize, arnWriteData);
                 Thread.Sleep(30);
             }
 
