@@ -152,6 +152,10 @@ namespace ObroLor.Tests.Plc
 
             Assert.False(mgr.OpenPLCConnection());
             Assert.False(mgr.OperationStarted);
+            // Stop, update and close pass over the links that did not open.
+            Assert.True(mgr.StopPLCOperation());
+            mgr.UpdateAll(true);
+            Assert.True(mgr.ClosePLCConnection());
             File.Delete(path);
         }
 

@@ -107,8 +107,7 @@ namespace ObroLor.PLC.Interface.MxComponent
             try
             {
                 IsOpened = plcMXCompDev.DevOpen();
-                // Dropping the device after a failed open makes StartMonitor and the update
-                // methods throw until a later open succeeds.
+                // A failed open drops the device; the methods below check IsOpened first.
                 if (IsOpened == false) this.plcMXCompDev = null;
 
                 // Logged whether or not the open succeeded.
@@ -137,16 +136,15 @@ namespace ObroLor.PLC.Interface.MxComponent
             this.plcMXCompDev.NowDataAreaScan();
         }
 
-        /// <summary>
-        /// No IsOpened check, unlike the read and write methods.
-        /// </summary>
         public void StartMonitor()
         {
+            if (!this.IsOpened) return;
             this.plcMXCompDev.StartMonitor();
         }
 
         public void StopMonitor()
         {
+            if (!this.IsOpened) return;
             this.plcMXCompDev.StopMonitor();
         }
 
@@ -174,12 +172,14 @@ namespace ObroLor.PLC.Interface.MxComponent
 
         public void UpdateArea(List<PLCAddressTemplate> vTemplates, bool bRefineWrongChar)
         {
+            if (!this.IsOpened) return;
             foreach (var x in vTemplates)
                 this.plcMXCompDev.UpdateDevice(x, bRefineWrongChar);
         }
 
         public void UpdateSelectArea(PLCAddressTemplate keyTemplate, bool bRefineWrongChar)
         {
+            if (!this.IsOpened) return;
             this.plcMXCompDev.UpdateDevice(keyTemplate, bRefineWrongChar);
         }
 
