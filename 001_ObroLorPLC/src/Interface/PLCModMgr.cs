@@ -30,6 +30,9 @@ namespace ObroLor.PLC.Interface
         /// </summary>
         public bool CloseDevice()
         {
+            if (plcDev == null)
+                return true;
+
             var bret = plcDev.DevClose();
             IsOpened = !bret;
             return true;
@@ -48,6 +51,7 @@ namespace ObroLor.PLC.Interface
             plcDev = new PLCDevice();
             FuncEvtHndl = new FunctionEventHandler();
             plcDev.FuncEvtHndl = FuncEvtHndl;
+            FuncEvtHndl.OnReceive += (sender, data) => FuncEvtHndl_OnPLCReceive(sender, (String)data);
 
             plcDev.DeviceID = PLCInfo.Name;
             plcDev.CPU_TYPE_STR = PLCInfo.CPUType;
@@ -107,7 +111,7 @@ namespace ObroLor.PLC.Interface
             try
             {
                 // A failed open drops the device reference. The next OpenDevice call builds a
-                // fresh one, and until then calls such as CloseDevice would dereference null.
+                // fresh one; until then CloseDevice has nothing to close.
                 IsOpened = plcDev.DevOpen();
                 if (!IsOpened)
                     plcDev = null;

@@ -185,6 +185,18 @@ namespace ObroLor.Tests.Plc
             string path = PlcKit.Config("PLCAddress.xml", read.ToString(), write.ToString());
             var mgr = PLCInstanciation.CreatePLCCommManager(ConnectionType.Mitsubishi_McProtocol, path);
             Assert.True(mgr.OpenPLCConnection());
+            // The plain link closes before it opened, and reports a word it scans through EventPLC.
+            var mod = new PLCModMgr(mgr.AddrMgr.ConnInfoDictionary["PLC_READ"]);
+            Assert.True(mod.CloseDevice());
+            var reports = new BlockingCollection<string>();
+            mod.EventPLC += (a, v) => reports.Add(a + "=" + v);
+            plc.Set("D200", 7);
+            mod.OpenDevice();
+            Assert.True(PlcKit.WaitFor(() => mod.IsOpened));
+            Assert.True(mod.AddDevices("D200"));
+            mod.SingleScanStartAsync().Wait();
+            Assert.True(reports.TryTake(out string report, 5000));
+            Assert.Equal("D200=7", report);
             plc.Dispose();
 
             // A word the PLC no longer answers reads as nothing, not as 0; a block read by key
@@ -193,6 +205,7 @@ namespace ObroLor.Tests.Plc
             Assert.ThrowsAny<Exception>(() => mgr.ReadDevice("D210"));
             Assert.False(mgr.WriteDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT"), "5"));
             Assert.True(mgr.ClosePLCConnection());
+            Assert.True(mod.CloseDevice());
             File.Delete(path);
         }
     }
