@@ -151,13 +151,12 @@ namespace ObroLor.PLC.Interface
         }
 
         /// <summary>
-        /// The return code of GetDevice is ignored, so a failed read cannot be told apart from a
-        /// real value.
+        /// A read the PLC does not answer throws, so no value comes back for it.
         /// </summary>
         public int ReadDevice(string strDeviceRead)
         {
             int value;
-            this._conn.McProtocol.GetDevice(strDeviceRead, out value);
+            if (this._conn.McProtocol.GetDevice(strDeviceRead, out value) != 0) throw new Exception("Cannot read " + strDeviceRead);
             return value;
         }
 

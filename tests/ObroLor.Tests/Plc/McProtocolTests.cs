@@ -203,6 +203,7 @@ namespace ObroLor.Tests.Plc
             // throws rather than giving zeros.
             Assert.Equal(string.Empty, mgr.ReadDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT")));
             Assert.ThrowsAny<Exception>(() => mgr.ReadDevice("D210"));
+            Assert.ThrowsAny<Exception>(() => mod.ReadDevice("D200"));
             Assert.False(mgr.WriteDevice(mgr.AddrMgr.FindPLCAddressElementByDataName("COUNT"), "5"));
             Assert.True(mgr.ClosePLCConnection());
             Assert.True(mod.CloseDevice());
