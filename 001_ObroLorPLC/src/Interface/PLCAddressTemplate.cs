@@ -252,10 +252,10 @@ namespace ObroLor.PLC.Interface
             string strResult = strSource.Trim(PLCCommDefinition.InvalidChars);
 
             // InValidChar 이외에도 뒷 부분에 0 혹은 null (비표기문자) 이 포함될 수 있다            
-            strResult = new string(strResult.ToCharArray().Where(cCode => (Convert.ToInt32(cCode) >= 48) && (Convert.ToInt32(cCode) <= 95)).ToArray());
+            strResult = new string(strResult.ToCharArray().Where(cCode => (Convert.ToInt32(cCode) >= 32) && (Convert.ToInt32(cCode) <= 126)).ToArray());
 
-            // After trimming, only characters from '0' (48) through '_' (95) remain, so lowercase
-            // letters, spaces and '-' are removed as well; only ASCII values are refined.
+            // After trimming, only printable characters from ' ' (32) through '~' (126) remain,
+            // so lowercase letters, spaces and signs stay; only ASCII values are refined.
             return strResult;
         }
 

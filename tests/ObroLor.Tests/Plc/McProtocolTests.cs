@@ -103,6 +103,9 @@ namespace ObroLor.Tests.Plc
 
             Assert.Equal("1234", _link.Mgr.ReadDevice("D200"));
             Assert.Equal("AB12CD34EF", _link.Mgr.ReadDevice(Tmplt("MODEL")));
+            // Lowercase letters, spaces and signs are text as well.
+            PlcKit.SetAscii(_link.Plc, "D", 210, "ab-12 cd.x");
+            Assert.Equal("ab-12 cd.x", _link.Mgr.ReadDevice(Tmplt("MODEL")));
             Assert.Equal("1", _link.Mgr.ReadDevice(Tmplt("RESULT_OK")));
             Assert.Equal(string.Empty, _link.Mgr.ReadDevice("D9999"));
         }
