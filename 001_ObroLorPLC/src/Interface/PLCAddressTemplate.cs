@@ -102,8 +102,8 @@ namespace ObroLor.PLC.Interface
         /// <param name="strValue"></param>
         public void SetStringValue(string strValue)
         {
-            // Values are written from index 0 and anything past the input length is left
-            // unchanged; input longer than Length throws.
+            // Values are written from index 0 and anything past the input length is cleared to
+            // 0; input longer than Length throws.
             List<int> nValues = new List<int>();
 
             // Length must be numeric even though this method does not use it; a non-numeric value
@@ -128,6 +128,7 @@ namespace ObroLor.PLC.Interface
 
             // 특정값의 갯수 전달이 용이하지 않다면 >> 맴버 List들을 0으로 초기화하여 아래와같이 완료하면됩니다. 
             for (int iIndex = 0; iIndex < nValues.Count; iIndex++) this.KeyAddressValues[iIndex] = nValues[iIndex];
+            for (int iIndex = nValues.Count; iIndex < this.KeyAddressValues.Count; iIndex++) this.KeyAddressValues[iIndex] = 0;
         }
 
         /// <summary>

@@ -125,6 +125,11 @@ namespace ObroLor.Tests.Plc
             Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "5859", true));
             Assert.Equal(new[] { 'X', 'Y', '\0', '\0', '\0' }, new[] { 210, 211, 212, 213, 214 }.Select(a => (char)_link.Plc.Get("D" + a)));
             Assert.Equal("XY", _link.Mgr.ReadDevice(Tmplt("MODEL")));
+            // So does a shorter value set on the template itself.
+            Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL"), "5859393941", true));
+            Tmplt("MODEL").SetStringValue("4142");
+            Assert.True(_link.Mgr.WriteDevice(Tmplt("MODEL")));
+            Assert.Equal("AB", _link.Mgr.ReadDevice(Tmplt("MODEL")));
 
             Assert.True(_link.Mgr.WriteDevice(Tmplt("RESULT_OK"), "1", true));
             Assert.Equal(1, _link.Plc.Get("M200"));
