@@ -240,9 +240,9 @@ namespace ObroLor.PLC.Model
                 dicResult.Add(Name, new ModelElementData { Name = Name, DataType = DataType, Desc = Desc, IsIDKey = bIDKey });
             }
 
-            // This checks ModelDataDictionary even while loading descriptions, and an empty
-            // section throws in ElementAt.
-            if (this.GetPrimaryKey() == null)
+            // With no element marked in this section the first one is the key; an empty section
+            // has none.
+            if (dicResult.Count > 0 && !dicResult.Values.Any(x => x.IsIDKey))
             {
                 dicResult[dicResult.Keys.ElementAt(0)].IsIDKey = true;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using ObroLor.PLC.Model;
 using Xunit;
 
@@ -27,6 +28,14 @@ namespace ObroLor.Tests.Plc
             Assert.Equal(false, ctrl.ModelTable.Rows[1]["UseScanner"]);
             Assert.Equal("ModelName", ctrl.ModelTmpStd.GetPrimaryKey().Name);
             Assert.Equal("ModelName;Voltage;TrayCount;UseScanner", ctrl.ModelTmpStd.GetSaveModelColName());
+
+            // A section without elements loads empty.
+            string bare = _models + ".xml";
+            File.WriteAllText(bare, Regex.Replace(File.ReadAllText(_template), "(?s)<Description>.*</Description>", "<Description />"));
+            var plain = new ModelCtrl(bare, _models);
+            Assert.Empty(plain.TemplateTable.Rows);
+            Assert.Equal(2, plain.ModelTable.Rows.Count);
+            File.Delete(bare);
         }
 
         [Fact]
