@@ -25,8 +25,8 @@ namespace ObroLor.PLC.Interface
         }
 
         /// <summary>
-        /// IsOpened becomes false only when DevClose reports success. The method itself always
-        /// returns true, so callers learn the real outcome from IsOpened.
+        /// IsOpened becomes false only when DevClose reports success, and the method returns that
+        /// result; with no device there is nothing to close.
         /// </summary>
         public bool CloseDevice()
         {
@@ -35,7 +35,7 @@ namespace ObroLor.PLC.Interface
 
             var bret = plcDev.DevClose();
             IsOpened = !bret;
-            return true;
+            return bret;
         }
 
         /// <summary>

@@ -42,11 +42,11 @@ namespace ObroLor.PLC.Interface.McProtocol
 
             //  PLC 장비 연결 종료  
             var res = plcDev.DevClose();
-            // IsOpened becomes false only when Disconnect reports success; the method still
-            // returns true either way.
+            // IsOpened becomes false only when Disconnect reports success, and the method returns
+            // that result.
             IsOpened = !res;
 
-            return true;
+            return res;
         }
 
         /// <summary>

@@ -37,9 +37,9 @@ namespace ObroLor.PLC.Interface.MxComponent
 
             bool bRes = plcMXCompDev.DevClose();
 
-            // A failed close leaves IsOpened true, but the method reports success either way.
+            // A failed close leaves IsOpened true and returns false.
             IsOpened = !bRes;
-            return true;
+            return bRes;
         }
         
         public bool OpenDevice()
