@@ -1220,7 +1220,8 @@ namespace ObroLor.Net.XAdaptor.PC
                     this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
                     if (this.QueryResult.QueryDataSet.isHasRow())
                         strReVal = this.GetTableValue(this.QueryResult.QueryDataSet, QueryResult.strVarParam1);
-                    int.TryParse(QueryResult.strVarParam3, out nErrCode);
+                    if (!int.TryParse(QueryResult.strVarParam3, out nErrCode))
+                        nErrCode = int.MinValue;
                     strRetrunMessage = QueryResult.strVarParam2;
                 }
                 catch (Exception einfo)

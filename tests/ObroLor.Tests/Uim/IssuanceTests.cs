@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using ObroLor.Net.XAdaptor;
 using ObroLor.Net.XAdaptor.PC;
 using ObroLor.Tests.Middleware;
@@ -116,6 +117,16 @@ namespace ObroLor.Tests.Uim
                 Assert.Equal(eResultIssued.InformationWithoutIssuanceHistory, r.Result);
                 Assert.Contains("no issuance history", r.Message);
                 Assert.Equal(eResultIssued.InvalidFormat, Uim.IssuanceRequest("").Result);
+
+                // no answer within the wait (a server held up before it answers): Failed
+                using (var s = new StandInSession())
+                {
+                    s.ConnectAndLogin();
+                    var held = new ManualResetEventSlim();
+                    s.Server.LogOutput = t => { if (t.Contains("issuance ")) held.Wait(); };
+                    try { Assert.Equal(eResultIssued.Failed, s.Mgr.MgrUIMConn.IssuanceRequest(id + "-LATE").Result); }
+                    finally { held.Set(); }
+                }
             }
             finally
             {
