@@ -3348,13 +3348,16 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// Watch tasks are cleared only from Dispose(), not from the finalizer.
+        /// Watch tasks and the reconnect timer are cleared only from Dispose(), not from the
+        /// finalizer.
         /// </summary>
         protected virtual void Dispose(bool bDisposing)
         {
             this.RecvWaitEvent -= new RecvWaitEventHandler(RecvWaitEventCall);
             if (bDisposing)
             {
+                this.reConnectTimer.Stop();
+                this.reConnectTimer.Dispose();
                 this.ClearCommandWatchTask();
                 this.ClearStreamWatchTask();
             }

@@ -149,6 +149,14 @@ namespace ObroLor.Tests.Middleware
                 Assert.True(com.ComClientTryDisconnect());
                 Assert.False(StandInSession.WaitFor(() => com.ComGetClientSocketConnect(), 7000));
                 ((IDisposable)com).Dispose();
+
+                // one disposed once its configuration is set: its reconnect timer stops with it
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(strConfigure));
+                IComXPCAdaptor gone = new XAdaptorPC();
+                Directory.SetCurrentDirectory(strFolder);
+                Assert.Equal(s.ConfigPath, gone.ComSetConfigureFile(s.ConfigPath));
+                ((IDisposable)gone).Dispose();
+                Assert.False(StandInSession.WaitFor(() => s.Server.Command.Connected, 7000));
             }
         }
     }
