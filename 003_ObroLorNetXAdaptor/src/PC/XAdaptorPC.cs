@@ -86,9 +86,9 @@ namespace ObroLor.Net.XAdaptor.PC
         private static AutoResetEvent ConnectStreamWaitEvent = new AutoResetEvent(false);
 
         /// <summary>
-        /// Static lock that serializes every blocking command-link request and file send across all
-        /// instances. Callers test Monitor.IsEntered first, so a nested call on the same thread
-        /// returns a failure value instead of re-entering.
+        /// Static lock that serializes every blocking request, on either link, and file send across
+        /// all instances, as they share QueryResult. Callers test Monitor.IsEntered first, so a
+        /// nested call on the same thread returns a failure value instead of re-entering.
         /// </summary>
         private static readonly object objCommonWait = new object();
 
@@ -258,7 +258,7 @@ namespace ObroLor.Net.XAdaptor.PC
         /// <summary>
         /// Result slot shared by every blocking request. WaitThreadJoin and WaitTaskJoin reset it
         /// before each wait, so it holds only the latest reply. Callers read it while still holding
-        /// objCommonWait or objStreamWait, or straight after.
+        /// objCommonWait, or straight after.
         /// </summary>
         internal class QueryDataSetResult
         {
@@ -1332,7 +1332,7 @@ namespace ObroLor.Net.XAdaptor.PC
         {
             if (!this.thisConnInfo.ConnectStreamState)
                 return false;
-            if (Monitor.IsEntered(objStreamWait))
+            if (Monitor.IsEntered(objCommonWait))
                 return false;
 
             bool bLockToken = false;
@@ -1340,7 +1340,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
             try
             {
-                Monitor.Enter(objStreamWait, ref bLockToken);
+                Monitor.Enter(objCommonWait, ref bLockToken);
                 if (!bLockToken)
                     throw new Exception("WaitSyncTimeServer - Monitor.TryEnter failed.");
                 thisConnInfo.OnStreamTime();
@@ -1383,7 +1383,7 @@ namespace ObroLor.Net.XAdaptor.PC
             finally
             {
                 if (bLockToken)
-                    Monitor.Exit(objStreamWait);
+                    Monitor.Exit(objCommonWait);
             }
             return bReToken;
         }
@@ -2223,14 +2223,14 @@ namespace ObroLor.Net.XAdaptor.PC
         [ComVisible(true)]
         public bool ComCheckConnectStreamState()
         {
-            if (Monitor.IsEntered(objStreamWait))
+            if (Monitor.IsEntered(objCommonWait))
                 return false;
 
             bool bLockToken = false;
             bool bReToken = false;
             try
             {
-                Monitor.Enter(objStreamWait, ref bLockToken);
+                Monitor.Enter(objCommonWait, ref bLockToken);
                 if (!bLockToken)
                     throw new Exception("ComCheckConnectStreamState - Monitor.TryEnter failed.");
                 thisConnInfo.OnStreamTime();
@@ -2259,7 +2259,7 @@ namespace ObroLor.Net.XAdaptor.PC
             finally
             {
                 if (bLockToken)
-                    Monitor.Exit(objStreamWait);
+                    Monitor.Exit(objCommonWait);
             }
             return bReToken;
         }
@@ -2675,14 +2675,16 @@ namespace ObroLor.Net.XAdaptor.PC
         {
             if(!this.thisConnInfo.ConnectStreamState)
                 return false;
-            if (Monitor.IsEntered(objStreamWait))
+            // A waited ping shares QueryResult with every blocking request; a queued one does not.
+            object objWait = bWaitRespons ? objCommonWait : objStreamWait;
+            if (Monitor.IsEntered(objWait))
                 return false;
 
             bool bLockToken = false;
             bool bReToken = false;
             try
             {
-                Monitor.Enter(objStreamWait, ref bLockToken);
+                Monitor.Enter(objWait, ref bLockToken);
                 if (!bLockToken)
                     throw new Exception("SendStreamConnectState - Monitor.TryEnter failed.");
                 thisConnInfo.OnStreamTime();
@@ -2715,7 +2717,7 @@ namespace ObroLor.Net.XAdaptor.PC
             finally
             {
                 if (bLockToken)
-                    Monitor.Exit(objStreamWait);
+                    Monitor.Exit(objWait);
             }
             return bReToken;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using ObroLor.Net.XAdaptor;
 using ObroLor.Net.XAdaptor.PC;
 using ObroLor.Tests.Adaptor;
@@ -94,6 +95,11 @@ namespace ObroLor.Tests.Middleware
                 Assert.True(s.Mgr.MgrConn.WaitSyncTimeServer(false));
                 // applying the time goes through kernel32 SetLocalTime: the stubs/SetLocalTime stand-in under Mono
                 Assert.True(s.Mgr.MgrConn.WaitSyncTimeServer(true));
+
+                // a time sync on one thread and queries on another each get their own reply
+                var syncs = Task.Run(() => Enumerable.Range(0, 100).Count(i => s.Mgr.MgrConn.WaitSyncTimeServer(false)));
+                Assert.Equal(100, Enumerable.Range(0, 100).Count(i => s.Mgr.MgrConn.WaitUserQuery("SELECT 1") != null));
+                Assert.Equal(100, syncs.Result);
             }
         }
 
