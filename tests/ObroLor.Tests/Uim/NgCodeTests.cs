@@ -14,10 +14,13 @@ namespace ObroLor.Tests.Uim
     [Collection("XAdaptor")]
     public class NgCodeTests : IClassFixture<UimSession>
     {
+        private readonly UimSession fx;
+        private readonly XAdaptorPC pc;
         private readonly NGCodeMgr mgr;
-        public NgCodeTests(UimSession fx)
+        public NgCodeTests(UimSession fixture)
         {
-            XAdaptorPC pc = (XAdaptorPC)fx.S.Mgr.GetAdaptorHandler;
+            fx = fixture;
+            pc = (XAdaptorPC)fx.S.Mgr.GetAdaptorHandler;
             mgr = pc.GetNgCodeMgr();
             Assert.Same(mgr, pc.GetNgCodeMgr());
         }
@@ -78,6 +81,16 @@ namespace ObroLor.Tests.Uim
             Assert.Equal(DBSchemaMap.eReworkType.Unknown, mgr.GetReworkType("NOPE"));
             // PL99's rework type "?" names none
             Assert.Equal(DBSchemaMap.eReworkType.Unknown, mgr.GetReworkType("PL99"));
+
+            // a code table without rows (none registered yet) names none either
+            int n;
+            fx.S.Server.Query("START TRANSACTION", out n);
+            try
+            {
+                fx.S.Server.Query("DELETE FROM INFO_NGCode", out n);
+                Assert.Equal(DBSchemaMap.eReworkType.Unknown, new NGCodeMgr(pc).GetReworkType("LK02"));
+            }
+            finally { fx.S.Server.Query("ROLLBACK", out n); }
         }
     }
 }

@@ -582,10 +582,11 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         /// </summary>
         public DBSchemaMap.eReworkType GetReworkType(string strNGCode)
         {
-            // If several rows share the code, the first row's ReworkType wins.
-            var dtNGRows = NGCodeTable.AsEnumerable().Where(dtNGRow => dtNGRow[DBSchemaMap.eNGCodeTable.NGCode.ToString()].ToString().Trim() == strNGCode).ToList();
+            // If several rows share the code, the first row's ReworkType wins. Without a code
+            // table every code is Unknown.
+            var dtNGRows = NGCodeTable?.AsEnumerable().Where(dtNGRow => dtNGRow[DBSchemaMap.eNGCodeTable.NGCode.ToString()].ToString().Trim() == strNGCode).ToList();
             DBSchemaMap.eReworkType currenttype = DBSchemaMap.eReworkType.Unknown;
-            if (dtNGRows.Count == 0)
+            if (dtNGRows == null || dtNGRows.Count == 0)
             {
                 return currenttype;
             }
