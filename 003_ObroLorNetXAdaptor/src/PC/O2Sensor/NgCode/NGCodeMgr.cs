@@ -19,9 +19,9 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         public NGCodeMgr(XAdaptorPC refAdaptor)
         {
             refPCAdaptor = refAdaptor;
-            // A failure here is only logged and the result is dropped, so later calls can meet a
-            // null finder or an uninitialised NG code table.
-            CreateInstances();
+            // A failure here is logged and CONNECT stays false; the finders are then not to be
+            // used.
+            CONNECT = CreateInstances();
 
         }
 
