@@ -2,7 +2,7 @@
 -- (columns as in 003 PC/O2Sensor/NgCode/DBSchemaMap.cs). Product O2S-0001 on pallet PLT01 passed
 -- loading (180 PL) and failed the leak test (200 LK, flow above its maximum) and the function test
 -- (240 FT, step 5 below its minimum); it was unloaded with that NG code, reworked, and passed on
--- pallet PLT02.
+-- pallet PLT02, the last pallet it was loaded on (STAT_ProdLoad).
 CREATE TABLE IF NOT EXISTS INFO_NGCode (
   NGCode VARCHAR(32) NOT NULL PRIMARY KEY,
   Description VARCHAR(128) NOT NULL,
@@ -75,6 +75,15 @@ CREATE TABLE IF NOT EXISTS HIST_ProdUnload (
   Result INT NOT NULL,
   UpdateDT DATETIME NOT NULL
 );
+CREATE TABLE IF NOT EXISTS STAT_ProdLoad (
+  No INT NOT NULL PRIMARY KEY,
+  PalletID VARCHAR(32) NOT NULL,
+  `Index` INT NOT NULL,
+  ProdNo VARCHAR(32) NOT NULL,
+  ProdID VARCHAR(64) NOT NULL,
+  SensorType VARCHAR(16) NOT NULL,
+  Status VARCHAR(16) NOT NULL
+);
 INSERT IGNORE INTO INFO_NGCode (NGCode, Description, ProcNo, TestID, StepNo, Type, ReworkType, CustomCode, Status) VALUES
   ('LK01', 'Leak flow below minimum', '200', 'LK', '', 'MIN', 'Retest', 'LEAK', 'NG'),
   ('LK02', 'Leak flow above maximum', '200', 'LK', '', 'MAX', 'Scrap', 'LEAK', 'NG'),
@@ -96,3 +105,5 @@ INSERT IGNORE INTO HIST_TestResultDatail_240 VALUES
 INSERT IGNORE INTO HIST_ProdUnload VALUES
   (1, 'PLT01', 1, 'O2S', 'O2S-0001', 'NG', 'LK02', 0, '2024-01-02 08:30:00'),
   (2, 'PLT02', 1, 'O2S', 'O2S-0001', 'OK', 'PASS', 1, '2024-01-03 10:00:00');
+INSERT IGNORE INTO STAT_ProdLoad VALUES
+  (1, 'PLT02', 1, 'O2S', 'O2S-0001', 'A', 'OK');

@@ -56,6 +56,8 @@ namespace ObroLor.Tests.Uim
             Assert.False(ng.Item3);
             // a product with no history: the first step, without a row
             Assert.Equal(System.Tuple.Create(P.HIST_ProdLoad, (DataRow)null, true), mgr.GetNGProcess("O2S-NONE", "PLT01"));
+            // the pallet it is loaded on now
+            Assert.Equal("PLT02", new NGHistDBFinder(pc).GetCurrentPalletID("O2S-0001"));
         }
 
         [Fact]

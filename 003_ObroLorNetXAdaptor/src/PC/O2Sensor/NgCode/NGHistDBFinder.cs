@@ -226,20 +226,20 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         }
 
         /// <summary>
-        /// Builds strQuery but runs the process list query instead. The result is the first
-        /// matching trimmed PalletID, or an empty string when none matches.
+        /// Runs strQuery on STAT_ProdLoad. The result is the trimmed PalletID of the first row of
+        /// the product, or an empty string when none matches.
         /// </summary>
         public string GetCurrentPalletID(string strMESID)
         {
 
             string strColPalletID = "PalletID";
             string strTable = "STAT_ProdLoad";
-            string strQuery = string.Format(@"SELECT {0} FROM {1} WHERE {2} = '{3}'", strColPalletID, strTable, DBSchemaMap.eStat_ProdLoad.ProdID, strMESID);
+            string strQuery = string.Format(@"SELECT {0}, {2} FROM {1} WHERE {2} = '{3}'", strColPalletID, strTable, DBSchemaMap.eStat_ProdLoad.ProdID, EscapeSqlValue(strMESID));
 
-            DataSet results = refPCAdaptor.WaitSystemQuery(QueryProcessList);
+            DataSet results = refPCAdaptor.WaitSystemQuery(strQuery);
 
             var query = from dtResult in results.Tables[0].AsEnumerable()
-                        where dtResult[strColPalletID].ToString().Trim() == strMESID
+                        where dtResult[DBSchemaMap.eStat_ProdLoad.ProdID.ToString()].ToString().Trim() == strMESID
                         select new { dtResult = dtResult, strResult = dtResult[strColPalletID].ToString().Trim() };
 
             List<string> queryResults = query.Select(e => e.strResult).ToList<string>();
