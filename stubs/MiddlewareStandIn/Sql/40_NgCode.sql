@@ -2,7 +2,8 @@
 -- (columns as in 003 PC/O2Sensor/NgCode/DBSchemaMap.cs). Product O2S-0001 on pallet PLT01 passed
 -- loading (180 PL) and failed the leak test (200 LK, flow above its maximum) and the function test
 -- (240 FT, step 5 below its minimum); it was unloaded with that NG code, reworked, and passed on
--- pallet PLT02, the last pallet it was loaded on (STAT_ProdLoad).
+-- pallet PLT02, the last pallet it was loaded on (STAT_ProdLoad). O2S-0002 on pallet PLT03 failed the
+-- same tests with a field left empty: the leak test's maximum and step 5's measured value.
 CREATE TABLE IF NOT EXISTS INFO_NGCode (
   NGCode VARCHAR(32) NOT NULL PRIMARY KEY,
   Description VARCHAR(128) NOT NULL,
@@ -94,14 +95,18 @@ INSERT IGNORE INTO INFO_NGCode (NGCode, Description, ProcNo, TestID, StepNo, Typ
 INSERT IGNORE INTO HIST_TestNgResult VALUES
   (1, 'KEY-PL-0001', '180', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'PL', 1, 'OK', '2024-01-02 08:00:00'),
   (2, 'KEY-LK-0001', '200', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'LK', 0, 'NG', '2024-01-02 08:10:00'),
-  (3, 'KEY-FT-0001', '240', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'FT', 0, 'NG', '2024-01-02 08:20:00');
+  (3, 'KEY-FT-0001', '240', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'FT', 0, 'NG', '2024-01-02 08:20:00'),
+  (4, 'KEY-LK-0002', '200', 1, 'PLT03', 2, 'O2S', 'O2S-0002', 'LK', 0, 'NG', '2024-01-04 08:10:00'),
+  (5, 'KEY-FT-0002', '240', 1, 'PLT03', 2, 'O2S', 'O2S-0002', 'FT', 0, 'NG', '2024-01-04 08:20:00');
 INSERT IGNORE INTO HIST_Leak VALUES
-  (1, 'KEY-LK-0001', '200', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'A', 'NG', 'LK', 0, '2024-01-02 08:10:00', '0.0', '2.0', '3.5');
+  (1, 'KEY-LK-0001', '200', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'A', 'NG', 'LK', 0, '2024-01-02 08:10:00', '0.0', '2.0', '3.5'),
+  (2, 'KEY-LK-0002', '200', 1, 'PLT03', 2, 'O2S', 'O2S-0002', 'A', 'NG', 'LK', 0, '2024-01-04 08:10:00', '0.0', '', '3.5');
 INSERT IGNORE INTO HIST_TestResultDatail_200 VALUES
   (1, 'KEY-LK-0001', 1, '1', 'M1', 'LeakFlow', '0.0', '3.5', '2.0', 'ccm', 'NG', '1.5', '', '2024-01-02 08:10:00');
 INSERT IGNORE INTO HIST_TestResultDatail_240 VALUES
   (1, 'KEY-FT-0001', 3, '1', 'M1', 'HeaterCurrent', '0.5', '0.8', '1.2', 'A', 'OK', '0.2', '', '2024-01-02 08:20:00'),
-  (2, 'KEY-FT-0001', 5, '1', 'M1', 'SensorVoltage', '0.4', '0.1', '0.9', 'V', 'NG', '0.3', '', '2024-01-02 08:20:01');
+  (2, 'KEY-FT-0001', 5, '1', 'M1', 'SensorVoltage', '0.4', '0.1', '0.9', 'V', 'NG', '0.3', '', '2024-01-02 08:20:01'),
+  (3, 'KEY-FT-0002', 5, '1', 'M1', 'SensorVoltage', '0.4', '', '0.9', 'V', 'NG', '0.3', '', '2024-01-04 08:20:01');
 INSERT IGNORE INTO HIST_ProdUnload VALUES
   (1, 'PLT01', 1, 'O2S', 'O2S-0001', 'NG', 'LK02', 0, '2024-01-02 08:30:00'),
   (2, 'PLT02', 1, 'O2S', 'O2S-0001', 'OK', 'PASS', 1, '2024-01-03 10:00:00');

@@ -10,6 +10,7 @@ namespace ObroLor.Tests.Uim
     /// <summary>
     /// Seed rows (Sql/40_NgCode.sql): O2S-0001 on pallet PLT01 passed loading, failed the leak test
     /// above its maximum and the function test below step 5's minimum; unloaded as LK02, then PASS.
+    /// O2S-0002 on PLT03 failed both with a field left empty.
     /// </summary>
     [Collection("XAdaptor")]
     public class NgCodeTests : IClassFixture<UimSession>
@@ -73,6 +74,11 @@ namespace ObroLor.Tests.Uim
             Assert.Equal(new Dictionary<string, string> { { "FT05L", "NG" } }, mgr.GetNGCodeDictionary(P.HIST_Function, all[P.HIST_Function]));
             Assert.Equal(new Dictionary<string, string> { { "PASS", "-" } }, mgr.GetNGCodeDictionary(P.HIST_ProdLoad, all[P.HIST_ProdLoad]));
             Assert.Equal(new Dictionary<string, string> { { "NTH", "-" } }, mgr.GetNGCodeDictionary(P.HIST_PreMeas, null));
+
+            // a limit or a measured value left empty: the test's code to check
+            Dictionary<P, DataRow> blank = mgr.GetProcResult("O2S-0002", "PLT03", false);
+            Assert.Equal("LK99", mgr.GetNGCode(P.HIST_Leak, blank[P.HIST_Leak]));
+            Assert.Equal("FT99", mgr.GetNGCode(P.HIST_Function, blank[P.HIST_Function]));
         }
 
         [Fact]

@@ -433,11 +433,14 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
                     return null;
                 }
             }
-            // TryParse writes 0 when parsing fails. The NaN test below is true only when the text
-            // itself parses as NaN, so an unparsable value is compared as 0.
-            Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Meas.ToString()].ToString().Trim(), out dValueResult);
-            Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Min.ToString()].ToString().Trim(), out dValueLowLimit);
-            Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Max.ToString()].ToString().Trim(), out dValueUpLimit);
+            // A value that does not parse (an empty field, for example) is NaN, so the NaN test
+            // below takes the CHECK row for it.
+            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Meas.ToString()].ToString().Trim(), out dValueResult))
+                dValueResult = Double.NaN;
+            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Min.ToString()].ToString().Trim(), out dValueLowLimit))
+                dValueLowLimit = Double.NaN;
+            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Max.ToString()].ToString().Trim(), out dValueUpLimit))
+                dValueUpLimit = Double.NaN;
             if ((Double.IsNaN(dValueResult) || Double.IsNaN(dValueLowLimit)) || Double.IsNaN(dValueUpLimit))
             {
                 dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
@@ -509,10 +512,13 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
                     return null;
                 }
             }
-            // Same parsing rule as the leak test: an unparsable field becomes 0.
-            Double.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.MEASURE_VALUE.ToString()].ToString().Trim(), out dValueResult);
-            Double.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.MIN_VALUE.ToString()].ToString().Trim(), out dValueLowLimit);
-            Double.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.MAX_VALUE.ToString()].ToString().Trim(), out dValueUpLimit);
+            // Same parsing rule as the leak test: an unparsable field becomes NaN.
+            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.MEASURE_VALUE.ToString()].ToString().Trim(), out dValueResult))
+                dValueResult = Double.NaN;
+            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.MIN_VALUE.ToString()].ToString().Trim(), out dValueLowLimit))
+                dValueLowLimit = Double.NaN;
+            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.MAX_VALUE.ToString()].ToString().Trim(), out dValueUpLimit))
+                dValueUpLimit = Double.NaN;
             iGetStep = 0;
             // An unparsable STEP gives 0, which then matches only table rows whose StepNo is "0".
             int.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.STEP.ToString()].ToString().Trim(), out iGetStep);
