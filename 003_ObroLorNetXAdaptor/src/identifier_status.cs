@@ -1,4 +1,4 @@
-namespace ObroLor.Net.XAdaptor
+namespace ObroLor.Net.XAdaptor.Gate
 {
     /// <summary>
     /// 측정결과 종류
