@@ -212,8 +212,8 @@ namespace ObroLor.Net.XAdaptor
         }
 
         /// <summary>
-        /// Returns the written path, a message text when the path is rejected, or an empty string
-        /// when no file is selected or the write fails.
+        /// Returns the written path, a message text when the path is rejected or a file of the same
+        /// name is kept, or an empty string when no file is selected or the write fails.
         /// </summary>
         public string MakeTestListFile(string strMakePath, bool bCreateDirectory = true, bool bDuplicateFileDelete = true)
         {
@@ -243,6 +243,11 @@ namespace ObroLor.Net.XAdaptor
                 {
                     if(bDuplicateFileDelete)
                         File.Delete(strGetFilePath);
+                    else
+                    {
+                        Result = "A file of the same name exists.";
+                        return Result;
+                    }
                 }
                 // The path is set before the write, so a failed write has to reset it to an empty
                 // string in the catch block.

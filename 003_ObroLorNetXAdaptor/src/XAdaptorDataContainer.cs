@@ -49,6 +49,7 @@ namespace ObroLor.Net.XAdaptor
         /// <summary>
         /// 외부로 TestList Excel파일을 생성 시키고 경로를 리턴한다
         /// 중복된 파일이 있는 경우 덮어 쓴다
+        /// (with bDuplicateFileDelete false it is kept, and a message is returned)
         /// </summary>
         /// <param name="strMakePath">파일이 생성될 폴더명</param>
         /// <param name="bCreateDirectory">존재하는 폴더가 아닌 경우 부가적인 폴더를 생성할 지의 여부, 기본값 가능</param>
