@@ -89,8 +89,8 @@ namespace ObroLor.Net.XAdaptor
         /// <returns></returns>
         public int[] GetReloadNeedStation()
         {
-            // Returns every station with an entry, whether its flag is true or false.
-            return dicTestListNeedReload.Keys.ToArray();
+            // Returns the stations whose flag is still true; a cleared one stays out.
+            return dicTestListNeedReload.Where(x => x.Value).Select(x => x.Key).ToArray();
         }
 
         public bool GetStateReloadNeedTestList(int nStationID)
