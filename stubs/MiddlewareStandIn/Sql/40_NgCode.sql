@@ -2,7 +2,8 @@
 -- (columns as in 003 PC/O2Sensor/NgCode/DBSchemaMap.cs). Product O2S-0001 on pallet PLT01 passed
 -- loading (180 PL) and failed the leak test (200 LK, flow above its maximum) and the function test
 -- (240 FT, step 5 below its minimum); it was unloaded with that NG code, reworked, and passed on
--- pallet PLT02.
+-- pallet PLT02, the last pallet it was loaded on (STAT_ProdLoad). O2S-0002 on pallet PLT03 failed the
+-- same tests with a field left empty: the leak test's maximum and step 5's measured value.
 CREATE TABLE IF NOT EXISTS INFO_NGCode (
   NGCode VARCHAR(32) NOT NULL PRIMARY KEY,
   Description VARCHAR(128) NOT NULL,
@@ -75,6 +76,15 @@ CREATE TABLE IF NOT EXISTS HIST_ProdUnload (
   Result INT NOT NULL,
   UpdateDT DATETIME NOT NULL
 );
+CREATE TABLE IF NOT EXISTS STAT_ProdLoad (
+  No INT NOT NULL PRIMARY KEY,
+  PalletID VARCHAR(32) NOT NULL,
+  `Index` INT NOT NULL,
+  ProdNo VARCHAR(32) NOT NULL,
+  ProdID VARCHAR(64) NOT NULL,
+  SensorType VARCHAR(16) NOT NULL,
+  Status VARCHAR(16) NOT NULL
+);
 INSERT IGNORE INTO INFO_NGCode (NGCode, Description, ProcNo, TestID, StepNo, Type, ReworkType, CustomCode, Status) VALUES
   ('LK01', 'Leak flow below minimum', '200', 'LK', '', 'MIN', 'Retest', 'LEAK', 'NG'),
   ('LK02', 'Leak flow above maximum', '200', 'LK', '', 'MAX', 'Scrap', 'LEAK', 'NG'),
@@ -85,14 +95,20 @@ INSERT IGNORE INTO INFO_NGCode (NGCode, Description, ProcNo, TestID, StepNo, Typ
 INSERT IGNORE INTO HIST_TestNgResult VALUES
   (1, 'KEY-PL-0001', '180', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'PL', 1, 'OK', '2024-01-02 08:00:00'),
   (2, 'KEY-LK-0001', '200', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'LK', 0, 'NG', '2024-01-02 08:10:00'),
-  (3, 'KEY-FT-0001', '240', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'FT', 0, 'NG', '2024-01-02 08:20:00');
+  (3, 'KEY-FT-0001', '240', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'FT', 0, 'NG', '2024-01-02 08:20:00'),
+  (4, 'KEY-LK-0002', '200', 1, 'PLT03', 2, 'O2S', 'O2S-0002', 'LK', 0, 'NG', '2024-01-04 08:10:00'),
+  (5, 'KEY-FT-0002', '240', 1, 'PLT03', 2, 'O2S', 'O2S-0002', 'FT', 0, 'NG', '2024-01-04 08:20:00');
 INSERT IGNORE INTO HIST_Leak VALUES
-  (1, 'KEY-LK-0001', '200', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'A', 'NG', 'LK', 0, '2024-01-02 08:10:00', '0.0', '2.0', '3.5');
+  (1, 'KEY-LK-0001', '200', 1, 'PLT01', 1, 'O2S', 'O2S-0001', 'A', 'NG', 'LK', 0, '2024-01-02 08:10:00', '0.0', '2.0', '3.5'),
+  (2, 'KEY-LK-0002', '200', 1, 'PLT03', 2, 'O2S', 'O2S-0002', 'A', 'NG', 'LK', 0, '2024-01-04 08:10:00', '0.0', '', '3.5');
 INSERT IGNORE INTO HIST_TestResultDatail_200 VALUES
   (1, 'KEY-LK-0001', 1, '1', 'M1', 'LeakFlow', '0.0', '3.5', '2.0', 'ccm', 'NG', '1.5', '', '2024-01-02 08:10:00');
 INSERT IGNORE INTO HIST_TestResultDatail_240 VALUES
   (1, 'KEY-FT-0001', 3, '1', 'M1', 'HeaterCurrent', '0.5', '0.8', '1.2', 'A', 'OK', '0.2', '', '2024-01-02 08:20:00'),
-  (2, 'KEY-FT-0001', 5, '1', 'M1', 'SensorVoltage', '0.4', '0.1', '0.9', 'V', 'NG', '0.3', '', '2024-01-02 08:20:01');
+  (2, 'KEY-FT-0001', 5, '1', 'M1', 'SensorVoltage', '0.4', '0.1', '0.9', 'V', 'NG', '0.3', '', '2024-01-02 08:20:01'),
+  (3, 'KEY-FT-0002', 5, '1', 'M1', 'SensorVoltage', '0.4', '', '0.9', 'V', 'NG', '0.3', '', '2024-01-04 08:20:01');
 INSERT IGNORE INTO HIST_ProdUnload VALUES
   (1, 'PLT01', 1, 'O2S', 'O2S-0001', 'NG', 'LK02', 0, '2024-01-02 08:30:00'),
   (2, 'PLT02', 1, 'O2S', 'O2S-0001', 'OK', 'PASS', 1, '2024-01-03 10:00:00');
+INSERT IGNORE INTO STAT_ProdLoad VALUES
+  (1, 'PLT02', 1, 'O2S', 'O2S-0001', 'A', 'OK');
