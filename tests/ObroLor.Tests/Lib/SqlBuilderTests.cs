@@ -94,6 +94,9 @@ namespace ObroLor.Tests.Lib
             Assert.Contains("B.RefSnrsID = 'R''1' AND", p.QueryRefModelAllInfo("R'1"));
             Assert.Contains("VALUES('R1', 'U2', 0, 0, '-'); END END;", p.QueryRefModelRegister("R1", "U2"));
             Assert.Contains("B.RefSnrsID = 'R1' AND B.UsagePlaceID = 'U1'", p.QueryRefModelSetCnt("R1", "U1"));
+            // only this sensor's newest row, and only rows at this place, even when another row has the same time
+            Assert.Contains("WHERE RefSnrsID = 'R1' AND LastUpdateDT = (", p.QueryRefModelChange("R1", "U2"));
+            Assert.Contains("WHERE A.UsagePlaceID = 'U1' AND LastUpdateDT = (", p.QueryRefModelLastSensorAtPlaceID("U1"));
             Assert.EndsWith("A.PalletNumber = 'P7' ORDER BY A.No;", p.QueryMakePalletInfo("P7"));
             Assert.Contains("'P7' AND A.ProdID = 'X''1' ORDER", p.QueryMakePalletInfo("P7", "X'1"));
             Assert.Contains("FROM [dbo].[PPI]]1] AS A", p.QueryMakePPIInfo(" dbo . PPI]1 ", "N1", "L1"));

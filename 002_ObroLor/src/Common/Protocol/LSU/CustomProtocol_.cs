@@ -229,7 +229,7 @@ namespace ObroLor.Common.Protocol.LSU
             "REFS_UsageHistory " +
             "WHERE" +
             " " +
-            "LastUpdateDT = " +
+            "RefSnrsID = '" + EscapeQueryValue(strSensroID) + "' AND LastUpdateDT = " +
             "(" +
             "SELECT" +
             " " +
@@ -275,8 +275,7 @@ namespace ObroLor.Common.Protocol.LSU
         }
 
         /// <summary>
-        /// Returns every history row whose LastUpdateDT equals the latest one at this place, which
-        /// can include rows from other places with the same timestamp.
+        /// Returns every history row at this place whose LastUpdateDT equals the latest one there.
         /// </summary>
         public String QueryRefModelLastSensorAtPlaceID(String strUsageID)
         {
@@ -291,7 +290,7 @@ namespace ObroLor.Common.Protocol.LSU
             "[REFS_UsageHistory] A " +
             "WHERE" +
             " " +
-            "LastUpdateDT = " +
+            "A.UsagePlaceID = '" + EscapeQueryValue(strUsageID) + "' AND LastUpdateDT = " +
             "(" +
             "SELECT " +
             "MAX(LastUpdateDT) " +
