@@ -58,7 +58,7 @@ namespace ObroLor.Net
         public bool Load()
         {
             // Set to true first so that only the catch block can clear it; a missing ROOT element
-            // still returns true with nothing read.
+            // ends there too.
             READ_INFO_STATE = true;
 
             // Defaults for the optional elements, applied on every call so a later load does not
@@ -182,7 +182,8 @@ namespace ObroLor.Net
                         }
                     }
                 }
-
+                else
+                    throw new Exception("No ROOT element.");
             }
             catch( Exception exception )
             {

@@ -409,7 +409,12 @@ namespace ObroLor.Net
                             }
                         }
                     }
+
+                    if (this.ConnectInfo.Contains(null))
+                        throw new Exception("No Server element marked COMMON.");
                 }
+                else
+                    throw new Exception("No ROOT element.");
             }
             catch (Exception SubEx)
             {
@@ -499,7 +504,12 @@ namespace ObroLor.Net
                             }
                         }
                     }
+
+                    if (this.BaseInfo.Contains(null))
+                        throw new Exception("No MiddlewareConnect element marked COMMON.");
                 }
+                else
+                    throw new Exception("No ROOT element.");
             }
             catch (Exception SubEx)
             {

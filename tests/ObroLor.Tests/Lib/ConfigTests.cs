@@ -46,6 +46,10 @@ namespace ObroLor.Tests.Lib
                 Assert.False(new ServerInfo(files.Sample("ServerInformation.xml"), 5).Load());
                 Assert.False(new ServerInfo(files.Sample("ServerInformation.xml", t => t.Replace(files.WinFolder + "server\\mes\\", "mes")), 4).Load());
                 Assert.False(new ServerInfo(Path.Combine(files.Folder, "none.xml"), 4).Load());
+                Assert.False(new ServerInfo(files.Sample("ServerInformation.xml", t => t.Replace(" INFO=\"COMMON\"", "")), 4).Load());
+                string noRoot = files.Sample("ServerInformation.xml", t => t.Replace("ROOT>", "CONFIG>"));
+                Assert.False(new ServerInfo(noRoot, 4).Load());
+                Assert.False(new ClientInfo(noRoot).Load());
             }
         }
 
@@ -62,6 +66,8 @@ namespace ObroLor.Tests.Lib
                 Assert.False(info.BaseInfo[1].bUse);
 
                 Assert.False(new PLCBaseInfo(files.Sample("PLCBaseInformation.xml", t => t.Replace(" PLCUseType=\"MXC\"", "")), 2).Load());
+                Assert.False(new PLCBaseInfo(files.Sample("PLCBaseInformation.xml", t => t.Replace(" INFO=\"COMMON\"", "")), 2).Load());
+                Assert.False(new PLCBaseInfo(files.Sample("PLCBaseInformation.xml", t => t.Replace("ROOT>", "CONFIG>")), 2).Load());
             }
         }
 
