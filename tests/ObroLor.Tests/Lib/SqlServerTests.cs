@@ -20,7 +20,7 @@ namespace ObroLor.Tests.Lib
                 Assert.Equal("OBROLOR_LT", info.LSCHEMA);
                 Assert.Equal("Data Source = 127.0.0.1,1433; Initial Catalog = OBROLOR; User ID = obrolor; Password = obrolor; MultipleActiveResultSets=True;",
                     info.GetConnectionStatement(XDBConnManager.eDbType.MS_SQL, XDBConnManager.eConnCategory.Main));
-                Assert.Equal("Data Source = localhost; Initial Catalog = OBROLOR_LT; Integrated Security = SSPI; MultipleActiveResultSets=True;",
+                Assert.Equal("Data Source = 127.0.0.1,1433; Initial Catalog = OBROLOR_LT; Integrated Security = SSPI; MultipleActiveResultSets=True;",
                     info.GetConnectionStatement(XDBConnManager.eDbType.MS_SQL, XDBConnManager.eConnCategory.LongTerm));
                 Assert.Equal("", info.GetConnectionStatement(XDBConnManager.eDbType.Unknown, XDBConnManager.eConnCategory.Main));
 

@@ -149,9 +149,7 @@ namespace ObroLor.Net.DB
                     }
                     else
                     {
-                        // Integrated security always targets localhost; the configured IP and port
-                        // are ignored.
-                        strResult = "Data Source = localhost; Initial Catalog = " + pSchema + "; Integrated Security = SSPI; MultipleActiveResultSets=True;";
+                        strResult = "Data Source = " + pIP + "," + pPort + "; Initial Catalog = " + pSchema + "; Integrated Security = SSPI; MultipleActiveResultSets=True;";
                     }
 
                     break;
