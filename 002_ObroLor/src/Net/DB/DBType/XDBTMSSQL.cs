@@ -318,14 +318,15 @@ namespace ObroLor.Net.DB.DBType
 
         /// <summary>
         /// DataTable.Load consumes the reader and closes it, which frees the connection for the
-        /// next command. The table is also kept in queryDataTable until the next query replaces it.
+        /// next command; a failed query (null reader) gives an empty table. The table is also kept
+        /// in queryDataTable until the next query replaces it.
         /// </summary>
         public DataTable QueryDataTable(string strSQL)
         {
             SqlDataReader dbReader = QueryDatabase(strSQL);
 
             queryDataTable = new DataTable();
-            queryDataTable.Load(dbReader);
+            if (dbReader != null) queryDataTable.Load(dbReader);
 
             return queryDataTable;
         }
@@ -347,7 +348,7 @@ namespace ObroLor.Net.DB.DBType
             SqlDataReader dbReader = QueryDatabase(strSQL, out bHasRows, out iRecordsAffected);
 
             queryDataTable = new DataTable();
-            queryDataTable.Load(dbReader);
+            if (dbReader != null) queryDataTable.Load(dbReader);
 
             return queryDataTable;
         }
@@ -361,7 +362,7 @@ namespace ObroLor.Net.DB.DBType
             SqlDataReader dbReader = QueryDatabase(strSQL);
 
             queryDataTable = new DataTable();
-            queryDataTable.Load(dbReader);
+            if (dbReader != null) queryDataTable.Load(dbReader);
 
             queryDataSet = new DataSet();
             queryDataSet.Tables.Add(queryDataTable);
