@@ -41,6 +41,8 @@ namespace ObroLor.Tests.Lib
                 Assert.False(manager.CONNECT_STATE);
                 Assert.Null(manager.CurrentConnection(XDBConnManager.eConnCategory.Main));
                 Assert.Null(manager.QueryDatabase(XDBConnManager.eConnCategory.Main, "SELECT 1"));
+                // UTSI: the long-term category shares the main connection that failed
+                Assert.Null(manager.CurrentConnection(XDBConnManager.eConnCategory.LongTerm));
                 Assert.Equal(0, manager.QueryDatabaseInTable(XDBConnManager.eConnCategory.LongTerm, "SELECT 1").Rows.Count);
                 Assert.Equal(0, manager.QueryDatabaseInSet(XDBConnManager.eConnCategory.Main, "SELECT 1").Tables[0].Rows.Count);
                 Assert.Equal(0, new XDBTMSSQL().QueryDataSet("SELECT 1", out bool hasRows).Tables[0].Rows.Count);

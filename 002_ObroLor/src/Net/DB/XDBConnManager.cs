@@ -24,8 +24,8 @@ namespace ObroLor.Net.DB
         private bool MAIN_CONNECT_STATE { get; set; } = false;
         private bool LONGTERM_CONNECT_STATE { get; set; } = false;
         /// <summary>
-        /// Both databases must be up; with UTSI the long-term flag stays true because it shares the
-        /// main connection.
+        /// Both databases must be up; with UTSI the long-term flag follows the main one, whose
+        /// connection it shares.
         /// </summary>
         public bool CONNECT_STATE { get { return (MAIN_CONNECT_STATE && LONGTERM_CONNECT_STATE); } }
 
@@ -285,11 +285,13 @@ namespace ObroLor.Net.DB
 
                 SET_CONNECT_STATE(eConnCategory.Main, MakeConnection(eConnCategory.Main));
 
-                // With UTSI the long-term category reuses the main connection object, and its
-                // state flag keeps the true set at the start, even when the main connection
-                // failed.
+                // With UTSI the long-term category reuses the main connection object and its
+                // state.
                 if (InfoConnection.UTSI_STATE)
+                {
                     MgrLongTermConnection = MgrMainConnection;
+                    SET_CONNECT_STATE(eConnCategory.LongTerm, GET_CONNECT_STATE(eConnCategory.Main));
+                }
                 else
                 {
                     SET_CONNECT_STATE(eConnCategory.LongTerm, MakeConnection(eConnCategory.LongTerm));
@@ -342,7 +344,10 @@ namespace ObroLor.Net.DB
                 SET_CONNECT_STATE(eConnCategory.Main, MakeConnection(eConnCategory.Main, bUseHostInfo, strHostTableName, strUserTableName));
 
                 if (InfoConnection.UTSI_STATE)
+                {
                     MgrLongTermConnection = MgrMainConnection;
+                    SET_CONNECT_STATE(eConnCategory.LongTerm, GET_CONNECT_STATE(eConnCategory.Main));
+                }
                 else
                 {
                     SET_CONNECT_STATE(eConnCategory.LongTerm, MakeConnection(eConnCategory.LongTerm));
