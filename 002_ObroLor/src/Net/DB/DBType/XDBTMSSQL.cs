@@ -664,9 +664,10 @@ namespace ObroLor.Net.DB.DBType
         }
 
         /// <summary>
-        /// Builds one row per column of the named table, in ORDINAL_POSITION order. Single quotes
-        /// in the name are doubled, so O'Brien becomes O''Brien, and a null name matches the empty
-        /// string.
+        /// Builds one row per column of the named table, in ORDINAL_POSITION order; a column in
+        /// several key constraints (a primary key that is also a foreign key) shows the least
+        /// constraint name. Single quotes in the name are doubled, so O'Brien becomes O''Brien,
+        /// and a null name matches the empty string.
         /// </summary>
         public string MakeTableInfoQuery(string strTableName)
         {
@@ -685,7 +686,8 @@ namespace ObroLor.Net.DB.DBType
                        "ISNULL(A.COLLATION_NAME, ''), " +
                        "CASE WHEN ISNULL(C.NAME, '') = '' THEN '' ELSE 'Identity' END AUTO " +
                   "FROM INFORMATION_SCHEMA.COLUMNS A " +
-                  "LEFT OUTER JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE B ON A.TABLE_NAME = B.TABLE_NAME AND A.COLUMN_NAME = B.COLUMN_NAME " +
+                  "LEFT OUTER JOIN (SELECT TABLE_SCHEMA, TABLE_NAME, COLUMN_NAME, MIN(CONSTRAINT_NAME) CONSTRAINT_NAME FROM INFORMATION_SCHEMA.KEY_COLUMN_USAGE GROUP BY TABLE_SCHEMA, TABLE_NAME, COLUMN_NAME) B " +
+                  "ON A.TABLE_SCHEMA = B.TABLE_SCHEMA AND A.TABLE_NAME = B.TABLE_NAME AND A.COLUMN_NAME = B.COLUMN_NAME " +
                   "LEFT OUTER JOIN syscolumns C ON C.ID = object_id(A.TABLE_NAME) AND A.COLUMN_NAME = C.NAME AND C.COLSTAT & 1 = 1 " +
                  "WHERE A.TABLE_NAME = '" + (strTableName ?? string.Empty).Replace("'", "''") + "' " +
                  "ORDER BY A.ORDINAL_POSITION";
