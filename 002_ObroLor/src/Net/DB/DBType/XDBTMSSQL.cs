@@ -512,12 +512,13 @@ namespace ObroLor.Net.DB.DBType
         }
 
         /// <summary>
-        /// Acts only while IsConnected is true. The connection is closed, disposed and cleared, so
-        /// a later open always creates a new SqlConnection.
+        /// Acts while IsConnected is true or a connection is left from an open that failed after
+        /// it was made. The connection is closed, disposed and cleared, so a later open always
+        /// creates a new SqlConnection.
         /// </summary>
         public void ChkCloseConnect()
         {
-            if (IsConnected == true)
+            if (IsConnected == true || dbConnection != null)
             {
                 if (dbConnection != null)
                 {
