@@ -38,8 +38,6 @@ namespace ObroLor.Net.DB
         {
             try
             {
-                FileStream fsRead = new FileStream(strPath, FileMode.Open, FileAccess.Read);
-
                 XmlDocument XMLdocument = new XmlDocument();
                 // No resolver, so external entities and DTDs in the settings file are not fetched.
                 XMLdocument.XmlResolver = null;
@@ -47,7 +45,9 @@ namespace ObroLor.Net.DB
 
                 Type thisType = typeof(XDBConnInfo);
 
-                XMLdocument.Load(fsRead);
+                // The stream is closed as soon as Load returns or throws.
+                using (FileStream fsRead = new FileStream(strPath, FileMode.Open, FileAccess.Read))
+                    XMLdocument.Load(fsRead);
 
                 // Only the first DBConnInfo element is read; if there is none, XMLnode1 is null
                 // and the loop throws, and the method returns false.
@@ -89,9 +89,6 @@ namespace ObroLor.Net.DB
                         if (p != null) p.SetValue(this, XMLn.InnerText);
                     }
                 }
-
-                // On an exception the stream is not closed here and stays open until collected.
-                fsRead.Close();
             }
             catch (Exception xException)
             {
