@@ -188,7 +188,7 @@ namespace ObroLor.Net
             catch( Exception exception )
             {
                 READ_INFO_STATE = false;
-                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "ClientInfo read failed.[ObroLor.Common : ObroLor.Net.ClientInfo]\\r\\n" + exception.Message, ConsoleColor.Yellow, LogMessageLevel.DEBUG);
+                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "ClientInfo read failed.[ObroLor.Common : ObroLor.Net.ClientInfo]\r\n" + exception.Message, ConsoleColor.Yellow, LogMessageLevel.DEBUG);
             }
 
             return READ_INFO_STATE;

@@ -420,7 +420,7 @@ namespace ObroLor.Net
             {
                 // Any exception lands here, including the one thrown after an invalid save folder.
                 this.READ_INFO_STATE = false;
-                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "ServerInfo read failed.[ObroLor.Common : ObroLor.Net.ServerInfo]\\r\\n" + SubEx.Message,
+                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "ServerInfo read failed.[ObroLor.Common : ObroLor.Net.ServerInfo]\r\n" + SubEx.Message,
                                             ConsoleColor.Yellow, LogMessageLevel.DEBUG);
                 return READ_INFO_STATE;
 
@@ -514,7 +514,7 @@ namespace ObroLor.Net
             catch (Exception SubEx)
             {
                 this.READ_INFO_STATE = false;
-                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "PLCBaseInfo read failed.[ObroLor.Common : ObroLor.Net.PLCBaseInfo]\\r\\n" + SubEx.Message,
+                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "PLCBaseInfo read failed.[ObroLor.Common : ObroLor.Net.PLCBaseInfo]\r\n" + SubEx.Message,
                                             ConsoleColor.Yellow, LogMessageLevel.DEBUG);
                 return READ_INFO_STATE;
             }
