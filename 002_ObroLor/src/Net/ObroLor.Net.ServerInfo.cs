@@ -409,13 +409,18 @@ namespace ObroLor.Net
                             }
                         }
                     }
+
+                    if (this.ConnectInfo.Contains(null))
+                        throw new Exception("No Server element marked COMMON.");
                 }
+                else
+                    throw new Exception("No ROOT element.");
             }
             catch (Exception SubEx)
             {
                 // Any exception lands here, including the one thrown after an invalid save folder.
                 this.READ_INFO_STATE = false;
-                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "ServerInfo read failed.[ObroLor.Common : ObroLor.Net.ServerInfo]\\r\\n" + SubEx.Message,
+                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "ServerInfo read failed.[ObroLor.Common : ObroLor.Net.ServerInfo]\r\n" + SubEx.Message,
                                             ConsoleColor.Yellow, LogMessageLevel.DEBUG);
                 return READ_INFO_STATE;
 
@@ -499,12 +504,17 @@ namespace ObroLor.Net
                             }
                         }
                     }
+
+                    if (this.BaseInfo.Contains(null))
+                        throw new Exception("No MiddlewareConnect element marked COMMON.");
                 }
+                else
+                    throw new Exception("No ROOT element.");
             }
             catch (Exception SubEx)
             {
                 this.READ_INFO_STATE = false;
-                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "PLCBaseInfo read failed.[ObroLor.Common : ObroLor.Net.PLCBaseInfo]\\r\\n" + SubEx.Message,
+                MessageOutput.ConsoleWrite(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "PLCBaseInfo read failed.[ObroLor.Common : ObroLor.Net.PLCBaseInfo]\r\n" + SubEx.Message,
                                             ConsoleColor.Yellow, LogMessageLevel.DEBUG);
                 return READ_INFO_STATE;
             }

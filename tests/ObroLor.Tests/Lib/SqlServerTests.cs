@@ -1,5 +1,6 @@
 using System.IO;
 using ObroLor.Net.DB;
+using ObroLor.Net.DB.DBType;
 using ObroLor.Tests.Base;
 using Xunit;
 
@@ -20,7 +21,7 @@ namespace ObroLor.Tests.Lib
                 Assert.Equal("OBROLOR_LT", info.LSCHEMA);
                 Assert.Equal("Data Source = 127.0.0.1,1433; Initial Catalog = OBROLOR; User ID = obrolor; Password = obrolor; MultipleActiveResultSets=True;",
                     info.GetConnectionStatement(XDBConnManager.eDbType.MS_SQL, XDBConnManager.eConnCategory.Main));
-                Assert.Equal("Data Source = localhost; Initial Catalog = OBROLOR_LT; Integrated Security = SSPI; MultipleActiveResultSets=True;",
+                Assert.Equal("Data Source = 127.0.0.1,1433; Initial Catalog = OBROLOR_LT; Integrated Security = SSPI; MultipleActiveResultSets=True;",
                     info.GetConnectionStatement(XDBConnManager.eDbType.MS_SQL, XDBConnManager.eConnCategory.LongTerm));
                 Assert.Equal("", info.GetConnectionStatement(XDBConnManager.eDbType.Unknown, XDBConnManager.eConnCategory.Main));
 
@@ -40,6 +41,11 @@ namespace ObroLor.Tests.Lib
                 Assert.False(manager.CONNECT_STATE);
                 Assert.Null(manager.CurrentConnection(XDBConnManager.eConnCategory.Main));
                 Assert.Null(manager.QueryDatabase(XDBConnManager.eConnCategory.Main, "SELECT 1"));
+                // UTSI: the long-term category shares the main connection that failed
+                Assert.Null(manager.CurrentConnection(XDBConnManager.eConnCategory.LongTerm));
+                Assert.Equal(0, manager.QueryDatabaseInTable(XDBConnManager.eConnCategory.LongTerm, "SELECT 1").Rows.Count);
+                Assert.Equal(0, manager.QueryDatabaseInSet(XDBConnManager.eConnCategory.Main, "SELECT 1").Tables[0].Rows.Count);
+                Assert.Equal(0, new XDBTMSSQL().QueryDataSet("SELECT 1", out bool hasRows).Tables[0].Rows.Count);
             }
         }
 

@@ -318,14 +318,15 @@ namespace ObroLor.Net.DB.DBType
 
         /// <summary>
         /// DataTable.Load consumes the reader and closes it, which frees the connection for the
-        /// next command. The table is also kept in queryDataTable until the next query replaces it.
+        /// next command; a failed query (null reader) gives an empty table. The table is also kept
+        /// in queryDataTable until the next query replaces it.
         /// </summary>
         public DataTable QueryDataTable(string strSQL)
         {
             SqlDataReader dbReader = QueryDatabase(strSQL);
 
             queryDataTable = new DataTable();
-            queryDataTable.Load(dbReader);
+            if (dbReader != null) queryDataTable.Load(dbReader);
 
             return queryDataTable;
         }
@@ -347,7 +348,7 @@ namespace ObroLor.Net.DB.DBType
             SqlDataReader dbReader = QueryDatabase(strSQL, out bHasRows, out iRecordsAffected);
 
             queryDataTable = new DataTable();
-            queryDataTable.Load(dbReader);
+            if (dbReader != null) queryDataTable.Load(dbReader);
 
             return queryDataTable;
         }
@@ -361,7 +362,7 @@ namespace ObroLor.Net.DB.DBType
             SqlDataReader dbReader = QueryDatabase(strSQL);
 
             queryDataTable = new DataTable();
-            queryDataTable.Load(dbReader);
+            if (dbReader != null) queryDataTable.Load(dbReader);
 
             queryDataSet = new DataSet();
             queryDataSet.Tables.Add(queryDataTable);
@@ -511,12 +512,13 @@ namespace ObroLor.Net.DB.DBType
         }
 
         /// <summary>
-        /// Acts only while IsConnected is true. The connection is closed, disposed and cleared, so
-        /// a later open always creates a new SqlConnection.
+        /// Acts while IsConnected is true or a connection is left from an open that failed after
+        /// it was made. The connection is closed, disposed and cleared, so a later open always
+        /// creates a new SqlConnection.
         /// </summary>
         public void ChkCloseConnect()
         {
-            if (IsConnected == true)
+            if (IsConnected == true || dbConnection != null)
             {
                 if (dbConnection != null)
                 {
@@ -663,9 +665,10 @@ namespace ObroLor.Net.DB.DBType
         }
 
         /// <summary>
-        /// Builds one row per column of the named table, in ORDINAL_POSITION order. Single quotes
-        /// in the name are doubled, so O'Brien becomes O''Brien, and a null name matches the empty
-        /// string.
+        /// Builds one row per column of the named table, in ORDINAL_POSITION order; a column in
+        /// several key constraints (a primary key that is also a foreign key) shows the least
+        /// constraint name. Single quotes in the name are doubled, so O'Brien becomes O''Brien,
+        /// and a null name matches the empty string.
         /// </summary>
         public string MakeTableInfoQuery(string strTableName)
         {
@@ -684,7 +687,8 @@ namespace ObroLor.Net.DB.DBType
                        "ISNULL(A.COLLATION_NAME, ''), " +
                        "CASE WHEN ISNULL(C.NAME, '') = '' THEN '' ELSE 'Identity' END AUTO " +
                   "FROM INFORMATION_SCHEMA.COLUMNS A " +
-                  "LEFT OUTER JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE B ON A.TABLE_NAME = B.TABLE_NAME AND A.COLUMN_NAME = B.COLUMN_NAME " +
+                  "LEFT OUTER JOIN (SELECT TABLE_SCHEMA, TABLE_NAME, COLUMN_NAME, MIN(CONSTRAINT_NAME) CONSTRAINT_NAME FROM INFORMATION_SCHEMA.KEY_COLUMN_USAGE GROUP BY TABLE_SCHEMA, TABLE_NAME, COLUMN_NAME) B " +
+                  "ON A.TABLE_SCHEMA = B.TABLE_SCHEMA AND A.TABLE_NAME = B.TABLE_NAME AND A.COLUMN_NAME = B.COLUMN_NAME " +
                   "LEFT OUTER JOIN syscolumns C ON C.ID = object_id(A.TABLE_NAME) AND A.COLUMN_NAME = C.NAME AND C.COLSTAT & 1 = 1 " +
                  "WHERE A.TABLE_NAME = '" + (strTableName ?? string.Empty).Replace("'", "''") + "' " +
                  "ORDER BY A.ORDINAL_POSITION";
@@ -824,7 +828,7 @@ namespace ObroLor.Net.DB.DBType
             catch (System.Exception ex)
             {
                 bRet = false;
-                MessageOutput.ConsoleWrite((DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "Collect Schema infomation fail![ObroLor.Net.DB.DBType : XDBTMSSQL.CollectSchemaInfomation]" + "\\r\\n" + ex.Message)
+                MessageOutput.ConsoleWrite((DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "Collect Schema infomation fail![ObroLor.Net.DB.DBType : XDBTMSSQL.CollectSchemaInfomation]" + "\r\n" + ex.Message)
                 , ConsoleColor.Yellow, LogMessageLevel.DEBUG);
             }
 
