@@ -108,6 +108,8 @@ namespace ObroLor.Tests.Lib
             Assert.Equal("station-1", ((STRING_64)ObroLorNetSerialization.ByteArrayToObject(bin)).Data);
             Assert.Null(ObroLorNetSerialization.ObjectToByteArray(null));
             Assert.Null(ObroLorNetSerialization.ByteArrayToObject(null));
+            byte[] foreign = ObroLorNetSerialization.ObjectToByteArray(new StringBuilder("station-1"));
+            Assert.Throws<SerializationException>(() => ObroLorNetSerialization.ByteArrayToObject(foreign));
 
             Assert.IsType<DATA_PACKET_1024>(ObroLorNetSerialization.SelectPacket(1));
             Assert.IsType<DATA_PACKET_1024>(ObroLorNetSerialization.SelectPacket(1024));

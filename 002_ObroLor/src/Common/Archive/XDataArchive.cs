@@ -142,7 +142,7 @@ namespace ObroLor.Common.Archive {
         /// <summary>
         /// Restricts deserialization to data set types and simple values
         /// </summary>
-        private sealed class DataSetOnlyBinder : SerializationBinder {
+        internal sealed class DataSetOnlyBinder : SerializationBinder {
             public override Type BindToType(string assemblyName, string typeName) {
                 Type type = Type.GetType(typeName + ", " + assemblyName, false);
                 if (type != null && IsAllowed(type))
@@ -150,7 +150,7 @@ namespace ObroLor.Common.Archive {
                 throw new SerializationException("Type not allowed: " + typeName);
             }
 
-            private static bool IsAllowed(Type type) {
+            internal static bool IsAllowed(Type type) {
                 if (type.IsArray)
                     return IsAllowed(type.GetElementType());
                 if (type.IsPrimitive || type.IsEnum && type.Assembly == typeof(DataSet).Assembly)

@@ -1,8 +1,11 @@
+using ObroLor.Common.Archive;
 using ObroLor.Net;
 using ObroLor.Net.BaseProtocol;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 
@@ -406,6 +409,7 @@ namespace ObroLor.Common.Serialization
                 return null;
             MemoryStream memStream = new MemoryStream();
             BinaryFormatter binForm = new BinaryFormatter();
+            binForm.Binder = new LibraryTypesBinder();
             memStream.Write(byteArr, 0, byteArr.Length);
             memStream.Seek(0, SeekOrigin.Begin);
             Object obj = (Object)binForm.Deserialize(memStream);
@@ -418,9 +422,36 @@ namespace ObroLor.Common.Serialization
                 return default(T);
             MemoryStream memStream = new MemoryStream();
             BinaryFormatter binForm = new BinaryFormatter();
+            binForm.Binder = new LibraryTypesBinder();
             memStream.Write(byteArr, 0, byteArr.Length);
             memStream.Seek(0, SeekOrigin.Begin);
             return (T)Convert.ChangeType(binForm.Deserialize(memStream), typeof(T));
+        }
+
+        /// <summary>
+        /// Restricts deserialization to this library's own types, lists of admitted types, the
+        /// column types an XTable holds, and what the data set binder of XDataArchive admits
+        /// </summary>
+        private sealed class LibraryTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type != null && IsAllowed(type))
+                    return type;
+                throw new SerializationException("Type not allowed: " + typeName);
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                    return IsAllowed(type.GetGenericArguments()[0]);
+                if (type == typeof(Type) || type.FullName == "System.UnitySerializationHolder" && type.Assembly == typeof(Type).Assembly)
+                    return true;
+                return type.Assembly == typeof(ObroLorNetSerialization).Assembly || XDataArchive.DataSetOnlyBinder.IsAllowed(type);
+            }
         }
     }
 }
