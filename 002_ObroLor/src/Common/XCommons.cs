@@ -433,7 +433,6 @@ namespace ObroLor.Common
                 HP.uiSourDataNum = 0;
                 HP.uiDestDataNum = 0;
 
-                byte[] bufHP2 = ObroLorNetSerialization.RawSerialize(HP, Marshal.SizeOf(HP));
                 var BP_Buff = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
                 if (BP_Buff == null)
                     throw new Exception("ObroLorNetSerialization.SelectPacket Failed.");
@@ -443,6 +442,7 @@ namespace ObroLor.Common
                 Array.Copy(TempData7, (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null), TempData7.Count());
                 HP.uiBodyLength = (uint)iPayloadLength;
                 HP.uiPacketLength = (uint)(iHeaderPacketSize + iPayloadLength);
+                byte[] bufHP2 = ObroLorNetSerialization.RawSerialize(HP, Marshal.SizeOf(HP));
                 byte[] bufPayloadSer = ObroLorNetSerialization.RawSerialize(BP_Buff, Marshal.SizeOf(BP_Buff));
                 TP_temp7 = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
 

@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using ObroLor.Common;
 using ObroLor.Common.Archive;
 using ObroLor.Common.Serialization;
 using ObroLor.Common.Util;
@@ -110,6 +111,10 @@ namespace ObroLor.Tests.Lib
             Assert.Null(ObroLorNetSerialization.ByteArrayToObject(null));
             byte[] foreign = ObroLorNetSerialization.ObjectToByteArray(new StringBuilder("station-1"));
             Assert.Throws<SerializationException>(() => ObroLorNetSerialization.ByteArrayToObject(foreign));
+
+            byte[] frame = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE), new PING_PACKET { objCheckMsg = new[] { s } });
+            HEADER_PACKET head = XCommons.GetHeaderPacket(frame.Length, frame);
+            Assert.Equal(new uint[] { 1024, head.uiHeaderLength + 1024 }, new[] { head.uiBodyLength, head.uiPacketLength });
 
             Assert.IsType<DATA_PACKET_1024>(ObroLorNetSerialization.SelectPacket(1));
             Assert.IsType<DATA_PACKET_1024>(ObroLorNetSerialization.SelectPacket(1024));
