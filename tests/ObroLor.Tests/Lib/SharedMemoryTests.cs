@@ -1,5 +1,7 @@
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using ObroLor.Net;
 using ObroLor.Net.BaseProtocol;
 using ObroLor.Net.Platform.ObroLor.Common;
@@ -50,6 +52,13 @@ namespace ObroLor.Tests.Lib
                     Assert.Equal("host-3", got.objHost[0].Data);
                     Assert.Equal("PASS 1.25", Encoding.ASCII.GetString(got.ucLogData, 0, got.nLogDataSize));
                     Assert.False(reader.Get(2, 0, out bool empty).HasValue && empty);
+
+                    // Two threads writing other positions at once each take and release their own position's mutex.
+                    Thread[] writers = new[] { 4, 5 }.Select(n => new Thread(() => { var p = Packet(n, "host", "PASS"); for (int i = 0; i < 50; i++) writer.Set(n, p); }) { IsBackground = true }).ToArray();
+                    foreach (Thread t in writers) t.Start();
+                    Assert.True(writers.All(t => t.Join(60000)));
+                    var read = Task.Run(() => reader.Get(4, 4, out _, size).HasValue && reader.Get(5, 5, out _, size).HasValue);
+                    Assert.True(read.Wait(10000) && read.Result);
                 }
             }
         }

@@ -104,9 +104,10 @@ namespace ObroLor.Net.Platform.ObroLor.Common
     public class LogSharedMemory : SharedMemory, IDisposable
     {
         /// <summary>
-        /// Static, so every instance in this process shares the last opened mutex handle and
-        /// Dispose on one instance clears it for all.
+        /// One slot per thread, so threads working at once each release the mutex they took;
+        /// Dispose clears the calling thread's handle.
         /// </summary>
+        [ThreadStatic]
         private static Mutex _mutexSub;
         private bool bDisposed;
 
@@ -303,7 +304,7 @@ namespace ObroLor.Net.Platform.ObroLor.Common
         #region Dispose
 
         /// <summary>
-        /// Only the static handle is disposed; the named mutex itself lives on while other
+        /// Only the calling thread's handle is disposed; the named mutex itself lives on while other
         /// processes hold it.
         /// </summary>
         public void Dispose()
@@ -331,6 +332,7 @@ namespace ObroLor.Net.Platform.ObroLor.Common
         /// Declared but never assigned in this class.
         /// </summary>
         private static Mutex _mutex;
+        [ThreadStatic]
         private static Mutex _mutexSub;
 
         private bool bDisposed;
