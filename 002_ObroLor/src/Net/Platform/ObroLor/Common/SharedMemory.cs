@@ -130,8 +130,9 @@ namespace ObroLor.Net.Platform.ObroLor.Common
                 if (!Mutex.TryOpenExisting((ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out _mutexSub))
                 {
                     // A process that creates the mutex owns it at once, so it skips WaitOne and
-                    // still releases it in the finally block.
-                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")));
+                    // still releases it in the finally block; one that finds it made meanwhile waits.
+                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -196,7 +197,9 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting((ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")));
+                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne(100);
+                    if (!bMutex) throw new Exception("LogSharedMemory.CheckFile failed Mutex WaitOne().");
                 }
                 else
                 {
@@ -241,7 +244,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting((ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")));
+                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -352,7 +356,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -405,7 +410,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -470,7 +476,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -521,7 +528,9 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne(100);
+                    if (!bMutex) throw new Exception("InfoLogSharedMemory.CheckFile failed Mutex WaitOne().");
                 }
                 else
                 {
@@ -563,7 +572,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
