@@ -17,11 +17,15 @@ namespace ObroLor.Tests.Lib
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "obrolor-ftp-" + Guid.NewGuid().ToString("N"));
         readonly Process server;
 
-        public FtpServerFixture()
+        public FtpServerFixture() : this(false) { }
+
+        /// <summary>With opening150 a transfer opens with "150 Opening ...", as many FTP servers answer, in place of IIS's "125 Data connection already open".</summary>
+        internal FtpServerFixture(bool opening150)
         {
             Directory.CreateDirectory(Folder);
             string python = File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3";
-            server = Process.Start(new ProcessStartInfo(python, $"\"{LibFiles.Repo("stubs/IisFtpStandIn/iis_ftp.py")}\" {Port} station secret \"{Folder}\"") { UseShellExecute = false });
+            string reply150 = "-c \"import sys, runpy; from pyftpdlib.handlers import FTPHandler as H; r = H.respond; H.respond = lambda s, m, *a, **k: r(s, '150 Opening BINARY mode data connection.' if m.startswith('125') else m, *a, **k); sys.argv = sys.argv[1:]; runpy.run_path(sys.argv[0], run_name='__main__')\" ";
+            server = Process.Start(new ProcessStartInfo(python, (opening150 ? reply150 : "") + $"\"{LibFiles.Repo("stubs/IisFtpStandIn/iis_ftp.py")}\" {Port} station secret \"{Folder}\"") { UseShellExecute = false });
             for (int i = 0; i < 100; i++)
             {
                 try { using (var c = new TcpClient("127.0.0.1", Port)) return; }
@@ -111,6 +115,17 @@ namespace ObroLor.Tests.Lib
 
                 Assert.Equal("", await c.FileDownload("../result.bin", down));
                 Assert.Equal("", await c.FileDownload("missing.bin", down));
+
+                // A server that opens the download with 150 and sends more than it can hand over at once.
+                using (var other = new FtpServerFixture(true))
+                {
+                    var big = new byte[4000000];
+                    new Random(4).NextBytes(big);
+                    File.WriteAllBytes(Path.Combine(other.Folder, "big.bin"), big);
+                    var o = new CtrlFTP(true, IPAddress.Loopback, other.Port, "station", "secret");
+                    Assert.Equal(down + "big.bin", await o.FileDownload("big.bin", down));
+                    Assert.Equal(big, File.ReadAllBytes(down + "big.bin"));
+                }
             }
             finally { Directory.Delete(local, true); }
         }

@@ -652,12 +652,13 @@ namespace ObroLor.Net.Comm.IIS_FTP
                     {
                         LastestCommandStatusDescription = wr.StatusDescription;
                         LastestCommandStatusCode = wr.StatusCode;
-                        // Gives the reply up to 10 s to reach 125 or 226; past that the download
-                        // is treated as failed.
+                        // Gives the reply up to 10 s to reach 150, 125 or 226; past that the
+                        // download is treated as failed.
                         if (stWaitTime.ElapsedMilliseconds >= 10000)
-                            throw new Exception("Can't FtpStatusCode.DataAlreadyOpen|FtpStatusCode.ClosingData");
+                            throw new Exception("Can't FtpStatusCode.OpeningData|FtpStatusCode.DataAlreadyOpen|FtpStatusCode.ClosingData");
 
-                        if ((LastestCommandStatusCode == FtpStatusCode.DataAlreadyOpen)
+                        if ((LastestCommandStatusCode == FtpStatusCode.OpeningData)
+                          || (LastestCommandStatusCode == FtpStatusCode.DataAlreadyOpen)
                           || (LastestCommandStatusCode == FtpStatusCode.ClosingData))
                             break;
                         await Task.Delay(0);
