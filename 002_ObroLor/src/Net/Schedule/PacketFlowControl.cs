@@ -246,8 +246,10 @@ namespace ObroLor.Net.Schedule
                 xSchedule.ReplySendQueue.Enqueue(xPacket);
             }
 
-            // Raw set packets go into both SendQueue and SendRawSetQueue as the same object,
-            // matching InsertSendQueue with bRawData set.
+            // A raw set packet still to be sent is in the SendQueue snapshot too (the same byte
+            // array), so SendRawSetQueue takes the packet restored there as the same object,
+            // matching InsertSendQueue with bRawData set. The others were sent already and only
+            // wait for RawStoreQueuePOP, so they are not queued to be sent again.
             foreach (byte[] bt in xDataSchedule.SendRawSetQueue)
             {
                 XPacket xPacket = new XPacket();
@@ -258,8 +260,7 @@ namespace ObroLor.Net.Schedule
                 xPacket.ucPacketBytes = bt;
                 xPacket.deleCallEvt = null;
 
-                xSchedule.SendQueue.Enqueue(xPacket);
-                xSchedule.SendRawSetQueue.Enqueue(xPacket);
+                xSchedule.SendRawSetQueue.Enqueue(xSchedule.SendQueue.FirstOrDefault(p => p.ucPacketBytes == bt) ?? xPacket);
             }
 
             foreach (byte[] bt in xDataSchedule.RecvQueue)
