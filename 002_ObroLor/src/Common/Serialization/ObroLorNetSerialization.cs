@@ -425,7 +425,7 @@ namespace ObroLor.Common.Serialization
             binForm.Binder = new LibraryTypesBinder();
             memStream.Write(byteArr, 0, byteArr.Length);
             memStream.Seek(0, SeekOrigin.Begin);
-            return (T)Convert.ChangeType(binForm.Deserialize(memStream), typeof(T));
+            return (T)binForm.Deserialize(memStream);
         }
 
         /// <summary>
