@@ -12,7 +12,7 @@ namespace ObroLor.Net
         {
             // Accepts a drive-letter root such as "C:\" or a backslash-rooted path; segment names
             // may not hold / : * ? < > " or |, and relative paths never match.
-            Regex re = new Regex(@"^(([a-zA-Z]\:)|(\\))(\\{1}|((\\{1})[^\\]([^/:*?<>""|]*))+)$");
+            Regex re = new Regex(@"^(([a-zA-Z]\:)|(\\))(\\{1}|((\\{1})[^\\/:*?<>""|]([^/:*?<>""|]*))+)$");
             return re.IsMatch(strPath);
         }
     }
