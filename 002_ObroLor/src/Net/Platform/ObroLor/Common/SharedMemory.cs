@@ -104,9 +104,10 @@ namespace ObroLor.Net.Platform.ObroLor.Common
     public class LogSharedMemory : SharedMemory, IDisposable
     {
         /// <summary>
-        /// Static, so every instance in this process shares the last opened mutex handle and
-        /// Dispose on one instance clears it for all.
+        /// One slot per thread, so threads working at once each release the mutex they took;
+        /// Dispose clears the calling thread's handle.
         /// </summary>
+        [ThreadStatic]
         private static Mutex _mutexSub;
         private bool bDisposed;
 
@@ -129,8 +130,9 @@ namespace ObroLor.Net.Platform.ObroLor.Common
                 if (!Mutex.TryOpenExisting((ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out _mutexSub))
                 {
                     // A process that creates the mutex owns it at once, so it skips WaitOne and
-                    // still releases it in the finally block.
-                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")));
+                    // still releases it in the finally block; one that finds it made meanwhile waits.
+                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -195,7 +197,9 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting((ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")));
+                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne(100);
+                    if (!bMutex) throw new Exception("LogSharedMemory.CheckFile failed Mutex WaitOne().");
                 }
                 else
                 {
@@ -240,7 +244,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting((ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")));
+                    _mutexSub = new Mutex(true, (ParameterMap.strSetAccessMutexName + nPos.ToString("D3")), out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -303,7 +308,7 @@ namespace ObroLor.Net.Platform.ObroLor.Common
         #region Dispose
 
         /// <summary>
-        /// Only the static handle is disposed; the named mutex itself lives on while other
+        /// Only the calling thread's handle is disposed; the named mutex itself lives on while other
         /// processes hold it.
         /// </summary>
         public void Dispose()
@@ -331,6 +336,7 @@ namespace ObroLor.Net.Platform.ObroLor.Common
         /// Declared but never assigned in this class.
         /// </summary>
         private static Mutex _mutex;
+        [ThreadStatic]
         private static Mutex _mutexSub;
 
         private bool bDisposed;
@@ -350,7 +356,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -403,7 +410,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -468,7 +476,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
@@ -519,7 +528,9 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne(100);
+                    if (!bMutex) throw new Exception("InfoLogSharedMemory.CheckFile failed Mutex WaitOne().");
                 }
                 else
                 {
@@ -561,7 +572,8 @@ namespace ObroLor.Net.Platform.ObroLor.Common
             {
                 if (!Mutex.TryOpenExisting(ParameterMap.strSetAccessMutexName, out _mutexSub))
                 {
-                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName);
+                    _mutexSub = new Mutex(true, ParameterMap.strSetAccessMutexName, out bool bCreatedNew);
+                    if (!bCreatedNew) bMutex = _mutexSub.WaitOne();
                 }
                 else
                 {
