@@ -77,6 +77,18 @@ namespace ObroLor.Tests.Base
                 var downs = new[] { Read(atClient), Read(atClient) };
                 Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
 
+                // A text message ahead of frames is dropped with the first of them, and each frame
+                // is handed on once.
+                string text = new string('x', 1000);
+                Assert.True(client.BeginSend(text));
+                Assert.True(client.BeginSend(twoFrames));
+                ups = new[] { Read(atServer), Read(atServer) };
+                Assert.Equal(new[] { "first", "second" }, ups.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
+                Assert.True(server.BeginSend(text));
+                Assert.True(server.BeginSend(twoFrames));
+                downs = new[] { Read(atClient), Read(atClient) };
+                Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
+
                 // A client accepted after another keeps the link when the other then drops.
                 var first = client;
                 client = new AsyncClientSocket(new IPEndPoint(IPAddress.Loopback, port));
@@ -96,6 +108,22 @@ namespace ObroLor.Tests.Base
                 client.Socket_Error_Event += (s, e) => dropped.Set();
                 server.ServerSocketUnknownError(false);
                 Assert.True(dropped.Wait(10000), "the client was not told of the drop");
+
+                // The COM client link takes frames as the client link does.
+                var com = new AsyncComClientSocket(new IPEndPoint(IPAddress.Loopback, port));
+                com.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
+                try
+                {
+                    for (int i = 0; i < 100 && !(com.CONNECT && server.CLIENT_CONNECT); i++) Thread.Sleep(50);
+                    Assert.True(server.BeginSend(text));
+                    Assert.True(server.BeginSend(twoFrames));
+                    downs = new[] { Read(atClient), Read(atClient) };
+                    Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
+                }
+                finally
+                {
+                    com.Dispose();
+                }
             }
             finally
             {

@@ -583,11 +583,12 @@ namespace ObroLor.Net.Comm
                                     baTemp = new byte[iLen + 1];
                                     Array.Clear(baTemp, 0, iLen + 1);
                                     Array.Copy(recvStoreBuffer, i, baDatas, 0, iLen);
-                                    // Removes the frame plus its leading index byte. For example,
-                                    // 40 stored bytes and a 32-byte frame leave 7.
-                                    iStoreCnt -= iLen + 1;
+                                    // Removes the frame with its leading index byte and any stray
+                                    // bytes before it. For example, 40 stored bytes and a 32-byte
+                                    // frame at index 1 leave 7.
+                                    iStoreCnt -= i + iLen;
                                     Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen + 1);
-                                    Buffer.BlockCopy(recvStoreBuffer, iLen + 1, recvStoreBuffer, 0, (USER_MAX_SIZE - (iLen + 1)));
+                                    Buffer.BlockCopy(recvStoreBuffer, i + iLen, recvStoreBuffer, 0, (USER_MAX_SIZE - (i + iLen)));
                                     // One frame per pass; a further frame already stored is
                                     // taken after this one is handed on.
                                     break;

@@ -526,6 +526,7 @@ namespace ObroLor.Net.Comm
                     bool Checker = false;
                     byte cIdx = 0;
 
+                TakeStoredFrame:
                     try
                     {
                         // Appends the new bytes after anything still held from earlier reads.
@@ -590,13 +591,14 @@ namespace ObroLor.Net.Comm
                                     baTemp = new byte[iLen + 1];
                                     Array.Clear(baTemp, 0, iLen + 1);
                                     Array.Copy(recvStoreBuffer, i, baDatas, 0, iLen);
-                                    // The consumed count is the frame plus its leading index byte.
-                                    // For example, 40 stored bytes and a 32-byte frame leave 7.
-                                    iStoreCnt -= iLen + 1;
+                                    // The consumed count is the frame plus its leading index byte
+                                    // and any stray bytes before it. For example, 40 stored bytes
+                                    // and a 32-byte frame at index 1 leave 7.
+                                    iStoreCnt -= i + iLen;
                                     Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen + 1);
-                                    Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, (USER_MAX_SIZE - iStoreCnt));
-                                    // At most one frame is taken per receive, even if more
-                                    // complete frames are already stored.
+                                    Buffer.BlockCopy(recvStoreBuffer, i + iLen, recvStoreBuffer, 0, (USER_MAX_SIZE - (i + iLen)));
+                                    // One frame per pass; a further frame already stored is
+                                    // taken after this one is handed on.
                                     break;
                                 }
                                 else
@@ -616,7 +618,7 @@ namespace ObroLor.Net.Comm
                                         Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, (USER_MAX_SIZE - iStoreCnt));
                                     }
                                 }
-                                // Only the first header found is examined on each receive.
+                                // Only the first header found is examined on each pass.
                                 break;
                             }
                         }
@@ -662,6 +664,15 @@ namespace ObroLor.Net.Comm
 
                         Comm_Recv_Event?.BeginInvoke(baDatas2, args, null, null);
                         AwaitRecvEvent?.BeginInvoke(baDatas2, args, null, null);
+
+                        // A read can carry more than one frame: take the next stored one before
+                        // reading again.
+                        if (iStoreCnt > 0)
+                        {
+                            iRecvLen = 0;
+                            Checker = false;
+                            goto TakeStoredFrame;
+                        }
                     }
 
                     // The next read is posted only after this packet has been handled, so reads

@@ -691,14 +691,13 @@ namespace ObroLor.Net.Comm
                                     Array.Clear(clear_Buffer, 0, packet_cnt + 1);
 
                                     Array.Copy(recvStoreBuffer, i, Temp_byte, 0, packet_cnt);
-                                    // Removes packet_cnt + 1 bytes from the front of the store.
-                                    // That is the event byte plus the frame when the header was
-                                    // found at index 1.
-                                    iStoreCnt -= packet_cnt + 1;
+                                    // Removes i + packet_cnt bytes from the front of the store:
+                                    // the frame, its event byte and any stray bytes before them.
+                                    iStoreCnt -= i + packet_cnt;
                                     // -> 패킷에서 미리 카운팅 된 공간을 0으로 지우자.
                                     Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_cnt + 1);
                                     // 남은 데이터 옮기기.
-                                    Buffer.BlockCopy(recvStoreBuffer, packet_cnt + 1, recvStoreBuffer, 0, USER_MAX_SIZE - (packet_cnt + 1));
+                                    Buffer.BlockCopy(recvStoreBuffer, i + packet_cnt, recvStoreBuffer, 0, USER_MAX_SIZE - (i + packet_cnt));
                                     bMessage = true;
                                     // One frame per pass; a further frame already stored is
                                     // taken after this one is handed on.
