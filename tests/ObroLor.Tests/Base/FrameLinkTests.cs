@@ -78,9 +78,13 @@ namespace ObroLor.Tests.Base
                 Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
 
                 // A text message ahead of frames is dropped with the first of them, and each frame
-                // is handed on once.
+                // is handed on once. The text's send is reported like a frame's.
+                var sent = new BlockingCollection<ScheduleEvent>();
+                client.Comm_Send_Event += (d, e) => sent.Add(e);
                 string text = new string('x', 1000);
                 Assert.True(client.BeginSend(text));
+                Assert.True(sent.TryTake(out var done, 10000) && done.PROCESS_RESULT, "the text's send was not reported");
+                client.ClearEventSendCall();
                 Assert.True(client.BeginSend(twoFrames));
                 ups = new[] { Read(atServer), Read(atServer) };
                 Assert.Equal(new[] { "first", "second" }, ups.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
@@ -112,9 +116,12 @@ namespace ObroLor.Tests.Base
                 // The COM client link takes frames as the client link does.
                 var com = new AsyncComClientSocket(new IPEndPoint(IPAddress.Loopback, port));
                 com.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
+                com.Comm_Send_Event += (d, e) => sent.Add(e);
                 try
                 {
                     for (int i = 0; i < 100 && !(com.CONNECT && server.CLIENT_CONNECT); i++) Thread.Sleep(50);
+                    Assert.True(com.BeginSend(text));
+                    Assert.True(sent.TryTake(out done, 10000) && done.PROCESS_RESULT, "the text's send was not reported");
                     Assert.True(server.BeginSend(text));
                     Assert.True(server.BeginSend(twoFrames));
                     downs = new[] { Read(atClient), Read(atClient) };

@@ -392,8 +392,8 @@ namespace ObroLor.Net.Comm
                     // 아스키방식으로 통신할거면 new AsciiEncoding().GetBytes(strMessage); 사용
                     byte[] Data = new System.Text.UnicodeEncoding().GetBytes(strMessage);
                     // The string is sent as UTF-16 little-endian, two bytes per char. The async
-                    // state here is the string, not the byte array.
-                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(SendCallBack), strMessage);
+                    // state is the sent byte array, as for the byte overloads.
+                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(SendCallBack), Data);
                 }
             }
             catch (Exception e)
