@@ -93,6 +93,15 @@ namespace ObroLor.Tests.Base
                 downs = new[] { Read(atClient), Read(atClient) };
                 Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
 
+                // A frame far longer than one read arrives whole, however many reads it takes.
+                byte[] big = new byte[1000013];
+                new byte[] { 3, 0x0D, 0x02, 0x00, 0x0F, 0x42, 0x40, 0x08, 0x0A }.CopyTo(big, 0);
+                new byte[] { 0x0D, 0x02, 0x08, 0x0A }.CopyTo(big, big.Length - 4);
+                Assert.True(client.BeginSend(big));
+                Assert.True(atServer.TryTake(out var got, 10000) && got.Item1.SequenceEqual(big.Skip(1)), "the long frame did not arrive whole");
+                Assert.True(server.BeginSend(big));
+                Assert.True(atClient.TryTake(out got, 10000) && got.Item1.SequenceEqual(big.Skip(1)), "the long frame did not arrive whole");
+
                 // A client accepted after another keeps the link when the other then drops.
                 var first = client;
                 client = new AsyncClientSocket(new IPEndPoint(IPAddress.Loopback, port));
@@ -126,6 +135,8 @@ namespace ObroLor.Tests.Base
                     Assert.True(server.BeginSend(twoFrames));
                     downs = new[] { Read(atClient), Read(atClient) };
                     Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
+                    Assert.True(server.BeginSend(big));
+                    Assert.True(atClient.TryTake(out got, 10000) && got.Item1.SequenceEqual(big.Skip(1)), "the long frame did not arrive whole");
                 }
                 finally
                 {

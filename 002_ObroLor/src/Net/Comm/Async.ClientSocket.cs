@@ -593,20 +593,23 @@ namespace ObroLor.Net.Comm
                                     // taken after this one is handed on.
                                     break;
                                 }
-                                else
+                                else if (nLenLen > 0)
                                 {
                                     // retry 허용 횟수를 넘으면 refresh
                                     iCheckRetryCnt++;
-                                    // Counts consecutive reads with a header but no valid tail,
-                                    // and adjusts the store once MAX_CHECK_COUNT is exceeded.
+                                    // Counts reads that end with a whole frame's length stored but
+                                    // no valid tail; a frame still arriving is not counted. Once
+                                    // MAX_CHECK_COUNT is exceeded, that frame and all before it
+                                    // are dropped.
                                     if (iCheckRetryCnt > MAX_CHECK_COUNT)
                                     {
                                         iCheckRetryCnt = 0;
+                                        iLen = i + nLenLen;
                                         baTemp = new byte[iLen];
                                         Array.Clear(baTemp, 0, iLen);
                                         iStoreCnt -= iLen;
                                         Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen);
-                                        Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, (USER_MAX_SIZE - iStoreCnt));
+                                        Buffer.BlockCopy(recvStoreBuffer, iLen, recvStoreBuffer, 0, (USER_MAX_SIZE - iLen));
                                     }
                                 }
                                 // Only the first header found is examined on each pass.

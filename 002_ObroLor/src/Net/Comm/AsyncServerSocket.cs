@@ -704,13 +704,15 @@ namespace ObroLor.Net.Comm
                                     break;
                                 }
 
-                                // Counts header matches that did not form a whole frame, across
-                                // receives. It restarts at 0 on every accepted frame.
-                                iCheckRetryCnt++;
+                                // Counts frames whose whole length is stored but whose trailer is
+                                // wrong, across receives; a frame still arriving is not counted.
+                                // It restarts at 0 on every accepted frame.
+                                if (packet_len >= 12 && packet_len <= iStoreCnt - i) iCheckRetryCnt++;
                                 //판단 불가능한 변질된 데이터                            
                                 if (iCheckRetryCnt > MAX_CHECK_COUNT)
                                 {
                                     iCheckRetryCnt = 0;
+                                    packet_cnt = i + packet_len;
                                     clear_Buffer = new byte[packet_cnt];
                                     // 해당 버퍼 비우기
                                     Array.Clear(clear_Buffer, 0, packet_cnt);
@@ -719,7 +721,7 @@ namespace ObroLor.Net.Comm
                                     // -> 패킷에서 미리 카운팅 된 공간을 0으로 지우자.
                                     Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_cnt);
                                     // 남은 데이터 옮기기.
-                                    Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, USER_MAX_SIZE - iStoreCnt);
+                                    Buffer.BlockCopy(recvStoreBuffer, packet_cnt, recvStoreBuffer, 0, USER_MAX_SIZE - packet_cnt);
                                 }
                                 break;
                             }
