@@ -102,10 +102,19 @@ namespace ObroLor.Tests.Base
                 Assert.True(server.BeginSend(big));
                 Assert.True(atClient.TryTake(out got, 10000) && got.Item1.SequenceEqual(big.Skip(1)), "the long frame did not arrive whole");
 
+                // Every handler of an event hears it, however many there are.
+                var heard = new BlockingCollection<string>();
+                server.Comm_Connect_Event += (o, e) => heard.Add("connect 1");
+                server.Comm_Connect_Event += (o, e) => heard.Add("connect 2");
+                server.Comm_Recv_Event += (d, e) => heard.Add("server got");
+                server.AwaitSendEvent += (o, e) => heard.Add("server sent");
+
                 // A client accepted after another keeps the link when the other then drops.
                 var first = client;
                 client = new AsyncClientSocket(new IPEndPoint(IPAddress.Loopback, port));
                 client.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
+                client.Comm_Recv_Event += (d, e) => heard.Add("client got");
+                client.AwaitSendEvent += (o, e) => heard.Add("client sent");
                 for (int i = 0; i < 100 && !client.CONNECT; i++) Thread.Sleep(50);
                 Assert.True(client.BeginSend(PingFrame("accepted", 6)));
                 Assert.Equal("accepted", ((PING_PACKET)Read(atServer).objData).objCheckMsg[0].Data);
@@ -115,6 +124,8 @@ namespace ObroLor.Tests.Base
                 Assert.Equal("down", ((PING_PACKET)Read(atClient).objData).objCheckMsg[0].Data);
                 Assert.True(client.BeginSend(PingFrame("up", 8)));
                 Assert.Equal("up", ((PING_PACKET)Read(atServer).objData).objCheckMsg[0].Data);
+                for (int i = 0; i < 100 && heard.Distinct().Count() < 6; i++) Thread.Sleep(50);
+                Assert.Equal(new[] { "client got", "client sent", "connect 1", "connect 2", "server got", "server sent" }, heard.Distinct().OrderBy(t => t));
 
                 // When the server drops its client, the client hears of it.
                 var dropped = new ManualResetEventSlim();
@@ -126,6 +137,8 @@ namespace ObroLor.Tests.Base
                 var com = new AsyncComClientSocket(new IPEndPoint(IPAddress.Loopback, port));
                 com.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
                 com.Comm_Send_Event += (d, e) => sent.Add(e);
+                com.Comm_Recv_Event += (d, e) => heard.Add("com got");
+                com.AwaitSendEvent += (o, e) => heard.Add("com sent");
                 try
                 {
                     for (int i = 0; i < 100 && !(com.CONNECT && server.CLIENT_CONNECT); i++) Thread.Sleep(50);
@@ -137,6 +150,9 @@ namespace ObroLor.Tests.Base
                     Assert.Equal(new[] { "first", "second" }, downs.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
                     Assert.True(server.BeginSend(big));
                     Assert.True(atClient.TryTake(out got, 10000) && got.Item1.SequenceEqual(big.Skip(1)), "the long frame did not arrive whole");
+                    for (int i = 0; i < 100 && heard.Distinct().Count() < 8; i++) Thread.Sleep(50);
+                    Assert.Contains("com got", heard);
+                    Assert.Contains("com sent", heard);
                 }
                 finally
                 {

@@ -300,9 +300,10 @@ namespace ObroLor.Net.Comm
                 m_bConnected = true;
 
                 var args = new ScheduleEvent(50, true, "Connect", 0);
-                // BeginInvoke runs the handler on a pool thread, so a slow handler does not hold
-                // up the connect callback.
-                Comm_Connect_Event?.BeginInvoke(ClientSock, args, new AsyncCallback(InvokeCallback), null);
+                // BeginInvoke runs each handler on a pool thread, so a slow handler does not hold
+                // up the connect callback; it takes a single target, so each is invoked on its own.
+                foreach (SocketCallEvent d in Comm_Connect_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                    d.BeginInvoke(ClientSock, args, new AsyncCallback(InvokeCallback), null);
             }
             catch (Exception e)
             {
@@ -437,8 +438,10 @@ namespace ObroLor.Net.Comm
                 {
                     // Send events are raised before EndSend, so Send Success only means the state
                     // was a byte array, not that the bytes were written.
-                    Comm_Send_Event?.BeginInvoke(baDatas, args, null, null);
-                    AwaitSendEvent?.BeginInvoke(baDatas, args, null, null);
+                    foreach (SendRecvCallEvent d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(baDatas, args, null, null);
+                    foreach (EventHandler<ScheduleEvent> d in AwaitSendEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(baDatas, args, null, null);
                 }
             }
 
@@ -664,8 +667,10 @@ namespace ObroLor.Net.Comm
                             args = new ScheduleEvent(50, false, "Recv Fail", cIdx);
                         }
 
-                        Comm_Recv_Event?.BeginInvoke(baDatas2, args, null, null);
-                        AwaitRecvEvent?.BeginInvoke(baDatas2, args, null, null);
+                        foreach (SendRecvCallEvent d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(baDatas2, args, null, null);
+                        foreach (EventHandler<ScheduleEvent> d in AwaitRecvEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(baDatas2, args, null, null);
 
                         // A read can carry more than one frame: take the next stored one before
                         // reading again.

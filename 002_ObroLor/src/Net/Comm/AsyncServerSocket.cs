@@ -124,8 +124,8 @@ namespace ObroLor.Net.Comm
             m_bOpen = false;
             m_bConnected = false;
 
-            // This already gives AwaitSendEvent one handler, so adding another makes its
-            // BeginInvoke in SendCallBack throw.
+            // This already gives AwaitSendEvent one handler; SendCallBack invokes each handler
+            // on its own.
             AwaitSendEvent += SendCompleteEvent;
 
             // DoInit runs inside the constructor, so listening starts before any caller can
@@ -349,9 +349,10 @@ namespace ObroLor.Net.Comm
                             m_bConnected = true;
 
                             handler.BeginReceive(recvBuffer, 0, MAXSIZE, SocketFlags.None, OnReceiveCallBack, ClientSock);
-                            // BeginInvoke needs exactly one subscriber. With more, it throws into
-                            // the catch below and is reported as a lost connection.
-                            Comm_Connect_Event?.BeginInvoke(ClientSock, new ScheduleEvent(iPos, true, "Connect", 0), InvokeCallback, null);
+                            // A delegate's BeginInvoke takes a single target, so each handler is
+                            // invoked on its own.
+                            foreach (SocketCallEvent d in Comm_Connect_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                                d.BeginInvoke(ClientSock, new ScheduleEvent(iPos, true, "Connect", 0), InvokeCallback, null);
                         }
                         // Re-posted after every callback, including when the row was full, so the
                         // listener keeps waiting for the next client.
@@ -534,8 +535,10 @@ namespace ObroLor.Net.Comm
             {
                 if (bEvent)
                 {                    
-                    Comm_Send_Event?.BeginInvoke(SetDatas, eSchedule, null, null);
-                    AwaitSendEvent?.BeginInvoke(SetDatas, eSchedule, null, null);
+                    foreach (SendRecvCallEvent d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(SetDatas, eSchedule, null, null);
+                    foreach (EventHandler<ScheduleEvent> d in AwaitSendEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(SetDatas, eSchedule, null, null);
                 }
             }
 
@@ -765,11 +768,13 @@ namespace ObroLor.Net.Comm
                             eEventData = new ScheduleEvent(iPos, false, "Recv Fail", iEventNum);
                         }
 
-                        // Delegate BeginInvoke runs the handler on a thread-pool thread and needs
-                        // exactly one subscriber; with two or more it throws ArgumentException.
+                        // Delegate BeginInvoke runs a handler on a thread-pool thread and takes a
+                        // single target, so each handler is invoked on its own.
                         // CpPacket is null when the copy failed.
-                        Comm_Recv_Event?.BeginInvoke(CpPacket, eEventData, null, null);
-                        AwaitRecvEvent?.BeginInvoke(CpPacket, eEventData, null, null);
+                        foreach (SendRecvCallEvent d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(CpPacket, eEventData, null, null);
+                        foreach (EventHandler<ScheduleEvent> d in AwaitRecvEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(CpPacket, eEventData, null, null);
 
                         // A read can carry more than one frame: take the next stored one before
                         // reading again.
