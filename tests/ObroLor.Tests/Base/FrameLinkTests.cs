@@ -85,6 +85,9 @@ namespace ObroLor.Tests.Base
                 Assert.True(client.BeginSend(text));
                 Assert.True(sent.TryTake(out var done, 10000) && done.PROCESS_RESULT, "the text's send was not reported");
                 client.ClearEventSendCall();
+                // With no handler left, clearing does nothing.
+                client.ClearEventSendCall();
+                server.ClearEventSendCall();
                 Assert.True(client.BeginSend(twoFrames));
                 ups = new[] { Read(atServer), Read(atServer) };
                 Assert.Equal(new[] { "first", "second" }, ups.Select(x => ((PING_PACKET)x.objData).objCheckMsg[0].Data).OrderBy(t => t.Length));
@@ -144,6 +147,8 @@ namespace ObroLor.Tests.Base
                     for (int i = 0; i < 100 && !(com.CONNECT && server.CLIENT_CONNECT); i++) Thread.Sleep(50);
                     Assert.True(com.BeginSend(text));
                     Assert.True(sent.TryTake(out done, 10000) && done.PROCESS_RESULT, "the text's send was not reported");
+                    com.ClearEventSendCall();
+                    com.ClearEventSendCall();
                     Assert.True(server.BeginSend(text));
                     Assert.True(server.BeginSend(twoFrames));
                     downs = new[] { Read(atClient), Read(atClient) };

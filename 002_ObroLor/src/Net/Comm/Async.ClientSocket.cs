@@ -146,13 +146,13 @@ namespace ObroLor.Net.Comm
 
         public void ClearEventSendCall()
         {
-            foreach (Delegate d in Comm_Send_Event.GetInvocationList())
+            foreach (Delegate d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Send_Event -= (SendRecvCallEvent)d;
         }
 
         public void ClearEventRecvCall()
         {
-            foreach (Delegate d in Comm_Recv_Event.GetInvocationList())
+            foreach (Delegate d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Recv_Event -= (SendRecvCallEvent)d;
         }
 

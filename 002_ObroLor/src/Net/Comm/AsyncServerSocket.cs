@@ -176,9 +176,7 @@ namespace ObroLor.Net.Comm
         /// </summary>
         public void ClearEventSendCall()
         {
-            // Throws NullReferenceException when no handler is attached, since the event field is
-            // then null.
-            foreach(var d in Comm_Send_Event.GetInvocationList())
+            foreach(var d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Send_Event -= (SendRecvCallEvent)d;
         }
 
@@ -188,7 +186,7 @@ namespace ObroLor.Net.Comm
         /// </summary>
         public void ClearEventRecvCall()
         {
-            foreach (var d in Comm_Recv_Event.GetInvocationList())
+            foreach (var d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Recv_Event -= (SendRecvCallEvent)d;
         }
 
