@@ -112,8 +112,11 @@ namespace ObroLor.Tests.Base
                 server.Comm_Recv_Event += (d, e) => heard.Add("server got");
                 server.AwaitSendEvent += (o, e) => heard.Add("server sent");
 
-                // A client accepted after another keeps the link when the other then drops.
+                // A client accepted after another takes the link over: the other is dropped and
+                // hears of it, and the link stays when the other then goes.
                 var first = client;
+                var firstDropped = new ManualResetEventSlim();
+                first.Socket_Error_Event += (o, e) => firstDropped.Set();
                 client = new AsyncClientSocket(new IPEndPoint(IPAddress.Loopback, port));
                 client.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
                 client.Comm_Recv_Event += (d, e) => heard.Add("client got");
@@ -121,6 +124,7 @@ namespace ObroLor.Tests.Base
                 for (int i = 0; i < 100 && !client.CONNECT; i++) Thread.Sleep(50);
                 Assert.True(client.BeginSend(PingFrame("accepted", 6)));
                 Assert.Equal("accepted", ((PING_PACKET)Read(atServer).objData).objCheckMsg[0].Data);
+                Assert.True(firstDropped.Wait(10000), "the client taken over from was not dropped");
                 first.Dispose();
                 Thread.Sleep(500);
                 Assert.True(server.BeginSend(PingFrame("down", 7)));

@@ -343,7 +343,11 @@ namespace ObroLor.Net.Comm
                             ConnectTokken.SetTokenState((ConnectTokken.Connect_Token)iPos, true);
 
                             Socket handler = sSock.EndAccept(ar);
+                            // One buffer and store serve one client: a client still attached is
+                            // dropped (its flag freed), and what it left stored goes with it.
+                            if (ClientSock != null) ServerSocketUnknownError(false);
                             ClientSock = handler;
+                            iStoreCnt = 0;
                             m_bConnected = true;
 
                             handler.BeginReceive(recvBuffer, 0, MAXSIZE, SocketFlags.None, OnReceiveCallBack, ClientSock);
