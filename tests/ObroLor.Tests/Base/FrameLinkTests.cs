@@ -162,6 +162,11 @@ namespace ObroLor.Tests.Base
                     for (int i = 0; i < 100 && heard.Distinct().Count() < 8; i++) Thread.Sleep(50);
                     Assert.Contains("com got", heard);
                     Assert.Contains("com sent", heard);
+
+                    // Disposing the COM client closes its link, and the server hears of it.
+                    com.Dispose();
+                    for (int i = 0; i < 100 && server.CLIENT_CONNECT; i++) Thread.Sleep(50);
+                    Assert.False(server.CLIENT_CONNECT, "the server was not told the COM client went");
                 }
                 finally
                 {

@@ -175,11 +175,13 @@ namespace ObroLor.Net.Comm
                     {
                         if (ClientSock.Connected == true)
                         {
+                            // Shutdown comes first: after Disconnect the socket is not connected,
+                            // so a Shutdown there would throw and skip Close.
+                            ClientSock.Shutdown(SocketShutdown.Both);
                             // Disconnect(false) leaves the socket unusable for a new connection,
                             // so a reconnect has to build a new instance.
                             ClientSock.Disconnect(false);
 
-                            ClientSock.Shutdown(SocketShutdown.Both);
                             ClientSock.Close();
 
                             ClientSock = null;
