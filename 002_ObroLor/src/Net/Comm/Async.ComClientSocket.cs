@@ -341,7 +341,7 @@ namespace ObroLor.Net.Comm
             {
                 if (cbClientSock.Connected)
                 {
-                    cbClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(SendCallBack), ucDatas);
+                    cbClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, cbClientSock)), ucDatas);
                 }
             }
             catch (Exception e)
@@ -363,7 +363,7 @@ namespace ObroLor.Net.Comm
             {
                 if (SetSock.Connected)
                 {
-                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(SendCallBack), ucDatas);
+                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, SetSock)), ucDatas);
                 }
             }
             catch (Exception e)
@@ -396,7 +396,7 @@ namespace ObroLor.Net.Comm
                     byte[] Data = new System.Text.UnicodeEncoding().GetBytes(strMessage);
                     // The string is sent as UTF-16 little-endian, two bytes per char. The async
                     // state is the sent byte array, as for the byte overloads.
-                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(SendCallBack), Data);
+                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, cbClientSock)), Data);
                 }
             }
             catch (Exception e)
@@ -409,7 +409,7 @@ namespace ObroLor.Net.Comm
         }
 
         //callback function
-        private void SendCallBack(IAsyncResult IAR)
+        private void SendCallBack(IAsyncResult IAR, Socket SendSock)
         {
             Byte[] baDatas = null;
             ScheduleEvent args = new ScheduleEvent(50, false, "Send Fail", 0);
@@ -449,7 +449,7 @@ namespace ObroLor.Net.Comm
 
             try
             {
-                int iSendLen = cbClientSock.EndSend(IAR);
+                int iSendLen = SendSock.EndSend(IAR);
             }
             catch (Exception e)
             {

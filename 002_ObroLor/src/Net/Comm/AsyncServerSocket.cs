@@ -423,7 +423,7 @@ namespace ObroLor.Net.Comm
             {
                 if (ClientSock.Connected)
                 {
-                    ClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, SendCallBack, ucDatas);
+                    ClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, IAR => SendCallBack(IAR, ClientSock), ucDatas);
                 }
             }
             catch (Exception e)
@@ -453,7 +453,7 @@ namespace ObroLor.Net.Comm
             {
                 if (SetSock.Connected)
                 {
-                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, SendCallBack, ucDatas);
+                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, IAR => SendCallBack(IAR, SetSock), ucDatas);
                 }
             }
             catch (Exception e)
@@ -486,7 +486,7 @@ namespace ObroLor.Net.Comm
                     // "AB" becomes 4 bytes: 41 00 42 00.
                     byte[] byteDateLine = new UnicodeEncoding().GetBytes(strMessage);
 
-                    ClientSock.BeginSend(byteDateLine, 0, byteDateLine.Length, SocketFlags.None, SendCallBack, byteDateLine);
+                    ClientSock.BeginSend(byteDateLine, 0, byteDateLine.Length, SocketFlags.None, IAR => SendCallBack(IAR, ClientSock), byteDateLine);
                 }
             }
             catch (Exception e)
@@ -504,7 +504,7 @@ namespace ObroLor.Net.Comm
         /// -2016/09/13
         /// -2017/07/02 스케쥴 이벤트 확장 및 이벤트 수정
         /// </summary>
-        private void SendCallBack(IAsyncResult IAR)
+        private void SendCallBack(IAsyncResult IAR, Socket SendSock)
         {
             byte[] SetDatas = null;
             ScheduleEvent eSchedule = new ScheduleEvent(iPos, false, "Send Fail");
@@ -546,7 +546,7 @@ namespace ObroLor.Net.Comm
 
             try
             {
-                int iAsysncSendByteSize = ClientSock.EndSend(IAR);
+                int iAsysncSendByteSize = SendSock.EndSend(IAR);
             }
             catch (Exception e)
             {               
