@@ -127,7 +127,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
 
     /// <summary>
     /// The link's AsyncServerSocket; CloseListener releases the client and closes the listening
-    /// socket too, which Dispose leaves open.
+    /// socket too, as Dispose does.
     /// </summary>
     public class StandInSocket : AsyncServerSocket
     {

@@ -172,6 +172,11 @@ namespace ObroLor.Tests.Base
                 {
                     com.Dispose();
                 }
+
+                // A disposed server gives its port back.
+                server.Dispose();
+                server = new AsyncServerSocket(1, new IPEndPoint(IPAddress.Loopback, port));
+                Assert.True(server.STATE, "the disposed server kept its port");
             }
             finally
             {

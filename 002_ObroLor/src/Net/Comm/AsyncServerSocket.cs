@@ -163,11 +163,12 @@ namespace ObroLor.Net.Comm
         }
 
         /// <summary>
-        /// 클라이언트 연결을 해제한다.
+        /// 클라이언트 연결을 해제한다. The listening socket is closed as well, so the port is
+        /// given back and nothing connects after Dispose.
         /// </summary>
         public void Dispose()
         {
-            Dispose(true, false);
+            Dispose(true, true);
         }
 
         /// <summary>
