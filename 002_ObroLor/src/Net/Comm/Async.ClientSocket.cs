@@ -146,13 +146,13 @@ namespace ObroLor.Net.Comm
 
         public void ClearEventSendCall()
         {
-            foreach (Delegate d in Comm_Send_Event.GetInvocationList())
+            foreach (Delegate d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Send_Event -= (SendRecvCallEvent)d;
         }
 
         public void ClearEventRecvCall()
         {
-            foreach (Delegate d in Comm_Recv_Event.GetInvocationList())
+            foreach (Delegate d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Recv_Event -= (SendRecvCallEvent)d;
         }
 
@@ -296,8 +296,10 @@ namespace ObroLor.Net.Comm
                 m_bConnected = true;
 
                 var args = new ScheduleEvent(50, true, "Connect", 0);
-                // BeginInvoke runs the handler on a pool thread, away from the connect callback.
-                Comm_Connect_Event?.BeginInvoke(ClientSock, args, new AsyncCallback(InvokeCallback), null);
+                // BeginInvoke runs each handler on a pool thread, away from the connect callback;
+                // it takes a single target, so each handler is invoked on its own.
+                foreach (SocketCallEvent d in Comm_Connect_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                    d.BeginInvoke(ClientSock, args, new AsyncCallback(InvokeCallback), null);
             }
             catch (Exception e)
             {
@@ -333,7 +335,7 @@ namespace ObroLor.Net.Comm
             {
                 if (cbClientSock.Connected)
                 {
-                    cbClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(SendCallBack), ucDatas);
+                    cbClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, cbClientSock)), ucDatas);
                 }
             }
             catch (Exception e)
@@ -355,7 +357,7 @@ namespace ObroLor.Net.Comm
             {
                 if (SetSock.Connected)
                 {
-                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(SendCallBack), ucDatas);
+                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, SetSock)), ucDatas);
                 }
             }
             catch (Exception e)
@@ -387,8 +389,8 @@ namespace ObroLor.Net.Comm
                     // 아스키방식으로 통신할거면 new AsciiEncoding().GetBytes(strMessage); 사용
                     byte[] Data = new System.Text.UnicodeEncoding().GetBytes(strMessage);
                     // The string is sent as UTF-16 little-endian, two bytes per char. The async
-                    // state here is the string itself.
-                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(SendCallBack), strMessage);
+                    // state is the sent bytes, as for the byte overloads.
+                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, cbClientSock)), Data);
                 }
             }
             catch (Exception e)
@@ -401,7 +403,7 @@ namespace ObroLor.Net.Comm
         }
 
         //callback function
-        private void SendCallBack(IAsyncResult IAR)
+        private void SendCallBack(IAsyncResult IAR, Socket SendSock)
         {
             Byte[] baDatas = null;
             ScheduleEvent args = new ScheduleEvent(50, false, "Send Fail", 0);
@@ -431,14 +433,16 @@ namespace ObroLor.Net.Comm
                 {
                     // Send events are raised before EndSend, so Send Success only reflects the
                     // state type, not a completed write.
-                    Comm_Send_Event?.BeginInvoke(baDatas, args, null, null);
-                    AwaitSendEvent?.BeginInvoke(baDatas, args, null, null);
+                    foreach (SendRecvCallEvent d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(baDatas, args, null, null);
+                    foreach (EventHandler<ScheduleEvent> d in AwaitSendEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(baDatas, args, null, null);
                 }
             }
 
             try
             {
-                int iSendLen = cbClientSock.EndSend(IAR);
+                int iSendLen = SendSock.EndSend(IAR);
             }
             catch (Exception e)
             {
@@ -583,29 +587,33 @@ namespace ObroLor.Net.Comm
                                     baTemp = new byte[iLen + 1];
                                     Array.Clear(baTemp, 0, iLen + 1);
                                     Array.Copy(recvStoreBuffer, i, baDatas, 0, iLen);
-                                    // Removes the frame plus its leading index byte. For example,
-                                    // 40 stored bytes and a 32-byte frame leave 7.
-                                    iStoreCnt -= iLen + 1;
+                                    // Removes the frame with its leading index byte and any stray
+                                    // bytes before it. For example, 40 stored bytes and a 32-byte
+                                    // frame at index 1 leave 7.
+                                    iStoreCnt -= i + iLen;
                                     Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen + 1);
-                                    Buffer.BlockCopy(recvStoreBuffer, iLen + 1, recvStoreBuffer, 0, (USER_MAX_SIZE - (iLen + 1)));
+                                    Buffer.BlockCopy(recvStoreBuffer, i + iLen, recvStoreBuffer, 0, (USER_MAX_SIZE - (i + iLen)));
                                     // One frame per pass; a further frame already stored is
                                     // taken after this one is handed on.
                                     break;
                                 }
-                                else
+                                else if (nLenLen > 0)
                                 {
                                     // retry 허용 횟수를 넘으면 refresh
                                     iCheckRetryCnt++;
-                                    // Counts consecutive reads with a header but no valid tail,
-                                    // and adjusts the store once MAX_CHECK_COUNT is exceeded.
+                                    // Counts reads that end with a whole frame's length stored but
+                                    // no valid tail; a frame still arriving is not counted. Once
+                                    // MAX_CHECK_COUNT is exceeded, that frame and all before it
+                                    // are dropped.
                                     if (iCheckRetryCnt > MAX_CHECK_COUNT)
                                     {
                                         iCheckRetryCnt = 0;
+                                        iLen = i + nLenLen;
                                         baTemp = new byte[iLen];
                                         Array.Clear(baTemp, 0, iLen);
                                         iStoreCnt -= iLen;
                                         Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen);
-                                        Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, (USER_MAX_SIZE - iStoreCnt));
+                                        Buffer.BlockCopy(recvStoreBuffer, iLen, recvStoreBuffer, 0, (USER_MAX_SIZE - iLen));
                                     }
                                 }
                                 // Only the first header found is examined on each pass.
@@ -652,8 +660,10 @@ namespace ObroLor.Net.Comm
                             args = new ScheduleEvent(50, false, "Recv Fail", cIdx);
                         }
 
-                        Comm_Recv_Event?.BeginInvoke(baDatas2, args, null, null);
-                        AwaitRecvEvent?.BeginInvoke(baDatas2, args, null, null);
+                        foreach (SendRecvCallEvent d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(baDatas2, args, null, null);
+                        foreach (EventHandler<ScheduleEvent> d in AwaitRecvEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(baDatas2, args, null, null);
 
                         // A read can carry more than one frame: take the next stored one before
                         // reading again.

@@ -147,13 +147,13 @@ namespace ObroLor.Net.Comm
 
         public void ClearEventSendCall()
         {
-            foreach (Delegate d in Comm_Send_Event.GetInvocationList())
+            foreach (Delegate d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Send_Event -= (SendRecvCallEvent)d;
         }
 
         public void ClearEventRecvCall()
         {
-            foreach (Delegate d in Comm_Recv_Event.GetInvocationList())
+            foreach (Delegate d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Recv_Event -= (SendRecvCallEvent)d;
         }
 
@@ -175,11 +175,13 @@ namespace ObroLor.Net.Comm
                     {
                         if (ClientSock.Connected == true)
                         {
+                            // Shutdown comes first: after Disconnect the socket is not connected,
+                            // so a Shutdown there would throw and skip Close.
+                            ClientSock.Shutdown(SocketShutdown.Both);
                             // Disconnect(false) leaves the socket unusable for a new connection,
                             // so a reconnect has to build a new instance.
                             ClientSock.Disconnect(false);
 
-                            ClientSock.Shutdown(SocketShutdown.Both);
                             ClientSock.Close();
 
                             ClientSock = null;
@@ -300,9 +302,10 @@ namespace ObroLor.Net.Comm
                 m_bConnected = true;
 
                 var args = new ScheduleEvent(50, true, "Connect", 0);
-                // BeginInvoke runs the handler on a pool thread, so a slow handler does not hold
-                // up the connect callback.
-                Comm_Connect_Event?.BeginInvoke(ClientSock, args, new AsyncCallback(InvokeCallback), null);
+                // BeginInvoke runs each handler on a pool thread, so a slow handler does not hold
+                // up the connect callback; it takes a single target, so each is invoked on its own.
+                foreach (SocketCallEvent d in Comm_Connect_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                    d.BeginInvoke(ClientSock, args, new AsyncCallback(InvokeCallback), null);
             }
             catch (Exception e)
             {
@@ -338,7 +341,7 @@ namespace ObroLor.Net.Comm
             {
                 if (cbClientSock.Connected)
                 {
-                    cbClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(SendCallBack), ucDatas);
+                    cbClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, cbClientSock)), ucDatas);
                 }
             }
             catch (Exception e)
@@ -360,7 +363,7 @@ namespace ObroLor.Net.Comm
             {
                 if (SetSock.Connected)
                 {
-                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(SendCallBack), ucDatas);
+                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, SetSock)), ucDatas);
                 }
             }
             catch (Exception e)
@@ -392,8 +395,8 @@ namespace ObroLor.Net.Comm
                     // 아스키방식으로 통신할거면 new AsciiEncoding().GetBytes(strMessage); 사용
                     byte[] Data = new System.Text.UnicodeEncoding().GetBytes(strMessage);
                     // The string is sent as UTF-16 little-endian, two bytes per char. The async
-                    // state here is the string, not the byte array.
-                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(SendCallBack), strMessage);
+                    // state is the sent byte array, as for the byte overloads.
+                    cbClientSock.BeginSend(Data, 0, Data.Length, SocketFlags.None, new AsyncCallback(IAR => SendCallBack(IAR, cbClientSock)), Data);
                 }
             }
             catch (Exception e)
@@ -406,7 +409,7 @@ namespace ObroLor.Net.Comm
         }
 
         //callback function
-        private void SendCallBack(IAsyncResult IAR)
+        private void SendCallBack(IAsyncResult IAR, Socket SendSock)
         {
             Byte[] baDatas = null;
             ScheduleEvent args = new ScheduleEvent(50, false, "Send Fail", 0);
@@ -437,14 +440,16 @@ namespace ObroLor.Net.Comm
                 {
                     // Send events are raised before EndSend, so Send Success only means the state
                     // was a byte array, not that the bytes were written.
-                    Comm_Send_Event?.BeginInvoke(baDatas, args, null, null);
-                    AwaitSendEvent?.BeginInvoke(baDatas, args, null, null);
+                    foreach (SendRecvCallEvent d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(baDatas, args, null, null);
+                    foreach (EventHandler<ScheduleEvent> d in AwaitSendEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(baDatas, args, null, null);
                 }
             }
 
             try
             {
-                int iSendLen = cbClientSock.EndSend(IAR);
+                int iSendLen = SendSock.EndSend(IAR);
             }
             catch (Exception e)
             {
@@ -526,6 +531,7 @@ namespace ObroLor.Net.Comm
                     bool Checker = false;
                     byte cIdx = 0;
 
+                TakeStoredFrame:
                     try
                     {
                         // Appends the new bytes after anything still held from earlier reads.
@@ -590,33 +596,36 @@ namespace ObroLor.Net.Comm
                                     baTemp = new byte[iLen + 1];
                                     Array.Clear(baTemp, 0, iLen + 1);
                                     Array.Copy(recvStoreBuffer, i, baDatas, 0, iLen);
-                                    // The consumed count is the frame plus its leading index byte.
-                                    // For example, 40 stored bytes and a 32-byte frame leave 7.
-                                    iStoreCnt -= iLen + 1;
+                                    // The consumed count is the frame plus its leading index byte
+                                    // and any stray bytes before it. For example, 40 stored bytes
+                                    // and a 32-byte frame at index 1 leave 7.
+                                    iStoreCnt -= i + iLen;
                                     Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen + 1);
-                                    Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, (USER_MAX_SIZE - iStoreCnt));
-                                    // At most one frame is taken per receive, even if more
-                                    // complete frames are already stored.
+                                    Buffer.BlockCopy(recvStoreBuffer, i + iLen, recvStoreBuffer, 0, (USER_MAX_SIZE - (i + iLen)));
+                                    // One frame per pass; a further frame already stored is
+                                    // taken after this one is handed on.
                                     break;
                                 }
-                                else
+                                else if (nLenLen > 0)
                                 {
                                     // retry 허용 횟수를 넘으면 refresh
                                     iCheckRetryCnt++;
-                                    // Counts consecutive reads that end with a header but no valid
-                                    // tail. After more than MAX_CHECK_COUNT of them, the store is
-                                    // adjusted.
+                                    // Counts reads that end with a whole frame's length stored but
+                                    // no valid tail; a frame still arriving is not counted. After
+                                    // more than MAX_CHECK_COUNT of them, that frame and all before
+                                    // it are dropped.
                                     if (iCheckRetryCnt > MAX_CHECK_COUNT)
                                     {
                                         iCheckRetryCnt = 0;
+                                        iLen = i + nLenLen;
                                         baTemp = new byte[iLen];
                                         Array.Clear(baTemp, 0, iLen);
                                         iStoreCnt -= iLen;
                                         Buffer.BlockCopy(baTemp, 0, recvStoreBuffer, 0, iLen);
-                                        Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, (USER_MAX_SIZE - iStoreCnt));
+                                        Buffer.BlockCopy(recvStoreBuffer, iLen, recvStoreBuffer, 0, (USER_MAX_SIZE - iLen));
                                     }
                                 }
-                                // Only the first header found is examined on each receive.
+                                // Only the first header found is examined on each pass.
                                 break;
                             }
                         }
@@ -660,8 +669,19 @@ namespace ObroLor.Net.Comm
                             args = new ScheduleEvent(50, false, "Recv Fail", cIdx);
                         }
 
-                        Comm_Recv_Event?.BeginInvoke(baDatas2, args, null, null);
-                        AwaitRecvEvent?.BeginInvoke(baDatas2, args, null, null);
+                        foreach (SendRecvCallEvent d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(baDatas2, args, null, null);
+                        foreach (EventHandler<ScheduleEvent> d in AwaitRecvEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(baDatas2, args, null, null);
+
+                        // A read can carry more than one frame: take the next stored one before
+                        // reading again.
+                        if (iStoreCnt > 0)
+                        {
+                            iRecvLen = 0;
+                            Checker = false;
+                            goto TakeStoredFrame;
+                        }
                     }
 
                     // The next read is posted only after this packet has been handled, so reads

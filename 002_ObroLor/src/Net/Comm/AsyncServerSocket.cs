@@ -124,8 +124,8 @@ namespace ObroLor.Net.Comm
             m_bOpen = false;
             m_bConnected = false;
 
-            // This already gives AwaitSendEvent one handler, so adding another makes its
-            // BeginInvoke in SendCallBack throw.
+            // This already gives AwaitSendEvent one handler; SendCallBack invokes each handler
+            // on its own.
             AwaitSendEvent += SendCompleteEvent;
 
             // DoInit runs inside the constructor, so listening starts before any caller can
@@ -163,11 +163,12 @@ namespace ObroLor.Net.Comm
         }
 
         /// <summary>
-        /// 클라이언트 연결을 해제한다.
+        /// 클라이언트 연결을 해제한다. The listening socket is closed as well, so the port is
+        /// given back and nothing connects after Dispose.
         /// </summary>
         public void Dispose()
         {
-            Dispose(true, false);
+            Dispose(true, true);
         }
 
         /// <summary>
@@ -176,9 +177,7 @@ namespace ObroLor.Net.Comm
         /// </summary>
         public void ClearEventSendCall()
         {
-            // Throws NullReferenceException when no handler is attached, since the event field is
-            // then null.
-            foreach(var d in Comm_Send_Event.GetInvocationList())
+            foreach(var d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Send_Event -= (SendRecvCallEvent)d;
         }
 
@@ -188,7 +187,7 @@ namespace ObroLor.Net.Comm
         /// </summary>
         public void ClearEventRecvCall()
         {
-            foreach (var d in Comm_Recv_Event.GetInvocationList())
+            foreach (var d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
                 Comm_Recv_Event -= (SendRecvCallEvent)d;
         }
 
@@ -345,13 +344,18 @@ namespace ObroLor.Net.Comm
                             ConnectTokken.SetTokenState((ConnectTokken.Connect_Token)iPos, true);
 
                             Socket handler = sSock.EndAccept(ar);
+                            // One buffer and store serve one client: a client still attached is
+                            // dropped (its flag freed), and what it left stored goes with it.
+                            if (ClientSock != null) ServerSocketUnknownError(false);
                             ClientSock = handler;
+                            iStoreCnt = 0;
                             m_bConnected = true;
 
                             handler.BeginReceive(recvBuffer, 0, MAXSIZE, SocketFlags.None, OnReceiveCallBack, ClientSock);
-                            // BeginInvoke needs exactly one subscriber. With more, it throws into
-                            // the catch below and is reported as a lost connection.
-                            Comm_Connect_Event?.BeginInvoke(ClientSock, new ScheduleEvent(iPos, true, "Connect", 0), InvokeCallback, null);
+                            // A delegate's BeginInvoke takes a single target, so each handler is
+                            // invoked on its own.
+                            foreach (SocketCallEvent d in Comm_Connect_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                                d.BeginInvoke(ClientSock, new ScheduleEvent(iPos, true, "Connect", 0), InvokeCallback, null);
                         }
                         // Re-posted after every callback, including when the row was full, so the
                         // listener keeps waiting for the next client.
@@ -420,7 +424,7 @@ namespace ObroLor.Net.Comm
             {
                 if (ClientSock.Connected)
                 {
-                    ClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, SendCallBack, ucDatas);
+                    ClientSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, IAR => SendCallBack(IAR, ClientSock), ucDatas);
                 }
             }
             catch (Exception e)
@@ -450,7 +454,7 @@ namespace ObroLor.Net.Comm
             {
                 if (SetSock.Connected)
                 {
-                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, SendCallBack, ucDatas);
+                    SetSock.BeginSend(ucDatas, 0, ucDatas.Length, SocketFlags.None, IAR => SendCallBack(IAR, SetSock), ucDatas);
                 }
             }
             catch (Exception e)
@@ -483,7 +487,7 @@ namespace ObroLor.Net.Comm
                     // "AB" becomes 4 bytes: 41 00 42 00.
                     byte[] byteDateLine = new UnicodeEncoding().GetBytes(strMessage);
 
-                    ClientSock.BeginSend(byteDateLine, 0, byteDateLine.Length, SocketFlags.None, SendCallBack, byteDateLine);
+                    ClientSock.BeginSend(byteDateLine, 0, byteDateLine.Length, SocketFlags.None, IAR => SendCallBack(IAR, ClientSock), byteDateLine);
                 }
             }
             catch (Exception e)
@@ -501,7 +505,7 @@ namespace ObroLor.Net.Comm
         /// -2016/09/13
         /// -2017/07/02 스케쥴 이벤트 확장 및 이벤트 수정
         /// </summary>
-        private void SendCallBack(IAsyncResult IAR)
+        private void SendCallBack(IAsyncResult IAR, Socket SendSock)
         {
             byte[] SetDatas = null;
             ScheduleEvent eSchedule = new ScheduleEvent(iPos, false, "Send Fail");
@@ -534,14 +538,16 @@ namespace ObroLor.Net.Comm
             {
                 if (bEvent)
                 {                    
-                    Comm_Send_Event?.BeginInvoke(SetDatas, eSchedule, null, null);
-                    AwaitSendEvent?.BeginInvoke(SetDatas, eSchedule, null, null);
+                    foreach (SendRecvCallEvent d in Comm_Send_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(SetDatas, eSchedule, null, null);
+                    foreach (EventHandler<ScheduleEvent> d in AwaitSendEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                        d.BeginInvoke(SetDatas, eSchedule, null, null);
                 }
             }
 
             try
             {
-                int iAsysncSendByteSize = ClientSock.EndSend(IAR);
+                int iAsysncSendByteSize = SendSock.EndSend(IAR);
             }
             catch (Exception e)
             {               
@@ -691,27 +697,28 @@ namespace ObroLor.Net.Comm
                                     Array.Clear(clear_Buffer, 0, packet_cnt + 1);
 
                                     Array.Copy(recvStoreBuffer, i, Temp_byte, 0, packet_cnt);
-                                    // Removes packet_cnt + 1 bytes from the front of the store.
-                                    // That is the event byte plus the frame when the header was
-                                    // found at index 1.
-                                    iStoreCnt -= packet_cnt + 1;
+                                    // Removes i + packet_cnt bytes from the front of the store:
+                                    // the frame, its event byte and any stray bytes before them.
+                                    iStoreCnt -= i + packet_cnt;
                                     // -> 패킷에서 미리 카운팅 된 공간을 0으로 지우자.
                                     Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_cnt + 1);
                                     // 남은 데이터 옮기기.
-                                    Buffer.BlockCopy(recvStoreBuffer, packet_cnt + 1, recvStoreBuffer, 0, USER_MAX_SIZE - (packet_cnt + 1));
+                                    Buffer.BlockCopy(recvStoreBuffer, i + packet_cnt, recvStoreBuffer, 0, USER_MAX_SIZE - (i + packet_cnt));
                                     bMessage = true;
                                     // One frame per pass; a further frame already stored is
                                     // taken after this one is handed on.
                                     break;
                                 }
 
-                                // Counts header matches that did not form a whole frame, across
-                                // receives. It restarts at 0 on every accepted frame.
-                                iCheckRetryCnt++;
+                                // Counts frames whose whole length is stored but whose trailer is
+                                // wrong, across receives; a frame still arriving is not counted.
+                                // It restarts at 0 on every accepted frame.
+                                if (packet_len >= 12 && packet_len <= iStoreCnt - i) iCheckRetryCnt++;
                                 //판단 불가능한 변질된 데이터                            
                                 if (iCheckRetryCnt > MAX_CHECK_COUNT)
                                 {
                                     iCheckRetryCnt = 0;
+                                    packet_cnt = i + packet_len;
                                     clear_Buffer = new byte[packet_cnt];
                                     // 해당 버퍼 비우기
                                     Array.Clear(clear_Buffer, 0, packet_cnt);
@@ -720,7 +727,7 @@ namespace ObroLor.Net.Comm
                                     // -> 패킷에서 미리 카운팅 된 공간을 0으로 지우자.
                                     Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_cnt);
                                     // 남은 데이터 옮기기.
-                                    Buffer.BlockCopy(recvStoreBuffer, iStoreCnt, recvStoreBuffer, 0, USER_MAX_SIZE - iStoreCnt);
+                                    Buffer.BlockCopy(recvStoreBuffer, packet_cnt, recvStoreBuffer, 0, USER_MAX_SIZE - packet_cnt);
                                 }
                                 break;
                             }
@@ -764,11 +771,13 @@ namespace ObroLor.Net.Comm
                             eEventData = new ScheduleEvent(iPos, false, "Recv Fail", iEventNum);
                         }
 
-                        // Delegate BeginInvoke runs the handler on a thread-pool thread and needs
-                        // exactly one subscriber; with two or more it throws ArgumentException.
+                        // Delegate BeginInvoke runs a handler on a thread-pool thread and takes a
+                        // single target, so each handler is invoked on its own.
                         // CpPacket is null when the copy failed.
-                        Comm_Recv_Event?.BeginInvoke(CpPacket, eEventData, null, null);
-                        AwaitRecvEvent?.BeginInvoke(CpPacket, eEventData, null, null);
+                        foreach (SendRecvCallEvent d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(CpPacket, eEventData, null, null);
+                        foreach (EventHandler<ScheduleEvent> d in AwaitRecvEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
+                            d.BeginInvoke(CpPacket, eEventData, null, null);
 
                         // A read can carry more than one frame: take the next stored one before
                         // reading again.
