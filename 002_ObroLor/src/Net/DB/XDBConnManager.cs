@@ -168,7 +168,7 @@ namespace ObroLor.Net.DB
                 MessageOutput.ConsoleWrite(
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") +
                     "Failed make connection." +
-                    "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + "\r\n" +
+                    "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + @"\r\n" +
                     xExept.Message,
                     ConsoleColor.Yellow, LogMessageLevel.DEBUG
                     );
@@ -210,7 +210,7 @@ namespace ObroLor.Net.DB
                 MessageOutput.ConsoleWrite(
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") +
                     "Failed make connection." +
-                    "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + "\r\n" +
+                    "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + @"\r\n" +
                     xExept.Message,
                     ConsoleColor.Yellow, LogMessageLevel.DEBUG
                     );
@@ -252,7 +252,7 @@ namespace ObroLor.Net.DB
                 MessageOutput.ConsoleWrite(
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") +
                     "Failed make connection." +
-                    "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + "\r\n" +
+                    "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + @"\r\n" +
                     xExept.Message,
                     ConsoleColor.Yellow, LogMessageLevel.DEBUG
                     );

@@ -828,7 +828,7 @@ namespace ObroLor.Net.DB.DBType
             catch (System.Exception ex)
             {
                 bRet = false;
-                MessageOutput.ConsoleWrite((DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "Collect Schema infomation fail![ObroLor.Net.DB.DBType : XDBTMSSQL.CollectSchemaInfomation]" + "\r\n" + ex.Message)
+                MessageOutput.ConsoleWrite((DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") + "Collect Schema infomation fail![ObroLor.Net.DB.DBType : XDBTMSSQL.CollectSchemaInfomation]" + "\\r\\n" + ex.Message)
                 , ConsoleColor.Yellow, LogMessageLevel.DEBUG);
             }
 
