@@ -345,11 +345,18 @@ namespace ObroLor.Net.Comm
 
                             Socket handler = sSock.EndAccept(ar);
                             // One buffer and store serve one client: a client still attached is
-                            // dropped (its flag freed), and what it left stored goes with it.
-                            if (ClientSock != null) ServerSocketUnknownError(false);
+                            // dropped (its flag freed) once the new one has taken its place, so
+                            // its late receive is not taken for the new one's, and what it left
+                            // stored goes with it.
+                            Socket previous = ClientSock;
                             ClientSock = handler;
                             iStoreCnt = 0;
                             m_bConnected = true;
+                            if (previous != null)
+                            {
+                                ConnectTokken.SetTokenState((ConnectTokken.Connect_Token)iPos, false);
+                                previous.Close();
+                            }
 
                             handler.BeginReceive(recvBuffer, 0, MAXSIZE, SocketFlags.None, OnReceiveCallBack, ClientSock);
                             // A delegate's BeginInvoke takes a single target, so each handler is
