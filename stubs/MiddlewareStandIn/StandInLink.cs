@@ -19,7 +19,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         private readonly Thread threadWork;
         private volatile bool m_bStop;
 
-        public StandInSocket Socket { get; private set; }
+        public AsyncServerSocket Socket { get; private set; }
         public PacketFlowControl Flow { get; private set; }
         public FlowControlType Type { get { return fct; } }
         public bool Connected { get { return Socket.CLIENT_CONNECT; } }
@@ -28,7 +28,7 @@ namespace ObroLor.Stubs.MiddlewareStandIn
         {
             refServer = server;
             fct = type;
-            Socket = new StandInSocket(type == FlowControlType.Commnad ? 1 : 2, new IPEndPoint(IPAddress.Loopback, nPort));
+            Socket = new AsyncServerSocket(type == FlowControlType.Commnad ? 1 : 2, new IPEndPoint(IPAddress.Loopback, nPort));
             Flow = new PacketFlowControl(type, Socket);
             Socket.Comm_Connect_Event += ConnectEvent;
             Socket.Comm_Recv_Event += RecvEvent;
@@ -120,22 +120,8 @@ namespace ObroLor.Stubs.MiddlewareStandIn
             m_bStop = true;
             threadWork.Join(1000);
             Socket.ServerSocketUnknownError(false);
-            Socket.CloseListener();
+            Socket.Dispose();
             Flow.Dispose();
-        }
-    }
-
-    /// <summary>
-    /// The link's AsyncServerSocket; CloseListener releases the client and closes the listening
-    /// socket too, as Dispose does.
-    /// </summary>
-    public class StandInSocket : AsyncServerSocket
-    {
-        public StandInSocket(int iCreatePosition, IPEndPoint SetRemote) : base(iCreatePosition, SetRemote) { }
-
-        public void CloseListener()
-        {
-            Dispose(true, true);
         }
     }
 }
