@@ -134,6 +134,18 @@ namespace ObroLor.Tests.Base
                 for (int i = 0; i < 100 && heard.Distinct().Count() < 6; i++) Thread.Sleep(50);
                 Assert.Equal(new[] { "client got", "client sent", "connect 1", "connect 2", "server got", "server sent" }, heard.Distinct().OrderBy(t => t));
 
+                // A client that goes and at once comes back keeps the link, however often it does.
+                for (int round = 0; round < 100; round++)
+                {
+                    client.Dispose();
+                    client = new AsyncClientSocket(new IPEndPoint(IPAddress.Loopback, port));
+                    client.Comm_Recv_Event += (d, e) => atClient.Add(Tuple.Create(d, e));
+                    for (int i = 0; i < 100 && !(client.CONNECT && server.CLIENT_CONNECT); i++) Thread.Sleep(10);
+                    Thread.Sleep(50);
+                    Assert.True(server.BeginSend(PingFrame("again", 2)), "the server lost the client in round " + round);
+                    Assert.Equal("again", ((PING_PACKET)Read(atClient).objData).objCheckMsg[0].Data);
+                }
+
                 // When the server drops its client, the client hears of it.
                 var dropped = new ManualResetEventSlim();
                 client.Socket_Error_Event += (s, e) => dropped.Set();

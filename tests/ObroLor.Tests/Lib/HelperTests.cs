@@ -87,6 +87,15 @@ namespace ObroLor.Tests.Lib
 
             byte[] other = XDataArchive.CompressDeflateByteToByte(ObroLorNetSerialization.ObjectToByteArray(new System.Collections.Generic.List<int> { 1 }));
             Assert.Throws<SerializationException>(() => XDataArchive.DecompressByteToDataset(other));
+            // A type from outside what a data set holds is not built inside a table, which the data
+            // set reads with a formatter of its own, nor through the XML form's column types.
+            t.ExtendedProperties["note"] = new StringBuilder("outside");
+            Assert.Throws<SerializationException>(() => XDataArchive.DecompressByteToDataset(XDataArchive.CompressDatasetToByte(ds)));
+            t.ExtendedProperties.Clear();
+            t.Columns.Add("Note", typeof(StringBuilder));
+            ds.RemotingFormat = SerializationFormat.Xml;
+            byte[] xml = ObroLorNetSerialization.ObjectToByteArray(ds);
+            Assert.Throws<SerializationException>(() => XDataArchive.DecompressByteToDataset(XDataArchive.CompressDeflateByteToByte(xml)));
 
             string text = "PASS 검사 " + new string('x', 300);
             string zipped = text.GzipCompress();
@@ -111,6 +120,10 @@ namespace ObroLor.Tests.Lib
             Assert.Null(ObroLorNetSerialization.ByteArrayToObject(null));
             byte[] foreign = ObroLorNetSerialization.ObjectToByteArray(new StringBuilder("station-1"));
             Assert.Throws<SerializationException>(() => ObroLorNetSerialization.ByteArrayToObject(foreign));
+            // Nor one inside a data set, whose tables are built by a formatter of their own.
+            var ds = new DataSet { RemotingFormat = SerializationFormat.Binary };
+            ds.Tables.Add("T").ExtendedProperties["note"] = new StringBuilder("station-1");
+            Assert.Throws<SerializationException>(() => ObroLorNetSerialization.ByteArrayToObject(ObroLorNetSerialization.ObjectToByteArray(ds)));
 
             byte[] frame = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE), new PING_PACKET { objCheckMsg = new[] { s } });
             HEADER_PACKET head = XCommons.GetHeaderPacket(frame.Length, frame);

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -114,6 +115,7 @@ namespace ObroLor.Common.Archive {
             ds.RemotingFormat = SerializationFormat.Binary;
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new DataSetOnlyBinder();
+            formatter.SurrogateSelector = BinaryDataSurrogate.Selector();
             ds = (DataSet)formatter.Deserialize(decompressed);
 
             return ds;
@@ -140,6 +142,44 @@ namespace ObroLor.Common.Archive {
         }
 
         /// <summary>
+        /// Reads a data set or table only in its binary form (the XML form names its column types
+        /// in text no binder sees), and a data set only when the data set binder admits what its
+        /// tables hold: the data set builds them with a formatter of its own, which has no binder
+        /// </summary>
+        private sealed class BinaryDataSurrogate : ISerializationSurrogate {
+            internal static SurrogateSelector Selector() {
+                SurrogateSelector selector = new SurrogateSelector();
+                StreamingContext all = new StreamingContext(StreamingContextStates.All);
+                selector.AddSurrogate(typeof(DataSet), all, new BinaryDataSurrogate());
+                selector.AddSurrogate(typeof(DataTable), all, new BinaryDataSurrogate());
+                return selector;
+            }
+
+            public void GetObjectData(object obj, SerializationInfo info, StreamingContext context) {
+                ((ISerializable)obj).GetObjectData(info, context);
+            }
+
+            public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector) {
+                string strFormat = (obj is DataSet ? "DataSet" : "DataTable") + ".RemotingFormat";
+                if ((SerializationFormat)info.GetValue(strFormat, typeof(SerializationFormat)) != SerializationFormat.Binary)
+                    throw new SerializationException("Only the binary form is read: " + strFormat);
+
+                // The tables are read here first as the data set reads them, with the binder.
+                foreach (SerializationEntry entry in info) {
+                    if (entry.Name.StartsWith("DataSet.Tables_")) {
+                        BinaryFormatter formatter = new BinaryFormatter(selector, new StreamingContext(context.State, false));
+                        formatter.Binder = new DataSetOnlyBinder();
+                        formatter.Deserialize(new MemoryStream((byte[])entry.Value));
+                    }
+                }
+
+                obj.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(SerializationInfo), typeof(StreamingContext) }, null)
+                    .Invoke(obj, new object[] { info, context });
+                return obj;
+            }
+        }
+
+        /// <summary>
         /// Restricts deserialization to data set types and simple values
         /// </summary>
         internal sealed class DataSetOnlyBinder : SerializationBinder {
@@ -160,6 +200,8 @@ namespace ObroLor.Common.Archive {
                     || type == typeof(System.Collections.ArrayList) || type == typeof(System.Collections.BitArray)
                     || type == typeof(System.Collections.Hashtable)) // held in a DataSet's binary form
                     return true;
+                if (type == typeof(Type) || type.FullName == "System.UnitySerializationHolder" && type.Assembly == typeof(Type).Assembly)
+                    return true; // a column's type, and DBNull
                 return type.Assembly == typeof(DataSet).Assembly && type.Namespace == "System.Data";
             }
         }

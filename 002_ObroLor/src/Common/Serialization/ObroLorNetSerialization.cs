@@ -430,7 +430,9 @@ namespace ObroLor.Common.Serialization
 
         /// <summary>
         /// Restricts deserialization to this library's own types, lists of admitted types, the
-        /// column types an XTable holds, and what the data set binder of XDataArchive admits
+        /// column types an XTable holds, and the simple values the data set binder of XDataArchive
+        /// admits. No System.Data type is admitted: neither caller's object holds one, and a data
+        /// set builds its tables with a formatter of its own that this binder does not reach.
         /// </summary>
         private sealed class LibraryTypesBinder : SerializationBinder
         {
@@ -448,9 +450,8 @@ namespace ObroLor.Common.Serialization
                     return IsAllowed(type.GetElementType());
                 if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                     return IsAllowed(type.GetGenericArguments()[0]);
-                if (type == typeof(Type) || type.FullName == "System.UnitySerializationHolder" && type.Assembly == typeof(Type).Assembly)
-                    return true;
-                return type.Assembly == typeof(ObroLorNetSerialization).Assembly || XDataArchive.DataSetOnlyBinder.IsAllowed(type);
+                return type.Assembly == typeof(ObroLorNetSerialization).Assembly
+                    || type.Assembly != typeof(System.Data.DataSet).Assembly && XDataArchive.DataSetOnlyBinder.IsAllowed(type);
             }
         }
     }

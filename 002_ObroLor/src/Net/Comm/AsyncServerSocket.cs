@@ -37,6 +37,9 @@ namespace ObroLor.Net.Comm
         private bool m_bConnected;
         private string m_strGetText;
         private bool m_bGetRecv;
+        // Taken while a client is taken over or dropped, so a drop is only ever of the client it
+        // was found to be.
+        private readonly object objClientLock = new object();
 
 
         public override event SocketCallEvent Comm_Connect_Event;
@@ -348,17 +351,20 @@ namespace ObroLor.Net.Comm
                             // dropped (its flag freed) once the new one has taken its place, so
                             // its late receive is not taken for the new one's, and what it left
                             // stored goes with it.
-                            Socket previous = ClientSock;
-                            ClientSock = handler;
-                            iStoreCnt = 0;
-                            m_bConnected = true;
-                            if (previous != null)
+                            lock (objClientLock)
                             {
-                                ConnectTokken.SetTokenState((ConnectTokken.Connect_Token)iPos, false);
-                                previous.Close();
-                            }
+                                Socket previous = ClientSock;
+                                ClientSock = handler;
+                                iStoreCnt = 0;
+                                m_bConnected = true;
+                                if (previous != null)
+                                {
+                                    ConnectTokken.SetTokenState((ConnectTokken.Connect_Token)iPos, false);
+                                    previous.Close();
+                                }
 
-                            handler.BeginReceive(recvBuffer, 0, MAXSIZE, SocketFlags.None, OnReceiveCallBack, ClientSock);
+                                handler.BeginReceive(recvBuffer, 0, MAXSIZE, SocketFlags.None, OnReceiveCallBack, handler);
+                            }
                             // A delegate's BeginInvoke takes a single target, so each handler is
                             // invoked on its own.
                             foreach (SocketCallEvent d in Comm_Connect_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
@@ -798,22 +804,38 @@ namespace ObroLor.Net.Comm
                     }
 
                     // The next receive on this socket is armed only after the chunk has been
-                    // copied out of recvBuffer.
-                    Receive();
+                    // copied out of recvBuffer, and not for a client taken over meanwhile.
+                    lock (objClientLock)
+                    {
+                        if (handleRecvSock == ClientSock) Receive();
+                    }
                 }
-                else if (handleRecvSock == ClientSock)
+                else
                 {
                     // Zero bytes means the peer closed its side. Dispose(true, false) drops the
                     // client and frees one slot flag, and the listening socket stays open.
-                    // ErrorEventProcess then clears one more set flag in the row.
-                    Dispose(true, false);
-                    ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
+                    // ErrorEventProcess then clears one more set flag in the row. A client taken
+                    // over meanwhile stays.
+                    lock (objClientLock)
+                    {
+                        if (handleRecvSock == ClientSock)
+                        {
+                            Dispose(true, false);
+                            ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
+                        }
+                    }
                 }    
             }
-            else if (handleRecvSock == ClientSock)
+            else
             {
-                Dispose(true, false);
-                ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
+                lock (objClientLock)
+                {
+                    if (handleRecvSock == ClientSock)
+                    {
+                        Dispose(true, false);
+                        ErrorEventProcess(new Exception("Middleware server side connection lost.[ObroLor.Net.Comm : AsyncServerSocket.OnReceiveCallBack]"), false, false);
+                    }
+                }
             }
                       
         }
