@@ -12,9 +12,9 @@ namespace ObroLor.Common
         /// <summary>
         /// nLABEL is the nLabel passed in, 1 when none is given; all four properties stay writable.
         /// </summary>
-        public ScheduleEvent(Int32 iCallNumer, Boolean bState, string strMsg, Byte nLabel = 1)
+        public ScheduleEvent(Int32 iCallNumber, Boolean bState, string strMsg, Byte nLabel = 1)
         {
-            CALL_NUMBER = iCallNumer;
+            CALL_NUMBER = iCallNumber;
             PROCESS_RESULT = bState;
             STATE_MSG = strMsg;
             nLABEL = nLabel;

@@ -63,7 +63,6 @@ namespace ObroLor.Common
         /// <returns>디시리얼라이징 된 HEADER_PACKET 중 BASE_PROTOCOL 에 해당하는 커멘드만 추출하여 리턴함.</returns>
         public static BASE_PROTOCOL GetHeaderProtocol(int iSize, byte[] CompressMarshalByteStream)
         {
-            byte[] temp7 = new byte[1];
             byte[] DataPacket = new byte[iSize - PAD_SIZE];
             BASE_PROTOCOL HeaderProtocol = new BASE_PROTOCOL();
             try
@@ -73,10 +72,9 @@ namespace ObroLor.Common
                 int iHeaderPacketSize = Marshal.SizeOf(HP);
                 byte[] bufHP = new byte[iHeaderPacketSize];
                 HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
-                int iSer = Marshal.SizeOf(HP);
-                byte[] TEST2 = new byte[iSer];
-                Array.Copy(DataPacket, 0, TEST2, 0, iSer);
-                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(TEST2, HP.GetType(), 0);
+                byte[] ucHeaderBytes = new byte[iHeaderPacketSize];
+                Array.Copy(DataPacket, 0, ucHeaderBytes, 0, iHeaderPacketSize);
+                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(ucHeaderBytes, HP.GetType(), 0);
                 HeaderProtocol = new BASE_PROTOCOL(HP.usCommand, HP.usSubCommand, HP.uiOptionCommand);
             }
             catch (Exception ex)
@@ -98,7 +96,6 @@ namespace ObroLor.Common
         /// <returns>디시리얼라이징 된 HEADER_PACKET</returns>
         public static HEADER_PACKET GetHeaderPacket(int iSize, byte[] CompressMarshalByteStream)
         {
-            byte[] temp7 = new byte[1];
             byte[] DataPacket = new byte[iSize - PAD_SIZE];
             HEADER_PACKET HP = default(HEADER_PACKET);
             try
@@ -108,10 +105,9 @@ namespace ObroLor.Common
                 int iHeaderPacketSize = Marshal.SizeOf(HP);
                 byte[] bufHP = new byte[iHeaderPacketSize];
                 HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
-                int iSer = Marshal.SizeOf(HP);
-                byte[] TEST2 = new byte[iSer];
-                Array.Copy(DataPacket, 0, TEST2, 0, iSer);
-                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(TEST2, HP.GetType(), 0);
+                byte[] ucHeaderBytes = new byte[iHeaderPacketSize];
+                Array.Copy(DataPacket, 0, ucHeaderBytes, 0, iHeaderPacketSize);
+                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(ucHeaderBytes, HP.GetType(), 0);
             }
             catch (Exception ex)
             {
@@ -164,9 +160,8 @@ namespace ObroLor.Common
         /// <returns></returns>
         public static T ByteStreamToSpecialObject<T>(BASE_PROTOCOL.PROTOCOL_CODE GET_CODE, int iSize, byte[] MarshalByteStream)
         {
-            byte[] temp7 = new byte[1];
+            byte[] ucPayload = new byte[1];
             byte[] DataPacket = new byte[iSize - PAD_SIZE];
-            int iByteStreamsLength;
             object Convert_Object = null;
             try
             {
@@ -175,22 +170,21 @@ namespace ObroLor.Common
                 int iHeaderPacketSize = Marshal.SizeOf(HP);
                 byte[] bufHP = new byte[iHeaderPacketSize];
                 Array.Copy(DataPacket, 0, bufHP, 0, iHeaderPacketSize);
-                iByteStreamsLength = DataPacket.Count();
                 HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
-                var BASE_PACKET = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
-                if (BASE_PACKET == null)
+                var BP_Buff = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
+                if (BP_Buff == null)
                     throw new Exception("ObroLorNetSerialization.SelectPacket Failed.");
-                int iPayloadLength = Marshal.SizeOf(BASE_PACKET);
+                int iPayloadLength = Marshal.SizeOf(BP_Buff);
                 byte[] BP_BuffSer = new byte[iPayloadLength];
                 Array.Copy(DataPacket, iHeaderPacketSize, BP_BuffSer, 0, iPayloadLength);
-                BASE_PACKET = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BASE_PACKET.GetType(), 0), BASE_PACKET.GetType());
-                BASE_PACKET = ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BASE_PACKET.GetType(), 0);
-                byte[] PayloadData = (byte[])BASE_PACKET.GetType().GetMethod("Data").Invoke(BASE_PACKET, null);
+                BP_Buff = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0), BP_Buff.GetType());
+                BP_Buff = ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0);
+                byte[] PayloadData = (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null);
                 if (PayloadData == null || HP.uiDataLength > PayloadData.Length)
                     throw new Exception("Packet data length exceeds payload size.");
-                temp7 = new byte[HP.uiDataLength];
-                Array.Copy(PayloadData, temp7, HP.uiDataLength);
-                byte[] DecompressMarshalByteStream = XDataArchive.DecompressDeflateByteToByte(temp7);
+                ucPayload = new byte[HP.uiDataLength];
+                Array.Copy(PayloadData, ucPayload, HP.uiDataLength);
+                byte[] DecompressMarshalByteStream = XDataArchive.DecompressDeflateByteToByte(ucPayload);
                 if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE)
                 {
                     var PP = new PING_PACKET();
@@ -281,7 +275,7 @@ namespace ObroLor.Common
         }
         public static bool GetSimpleResponsResult(int iSize, byte[] CompressMarshalByteStream)
         {
-            byte[] temp7 = new byte[1];
+            byte[] ucPayload = new byte[1];
             byte[] DataPacket = new byte[iSize - PAD_SIZE];
             bool bState = false;
             try
@@ -291,23 +285,22 @@ namespace ObroLor.Common
                 int iHeaderPacketSize = Marshal.SizeOf(HP);
                 byte[] bufHP = new byte[iHeaderPacketSize];
                 HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
-                int iSer = Marshal.SizeOf(HP);
-                byte[] TEST2 = new byte[iSer];
-                Array.Copy(DataPacket, 0, TEST2, 0, iSer);
-                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(TEST2, HP.GetType(), 0);
-                var BASE_PACKET = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
-                if (BASE_PACKET == null)
+                byte[] ucHeaderBytes = new byte[iHeaderPacketSize];
+                Array.Copy(DataPacket, 0, ucHeaderBytes, 0, iHeaderPacketSize);
+                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(ucHeaderBytes, HP.GetType(), 0);
+                var BP_Buff = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
+                if (BP_Buff == null)
                     throw new Exception("ObroLorNetSerialization.SelectPacket Failed.");
-                int iPayloadLength = Marshal.SizeOf(BASE_PACKET);
+                int iPayloadLength = Marshal.SizeOf(BP_Buff);
                 byte[] BP_BuffSer = new byte[iPayloadLength];
-                Array.Copy(DataPacket, iSer, BP_BuffSer, 0, iPayloadLength);
-                BASE_PACKET = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BASE_PACKET.GetType(), 0), BASE_PACKET.GetType());
-                BASE_PACKET = ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BASE_PACKET.GetType(), 0);
-                byte[] PayloadData = (byte[])BASE_PACKET.GetType().GetMethod("Data").Invoke(BASE_PACKET, null);
+                Array.Copy(DataPacket, iHeaderPacketSize, BP_BuffSer, 0, iPayloadLength);
+                BP_Buff = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0), BP_Buff.GetType());
+                BP_Buff = ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0);
+                byte[] PayloadData = (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null);
                 if (PayloadData == null || HP.uiDataLength > PayloadData.Length)
                     throw new Exception("Packet data length exceeds payload size.");
-                temp7 = new byte[HP.uiDataLength];
-                Array.Copy(PayloadData, temp7, HP.uiDataLength);
+                ucPayload = new byte[HP.uiDataLength];
+                Array.Copy(PayloadData, ucPayload, HP.uiDataLength);
                 bState = HP.bResponsState;
             }
             catch (Exception ex)
@@ -330,7 +323,7 @@ namespace ObroLor.Common
         /// <returns></returns>
         public static T ByteStreamToObject<T>(BASE_PROTOCOL.PROTOCOL_CODE GET_CODE, int iSize, byte[] CompressMarshalByteStream)
         {
-            byte[] temp7 = new byte[1];
+            byte[] ucPayload = new byte[1];
             byte[] DataPacket = new byte[iSize - PAD_SIZE];
             object Convert_Object = null;
             try
@@ -340,34 +333,33 @@ namespace ObroLor.Common
                 int iHeaderPacketSize = Marshal.SizeOf(HP);
                 byte[] bufHP = new byte[iHeaderPacketSize];
                 HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
-                int iSer = Marshal.SizeOf(HP);
-                byte[] TEST2 = new byte[iSer];
-                Array.Copy(DataPacket, 0, TEST2, 0, iSer);
-                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(TEST2, HP.GetType(), 0);
-                var BASE_PACKET = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
-                if (BASE_PACKET == null)
+                byte[] ucHeaderBytes = new byte[iHeaderPacketSize];
+                Array.Copy(DataPacket, 0, ucHeaderBytes, 0, iHeaderPacketSize);
+                HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(ucHeaderBytes, HP.GetType(), 0);
+                var BP_Buff = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
+                if (BP_Buff == null)
                     throw new Exception("ObroLorNetSerialization.SelectPacket Failed.");
-                int iPayloadLength = Marshal.SizeOf(BASE_PACKET);
+                int iPayloadLength = Marshal.SizeOf(BP_Buff);
                 byte[] BP_BuffSer = new byte[iPayloadLength];
-                Array.Copy(DataPacket, iSer, BP_BuffSer, 0, iPayloadLength);
-                BASE_PACKET = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BASE_PACKET.GetType(), 0), BASE_PACKET.GetType());
-                BASE_PACKET = ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BASE_PACKET.GetType(), 0);
-                byte[] PayloadData = (byte[])BASE_PACKET.GetType().GetMethod("Data").Invoke(BASE_PACKET, null);
+                Array.Copy(DataPacket, iHeaderPacketSize, BP_BuffSer, 0, iPayloadLength);
+                BP_Buff = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0), BP_Buff.GetType());
+                BP_Buff = ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0);
+                byte[] PayloadData = (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null);
                 if (PayloadData == null || HP.uiDataLength > PayloadData.Length)
                     throw new Exception("Packet data length exceeds payload size.");
-                temp7 = new byte[HP.uiDataLength];
-                Array.Copy(PayloadData, temp7, HP.uiDataLength);
+                ucPayload = new byte[HP.uiDataLength];
+                Array.Copy(PayloadData, ucPayload, HP.uiDataLength);
                 if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER)
                 {
-                    Convert_Object = XDataArchive.DecompressDeflateByteToByte(temp7);
+                    Convert_Object = XDataArchive.DecompressDeflateByteToByte(ucPayload);
                 }
                 else if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER)
                 {
-                    Convert_Object = XDataArchive.DecompressByteToDataset(temp7);
+                    Convert_Object = XDataArchive.DecompressByteToDataset(ucPayload);
                     
                 }else if (GET_CODE == BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE)
                 {
-                    Convert_Object = temp7;
+                    Convert_Object = ucPayload;
                 }
                 else
                 {
@@ -404,28 +396,24 @@ namespace ObroLor.Common
         /// <returns>MARSHAL 임시 리턴값</returns>
         public static byte[] SpecialObjectToByteStream(BASE_PROTOCOL SET_PROTOCOL, object refObj)
         {
-            byte[] TP_temp7 = new Byte[1];
+            byte[] ucFramedPacket = new Byte[1];
             try
             {
 
-                int TP2_I = Marshal.SizeOf(refObj);
                 byte[] _buff = ObroLorNetSerialization.RawSerialize(refObj, Marshal.SizeOf(refObj));
-                MemoryStream Decompress_TempData = new MemoryStream(_buff);
 
-                byte[] TempData7 = new byte[1];
-                TempData7 = XDataArchive.CompressDeflateByteToByte(_buff);
-                TP2_I = TempData7.Count();
+                byte[] ucCompressedData = XDataArchive.CompressDeflateByteToByte(_buff);
+                int iDataLength = ucCompressedData.Count();
                 HEADER_PACKET HP = default(HEADER_PACKET);
                 int iHeaderPacketSize = Marshal.SizeOf(HP);
                 byte[] bufHP = new byte[iHeaderPacketSize];
                 HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
-                int iSer = Marshal.SizeOf(HP);
                 HP.usCommand = SET_PROTOCOL.COMMAND;
                 HP.usSubCommand = SET_PROTOCOL.SUB_COMMAND;
                 HP.uiOptionCommand = SET_PROTOCOL.OPTION_COMMAND;
 
                 HP.uiHeaderLength = (uint)iHeaderPacketSize;
-                HP.uiDataLength = (uint)TP2_I;
+                HP.uiDataLength = (uint)iDataLength;
 
                 HP.objOptionName[0].Data = "-";
                 HP.objOptionExtension[0].Data = "-";
@@ -439,12 +427,12 @@ namespace ObroLor.Common
                 int iPayloadLength = Marshal.SizeOf(BP_Buff);
                 byte[] BP_BuffSer = new byte[iPayloadLength];
                 BP_Buff = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0), BP_Buff.GetType());
-                Array.Copy(TempData7, (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null), TempData7.Count());
+                Array.Copy(ucCompressedData, (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null), ucCompressedData.Count());
                 HP.uiBodyLength = (uint)iPayloadLength;
                 HP.uiPacketLength = (uint)(iHeaderPacketSize + iPayloadLength);
                 byte[] bufHP2 = ObroLorNetSerialization.RawSerialize(HP, Marshal.SizeOf(HP));
                 byte[] bufPayloadSer = ObroLorNetSerialization.RawSerialize(BP_Buff, Marshal.SizeOf(BP_Buff));
-                TP_temp7 = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
+                ucFramedPacket = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
 
             }
             catch (Exception ex)
@@ -456,7 +444,7 @@ namespace ObroLor.Common
             finally
             {
             }
-            return TP_temp7;
+            return ucFramedPacket;
         }
 
         /// <summary>
@@ -465,7 +453,7 @@ namespace ObroLor.Common
         /// <returns>MARSHAL 임시 리턴값</returns>
         public static byte[] SetSimpleResponsPacket(BASE_PROTOCOL SET_PROTOCOL, bool bState)
         {
-            Byte[] TP_temp7 = new Byte[1];
+            Byte[] ucFramedPacket = new Byte[1];
             try
             {
                 if (SET_PROTOCOL.GET_CURRENT_PROTOCOL != BASE_PROTOCOL.PROTOCOL_CODE.SIMPLE_RESPONSE
@@ -474,19 +462,17 @@ namespace ObroLor.Common
                     return null;
                 }
 
-                byte[] temp7 = new byte[1];
                 HEADER_PACKET HP = default(HEADER_PACKET);
                 int iHeaderPacketSize = Marshal.SizeOf(HP);
                 byte[] bufHP = new byte[iHeaderPacketSize];
                 HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
-                int iSer = Marshal.SizeOf(HP);
                 HP.usCommand = SET_PROTOCOL.COMMAND;
                 HP.usSubCommand = SET_PROTOCOL.SUB_COMMAND;
                 HP.uiOptionCommand = SET_PROTOCOL.OPTION_COMMAND;
                 HP.bResponsState = bState;
                 HP.usHeader = 1;
                 HP.uiHeaderLength = (uint)iHeaderPacketSize;
-                HP.uiDataLength = (uint)512;
+                HP.uiDataLength = 512;
 
                 HP.objOptionName[0].Data = "-";
                 HP.objOptionExtension[0].Data = "-";
@@ -508,7 +494,7 @@ namespace ObroLor.Common
 
                 byte[] bufPayloadSer = ObroLorNetSerialization.RawSerialize(BP_Buff, Marshal.SizeOf(BP_Buff));
 
-                TP_temp7 = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
+                ucFramedPacket = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
 
             }
             catch (Exception ex)
@@ -520,7 +506,7 @@ namespace ObroLor.Common
             finally
             {
             }
-            return TP_temp7;
+            return ucFramedPacket;
         }
         /// <summary>
         /// Object 파라메터 값을 받아서 BASE_PROTOCOL의 SET_PROTOCOL 에 따라 byte[] 을 리턴
@@ -537,13 +523,13 @@ namespace ObroLor.Common
         /// <returns>MARSHAL 임시 리턴값</returns>
         public static byte[] ObjectToByteStream(BASE_PROTOCOL SET_PROTOCOL, object refObj, CP_PACKET? getCPPacket = null, ushort usPalletIndex = 0, int iRecordsAffected = 1, bool bHasRows = true, int iFieldCount = 1, params string[] strParameters)
         {
-            Byte[] TP_temp7 = new Byte[1];
+            Byte[] ucFramedPacket = new Byte[1];
             
             try
             {
                 string filefullpath = string.Empty;
                 string filename = string.Empty;
-                string filextension = string.Empty;
+                string fileExtension = string.Empty;
                 MemoryStream refMemoryStream = null;
                 SqlDataReader sqlDataReader = null;
                 DataSet refDataset = new DataSet { };
@@ -576,7 +562,7 @@ namespace ObroLor.Common
                         else
                         {
                             filename = Path.GetFileNameWithoutExtension(filefullpath);
-                            filextension = Path.GetExtension(filefullpath);
+                            fileExtension = Path.GetExtension(filefullpath);
                         }
                     }
 
@@ -652,27 +638,26 @@ namespace ObroLor.Common
                     }
                     else if (SET_PROTOCOL.GET_CURRENT_PROTOCOL == BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER)
                          bytes = XDataArchive.CompressDatasetToByte(refDataset);
-                    MemoryStream Decompress_TempData = new MemoryStream(bytes);
+                    MemoryStream msRawData = new MemoryStream(bytes);
 
-                    byte[] temp = Decompress_TempData.ToArray();
+                    byte[] ucRawData = msRawData.ToArray();
 
-                    byte[] TempData7 = new byte[1];
+                    byte[] ucPayload = new byte[1];
                     if (SET_PROTOCOL.GET_CURRENT_PROTOCOL == BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER)
-                        TempData7 = XDataArchive.CompressDeflateByteToByte(temp);
+                        ucPayload = XDataArchive.CompressDeflateByteToByte(ucRawData);
                     else if (SET_PROTOCOL.GET_CURRENT_PROTOCOL == BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER)
-                        TempData7 = Decompress_TempData.ToArray();
+                        ucPayload = msRawData.ToArray();
 
                     HEADER_PACKET HP = default(HEADER_PACKET);
                     int iHeaderPacketSize = Marshal.SizeOf(HP);
                     byte[] bufHP = new byte[iHeaderPacketSize];
                     HP = (HEADER_PACKET)ObroLorNetSerialization.RawDeSerialize(bufHP, HP.GetType(), 0);
                     iHeaderPacketSize = Marshal.SizeOf(HP);
-                    int iSer = Marshal.SizeOf(HP);
                     
-                    int tempIndex = 0;
+                    int iParamIndex = 0;
                     foreach (var item in strParameters)
                     {
-                        switch (tempIndex)
+                        switch (iParamIndex)
                         {
                             case 0:
                                 HP.objVarParam1[0].Data = item;
@@ -690,7 +675,7 @@ namespace ObroLor.Common
 
                                 break;
                         }
-                        ++tempIndex;
+                        ++iParamIndex;
                     }
 
                     HP.bResponsState = bHasRow;
@@ -700,7 +685,7 @@ namespace ObroLor.Common
                     HP.uiOptionCommand = SET_PROTOCOL.OPTION_COMMAND;
 
                     HP.uiHeaderLength = (uint)iHeaderPacketSize;
-                    HP.uiDataLength = (uint)TempData7.Count();
+                    HP.uiDataLength = (uint)ucPayload.Count();
 
                     HP.objOptionName[0].Data = "-";
                     HP.objOptionExtension[0].Data = "-";
@@ -732,7 +717,7 @@ namespace ObroLor.Common
                         if (filename != string.Empty)
                         {
                             HP.objOptionName[0].Data = filename;
-                            HP.objOptionExtension[0].Data = filextension;
+                            HP.objOptionExtension[0].Data = fileExtension;
                         }
                     }
 
@@ -745,7 +730,7 @@ namespace ObroLor.Common
                     int iPayloadLength = Marshal.SizeOf(BP_Buff);
                     byte[] BP_BuffSer = new byte[iPayloadLength];
                     BP_Buff = Convert.ChangeType(ObroLorNetSerialization.RawDeSerialize(BP_BuffSer, BP_Buff.GetType(), 0), BP_Buff.GetType());
-                    Array.Copy(TempData7, (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null), TempData7.Count());
+                    Array.Copy(ucPayload, (byte[])BP_Buff.GetType().GetMethod("Data").Invoke(BP_Buff, null), ucPayload.Count());
 
                     HP.uiBodyLength = (uint)iPayloadLength;
                     HP.uiPacketLength = (uint)(iHeaderPacketSize + iPayloadLength);
@@ -754,7 +739,7 @@ namespace ObroLor.Common
 
                     byte[] bufPayloadSer = ObroLorNetSerialization.RawSerialize(BP_Buff, Marshal.SizeOf(BP_Buff));
 
-                    TP_temp7 = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
+                    ucFramedPacket = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
 
                 }
 
@@ -768,18 +753,18 @@ namespace ObroLor.Common
             finally
             {
             }
-            return TP_temp7;
+            return ucFramedPacket;
         }
 
         public static List<byte[]> ObjectToByteStreamList(BASE_PROTOCOL SET_PROTOCOL, object refObj, CP_PACKET? getCPPacket = null, ushort usPalletIdx = 0)
         {
             List<byte[]> byteArrList = new List<byte[]>();
-            Byte[] TP_temp7 = new Byte[1];
+            Byte[] ucFramedPacket = new Byte[1];
             try
             {
                 string filefullpath = string.Empty;
                 string filename = string.Empty;
-                string filextension = string.Empty;
+                string fileExtension = string.Empty;
                 bool bExist = true;
                 int iDataType = 0;
                 if (refObj is string)
@@ -795,13 +780,13 @@ namespace ObroLor.Common
                     else
                     {
                         filename = Path.GetFileNameWithoutExtension(filefullpath);
-                        filextension = Path.GetExtension(filefullpath);
+                        fileExtension = Path.GetExtension(filefullpath);
                         iDataType = 1;
                     }
                 }else if (refObj is DataSet)
                 {
                     filename = "";
-                    filextension = "";
+                    fileExtension = "";
                     iDataType = 2;
                 }
                 else
@@ -823,40 +808,40 @@ namespace ObroLor.Common
                             break;
 
                     }
-                    MemoryStream Decompress_TempData = new MemoryStream(bytes);
+                    MemoryStream msPayload = new MemoryStream(bytes);
 
-                    int ch, index, overNum;
-                    uint TempIndex;
+                    int iTotalLength, iRemaining, iSentBytes;
+                    uint uiChunkCount;
 
                     if (iDataType == 1)
                     {
-                        byte[] tempBytes = XDataArchive.CompressGZipByteToByte(Decompress_TempData.ToArray());
-                        Decompress_TempData = new MemoryStream(tempBytes);
+                        byte[] tempBytes = XDataArchive.CompressGZipByteToByte(msPayload.ToArray());
+                        msPayload = new MemoryStream(tempBytes);
                     }
                     
-                    Decompress_TempData.Seek(0, SeekOrigin.Begin);
-                    ch = (int)Decompress_TempData.Length;
-                    index = (int)Decompress_TempData.Length;
-                    TempIndex = (uint)Math.Ceiling((double)(ch / 512000.0));
-                    overNum = 0;
+                    msPayload.Seek(0, SeekOrigin.Begin);
+                    iTotalLength = (int)msPayload.Length;
+                    iRemaining = (int)msPayload.Length;
+                    uiChunkCount = (uint)Math.Ceiling(iTotalLength / (double)ObroLorNetSerialization.MAX_PACKET_SIZE);
+                    iSentBytes = 0;
 
-                    for (uint i = 0; i < TempIndex; i++)
+                    for (uint i = 0; i < uiChunkCount; i++)
                     {
                         byte[] _buff = null;
 
-                        if (!(index < 512000))
+                        if (!(iRemaining < ObroLorNetSerialization.MAX_PACKET_SIZE))
                         {
-                            _buff = new Byte[512000];
-                            int data_count = Decompress_TempData.Read(_buff, 0, 512000);
-                            overNum += 512000;
-                            index -= 512000;
+                            _buff = new Byte[ObroLorNetSerialization.MAX_PACKET_SIZE];
+                            msPayload.Read(_buff, 0, ObroLorNetSerialization.MAX_PACKET_SIZE);
+                            iSentBytes += ObroLorNetSerialization.MAX_PACKET_SIZE;
+                            iRemaining -= ObroLorNetSerialization.MAX_PACKET_SIZE;
                         }
                         else
                         {
-                            _buff = new byte[index];
-                            int data_count = Decompress_TempData.Read(_buff, 0, index);
-                            overNum += index;
-                            index -= index;
+                            _buff = new byte[iRemaining];
+                            msPayload.Read(_buff, 0, iRemaining);
+                            iSentBytes += iRemaining;
+                            iRemaining -= iRemaining;
                         }
 
                         HEADER_PACKET HP = default(HEADER_PACKET);
@@ -900,10 +885,10 @@ namespace ObroLor.Common
                         }
 
                         HP.objOptionName[0].Data = filename;
-                        HP.objOptionExtension[0].Data = filextension;
+                        HP.objOptionExtension[0].Data = fileExtension;
 
                         HP.uiSourDataNum = i + 1;
-                        HP.uiDestDataNum = TempIndex;
+                        HP.uiDestDataNum = uiChunkCount;
 
                         var BP_Buff = ObroLorNetSerialization.SelectPacket(HP.uiDataLength);
                         if (BP_Buff == null)
@@ -921,9 +906,9 @@ namespace ObroLor.Common
 
                         byte[] bufPayloadSer = ObroLorNetSerialization.RawSerialize(BP_Buff, Marshal.SizeOf(BP_Buff));
 
-                        TP_temp7 = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
+                        ucFramedPacket = HeadTailMake(HP.uiPacketLength, bufHP2, bufPayloadSer);
 
-                        byteArrList.Add(TP_temp7);
+                        byteArrList.Add(ucFramedPacket);
                     }
 
 

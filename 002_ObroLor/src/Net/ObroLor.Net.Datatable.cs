@@ -59,7 +59,7 @@ namespace ObroLor.Net
         
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)GetEnumerator();
+            return GetEnumerator();
         }
         /// <summary>
         /// Public typed GetEnumerator lets foreach yield XTable without a cast; the explicit

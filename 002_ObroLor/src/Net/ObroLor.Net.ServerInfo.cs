@@ -285,14 +285,14 @@ namespace ObroLor.Net
                             for (int nCnt = 0; nCnt < MAX_PROCESS_NUM; nCnt++)
                             {
                                 PROCESS_TYPE pt = PROCESS_TYPE.NONE;
-                                var sss = Conelement.Element("Port" + (nCnt + 1).ToString()).Attribute("ProcessType").Value;
+                                var strProcessType = Conelement.Element("Port" + (nCnt + 1).ToString()).Attribute("ProcessType").Value;
 
                                 //변환 실패 시 기본값 NONE으로 할당.
                                 pt = PROCESS_TYPE.NONE;
                                 // An unknown ProcessType leaves pt as NONE and the port falls
                                 // through to the generic branch, which then needs ProcessCode,
                                 // TestID, ProcessName and UseUserQuery.
-                                Enum.TryParse<PROCESS_TYPE>(sss, out pt); // FALSE = ERROR VALUE, other value = normal                                
+                                Enum.TryParse<PROCESS_TYPE>(strProcessType, out pt); // FALSE = ERROR VALUE, other value = normal                                
 
                                 this.ConnectInfo[nCnt] = new InfoConnect();
 

@@ -14,17 +14,17 @@ namespace ObroLor.Common.Archive {
                 #region Filestream related
 
         /// <summary>
-        /// Compress streamed data using Defalte
+        /// Compress streamed data using Deflate
         /// </summary>
         /// <param name="ucData"></param>
         /// <returns></returns>
         public static byte[] CompressDeflateByteToByte(byte[] ucData) {
             byte[] ucResult;
-            using (MemoryStream msInput = new MemoryStream()) {
-                using (DeflateStream deflateStream = new DeflateStream(msInput, CompressionMode.Compress)) {
+            using (MemoryStream msOutput = new MemoryStream()) {
+                using (DeflateStream deflateStream = new DeflateStream(msOutput, CompressionMode.Compress)) {
                     deflateStream.Write(ucData, 0, ucData.Length);
                 }
-                ucResult = msInput.ToArray();
+                ucResult = msOutput.ToArray();
             }
             return ucResult;
         }
@@ -36,11 +36,11 @@ namespace ObroLor.Common.Archive {
         /// <returns></returns>
         public static byte[] CompressGZipByteToByte(byte[] ucData) {
             byte[] ucResult;
-            using (MemoryStream msInput = new MemoryStream()) {
-                using (GZipStream gZipStream = new GZipStream(msInput, CompressionMode.Compress)) {
+            using (MemoryStream msOutput = new MemoryStream()) {
+                using (GZipStream gZipStream = new GZipStream(msOutput, CompressionMode.Compress)) {
                     gZipStream.Write(ucData, 0, ucData.Length);
                 }
-                ucResult = msInput.ToArray();
+                ucResult = msOutput.ToArray();
             }
             return ucResult;
         }
@@ -92,24 +92,24 @@ namespace ObroLor.Common.Archive {
 
             byte[] uncompressedByte = inStream.ToArray();
             MemoryStream outStream = new MemoryStream();
-            DeflateStream ds2 = new DeflateStream(outStream, CompressionMode.Compress);
-            ds2.Write(uncompressedByte, 0, uncompressedByte.Length);
-            ds2.Flush();
-            ds2.Close();
+            DeflateStream deflateStream = new DeflateStream(outStream, CompressionMode.Compress);
+            deflateStream.Write(uncompressedByte, 0, uncompressedByte.Length);
+            deflateStream.Flush();
+            deflateStream.Close();
 
             return outStream.ToArray();
         }
 
         public static DataSet DecompressByteToDataset(byte[] bytDs) {
             DataSet ds = new DataSet();
-            MemoryStream decompressedStream = new MemoryStream(bytDs);
-            decompressedStream.Seek(0, SeekOrigin.Begin);
-            DeflateStream ds3 = new DeflateStream(decompressedStream, CompressionMode.Decompress, true);
+            MemoryStream compressedStream = new MemoryStream(bytDs);
+            compressedStream.Seek(0, SeekOrigin.Begin);
+            DeflateStream deflateStream = new DeflateStream(compressedStream, CompressionMode.Decompress, true);
 
-            byte[] bytCompressed = ReadFullStreamToByte(ds3);
-            ds3.Flush();
-            ds3.Close();
-            MemoryStream decompressed = new MemoryStream(bytCompressed);
+            byte[] bytDecompressed = ReadFullStreamToByte(deflateStream);
+            deflateStream.Flush();
+            deflateStream.Close();
+            MemoryStream decompressed = new MemoryStream(bytDecompressed);
             decompressed.Seek(0, SeekOrigin.Begin);
 
             ds.RemotingFormat = SerializationFormat.Binary;

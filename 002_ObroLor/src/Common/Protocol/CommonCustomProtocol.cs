@@ -14,8 +14,8 @@ namespace ObroLor.Common.Protocol
         {
         }
 
-        public CommonCustomProtocol(ushort usGetCommnad, ushort usGetSubCommand)
-            : base(usGetCommnad, usGetSubCommand, 0)
+        public CommonCustomProtocol(ushort usGetCommand, ushort usGetSubCommand)
+            : base(usGetCommand, usGetSubCommand, 0)
         {
         }
 

@@ -132,16 +132,16 @@ namespace ObroLor.Common.Protocol
         {
             XData objData = null;
 
-            XPacket recivePacket = (XPacket)objPacket;
-            int nLen = recivePacket.ucPacketBytes.Count();
-            byte[] ucData = recivePacket.ucPacketBytes;
+            XPacket receivePacket = (XPacket)objPacket;
+            int nLen = receivePacket.ucPacketBytes.Count();
+            byte[] ucData = receivePacket.ucPacketBytes;
             BASE_PROTOCOL baseProtocol = new BASE_PROTOCOL();
             BASE_PROTOCOL.PROTOCOL_CODE nPCode = BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER;
             HEADER_PACKET hPacket = new HEADER_PACKET();
 
-            byte bytWhere = recivePacket.nLabel;
+            byte bytLabel = receivePacket.nLabel;
             bool bResult = true;
-            object objReciveData = null;
+            object objReceiveData = null;
 
             try
             {
@@ -153,92 +153,70 @@ namespace ObroLor.Common.Protocol
                 nPCode = baseProtocol.GET_CURRENT_PROTOCOL;
                 if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE)            //UDP 연결 상태 점검
                 {
-                    PING_PACKET pModel = new PING_PACKET();
-                    pModel = XCommons.ByteStreamToSpecialObject<PING_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = pModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<PING_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.MIDDLEWARE_MESSAGE)  //메신저 메시지
                 {
-                    MESSAGE_PACKET mModel = new MESSAGE_PACKET();
-                    mModel = XCommons.ByteStreamToSpecialObject<MESSAGE_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = mModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<MESSAGE_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.HOST_INFO_CHECK)     //호스트 정보 체크
                 {
-                    SYSTEM_HOST_PACKET sModel = new SYSTEM_HOST_PACKET();
-                    sModel = XCommons.ByteStreamToSpecialObject<SYSTEM_HOST_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = sModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<SYSTEM_HOST_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.SYNC_TIME_SERVER)    //시간 동기화
                 {
-                    TIME_PACKET tModel = new TIME_PACKET();
-                    tModel = XCommons.ByteStreamToSpecialObject<TIME_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = tModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<TIME_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER)       //파일 전송
                 {
-                    byte[] bytData = XCommons.ByteStreamToObject<byte[]>(nPCode, nLen, ucData);
-                    objReciveData = bytData;
+                    objReceiveData = XCommons.ByteStreamToObject<byte[]>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.DATASET_TRANSEFER)   //데이터셋 전송
                 {
                     DataSet dsReceipt = XCommons.ByteStreamToObject<DataSet>(nPCode, nLen, ucData);
                     bResult = hPacket.bResponsState;
-                    objReciveData = dsReceipt;
+                    objReceiveData = dsReceipt;
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.RAW_SIZE)            //일반적인 전송
                 {
-                    byte[] bytInfo = XCommons.ByteStreamToObject<byte[]>(nPCode, nLen, ucData);
-                    objReciveData = bytInfo;
+                    objReceiveData = XCommons.ByteStreamToObject<byte[]>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.INITILALIZE_INFO)    //통신 초기화
                 {
-                    COMM_INFO_PACKET iModel = new COMM_INFO_PACKET();
-                    iModel = XCommons.ByteStreamToSpecialObject<COMM_INFO_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = iModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<COMM_INFO_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_QUERY)        //시스템 명령 전송
                 {
-                    QUERY_PACKET sModel = new QUERY_PACKET();
-                    sModel = XCommons.ByteStreamToSpecialObject<QUERY_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = sModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<QUERY_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.USER_QUERY)          //사용자 명령 전송
                 {
-                    QUERY_PACKET qModel = new QUERY_PACKET();
-                    qModel = XCommons.ByteStreamToSpecialObject<QUERY_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = qModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<QUERY_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.TRANSFER_RESULT)     //전송 완료 보고
                 {
-                    TRANSFER_PACKET tModel = new TRANSFER_PACKET();
-                    tModel = XCommons.ByteStreamToSpecialObject<TRANSFER_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = tModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<TRANSFER_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.ETC)                 //기타 명령 전송
                 {
-                    USER_PACKET uModel = new USER_PACKET();
-                    uModel = XCommons.ByteStreamToSpecialObject<USER_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = uModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<USER_PACKET>(nPCode, nLen, ucData);
                 }
                 else if (nPCode == BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY)       //실행/종료 명령 전송
                 {
-                    PROCESS_PACKET pModel = new PROCESS_PACKET();
-                    pModel = XCommons.ByteStreamToSpecialObject<PROCESS_PACKET>(nPCode, nLen, ucData);
-                    objReciveData = pModel;
+                    objReceiveData = XCommons.ByteStreamToSpecialObject<PROCESS_PACKET>(nPCode, nLen, ucData);
                 }
                 else
                 {
                     baseProtocol = new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.NONE, BASE_PROTOCOL.OPTION_CODE.NONE);
                     bResult = false;
-                    objReciveData = null;
+                    objReceiveData = null;
                 }
             }
             catch (Exception ex)
             {
                 baseProtocol = new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.NONE, BASE_PROTOCOL.OPTION_CODE.NONE);
                 bResult = false;
-                objReciveData = null;
+                objReceiveData = null;
                 var exceptionMessage = ex.Message;
             }
             finally
@@ -253,9 +231,9 @@ namespace ObroLor.Common.Protocol
                     ,
                     HeaderPacket = hPacket                          //헤더 정보
                     ,
-                    objData = objReciveData                         //수신 객체
+                    objData = objReceiveData                        //수신 객체
                     ,
-                    nLabel = bytWhere
+                    nLabel = bytLabel
                 };
             }
 
@@ -267,18 +245,18 @@ namespace ObroLor.Common.Protocol
     {
         public void Run(int p)
         {
-            PacketCalculate butCalc = new PacketCalculate() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
-            butCalc.PacketAnalyzerCompleted += new EventHandler<PacketAnalyzerCompletedEventArgs>(this.calculatorPacket_CalculateCompleted);
-            butCalc.ProgressChanged += new EventHandler<PacketProgressChangedEventArgs>(this.calculatorPacket_ProgressChanged);
+            PacketCalculate packetCalc = new PacketCalculate() { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            packetCalc.PacketAnalyzerCompleted += new EventHandler<PacketAnalyzerCompletedEventArgs>(this.calculatorPacket_CalculateCompleted);
+            packetCalc.ProgressChanged += new EventHandler<PacketProgressChangedEventArgs>(this.calculatorPacket_ProgressChanged);
 
             //Execute Calc.
             for (int i = 0; i < 5; i++)
             {
-                while (butCalc.IsBusy)
+                while (packetCalc.IsBusy)
                 {
                 }
 
-                butCalc.CalculateAsync(p + i);
+                packetCalc.CalculateAsync(p + i);
             }
 
             return;

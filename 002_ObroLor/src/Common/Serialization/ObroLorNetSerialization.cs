@@ -25,7 +25,7 @@ namespace ObroLor.Common.Serialization
             object retObj = null;
 
             int iPacketPos = GetPacketPos(uiDataSize);
-            retObj = SetPacketObject(iPacketPos);
+            retObj = CreatePacketObject(iPacketPos);
             return retObj;
         }
 
@@ -34,7 +34,7 @@ namespace ObroLor.Common.Serialization
             object retObj = null;
             int retSize = 0;
 
-            retObj = SetPacketObject((int)SET_SIZE);
+            retObj = CreatePacketObject((int)SET_SIZE);
 
             int iHeaderSize = Marshal.SizeOf(typeof(HEADER_PACKET));
             int iBodySize = 0;
@@ -69,7 +69,7 @@ namespace ObroLor.Common.Serialization
             return iSelect;
         }
 
-        private static object SetPacketObject(int iSelectPos)
+        private static object CreatePacketObject(int iSelectPos)
         {
             object retObj = null;
 
@@ -412,8 +412,7 @@ namespace ObroLor.Common.Serialization
             binForm.Binder = new LibraryTypesBinder();
             memStream.Write(byteArr, 0, byteArr.Length);
             memStream.Seek(0, SeekOrigin.Begin);
-            Object obj = (Object)binForm.Deserialize(memStream);
-            return obj;
+            return binForm.Deserialize(memStream);
         }
 
         public static T ByteArrayToObject<T>(byte[] byteArr)

@@ -172,9 +172,9 @@ namespace ObroLor.Net.BaseProtocol
         {
         }
         //완전수동 생성
-        public BASE_PROTOCOL(ushort usGetCommnad, ushort usGetSubCommand, UInt32 uiGetOptionCommand = 0)
+        public BASE_PROTOCOL(ushort usGetCommand, ushort usGetSubCommand, UInt32 uiGetOptionCommand = 0)
         {
-            usCommand = usGetCommnad;
+            usCommand = usGetCommand;
             usSubCommand = usGetSubCommand;
             uiOptionCommand = uiGetOptionCommand;
         }

@@ -560,29 +560,29 @@ namespace ObroLor.Net.Comm
                                 //
                                 // Length를 int 타입으로 Convert
                                 //
-                                Int32 nLenLen = 0;
+                                Int32 nFrameLen = 0;
                                 // Total frame size is length + 12: 8 header bytes plus 4 tail
                                 // bytes. For example, length 20 gives a 32-byte frame from i to
                                 // i+31, with the tail at i+28 to i+31. The long math prevents
                                 // overflow for large length values.
                                 if ((long)length + 12 <= (long)iStoreCnt - i)
                                 {
-                                    nLenLen = (int)length;
-                                    nLenLen += 12;
+                                    nFrameLen = (int)length;
+                                    nFrameLen += 12;
                                 }
 
                                 // A frame is accepted only when the tail marker sits exactly where
                                 // the length field places it. Otherwise it is treated as
                                 // incomplete.
-                                if (nLenLen > 0 &&
-                                    recvStoreBuffer[i + nLenLen - 4] == 13 &&
-                                    recvStoreBuffer[i + nLenLen - 3] == 2 &&
-                                    recvStoreBuffer[i + nLenLen - 2] == 8 &&
-                                    recvStoreBuffer[i + nLenLen - 1] == 10
+                                if (nFrameLen > 0 &&
+                                    recvStoreBuffer[i + nFrameLen - 4] == 13 &&
+                                    recvStoreBuffer[i + nFrameLen - 3] == 2 &&
+                                    recvStoreBuffer[i + nFrameLen - 2] == 8 &&
+                                    recvStoreBuffer[i + nFrameLen - 1] == 10
                                     )
                                 {
                                     // length check 후 정상 수신
-                                    iLen = nLenLen;
+                                    iLen = nFrameLen;
                                     Checker = true;
                                 }
 
@@ -606,7 +606,7 @@ namespace ObroLor.Net.Comm
                                     // taken after this one is handed on.
                                     break;
                                 }
-                                else if (nLenLen > 0)
+                                else if (nFrameLen > 0)
                                 {
                                     // retry 허용 횟수를 넘으면 refresh
                                     iCheckRetryCnt++;
@@ -617,7 +617,7 @@ namespace ObroLor.Net.Comm
                                     if (iCheckRetryCnt > MAX_CHECK_COUNT)
                                     {
                                         iCheckRetryCnt = 0;
-                                        iLen = i + nLenLen;
+                                        iLen = i + nFrameLen;
                                         baTemp = new byte[iLen];
                                         Array.Clear(baTemp, 0, iLen);
                                         iStoreCnt -= iLen;
@@ -643,22 +643,22 @@ namespace ObroLor.Net.Comm
 
                     if (Checker == true)
                     {
-                        bool bResult2 = true;
-                        byte[] baDatas2 = null;
+                        bool bCopyOk = true;
+                        byte[] baFrameCopy = null;
                         try
                         {
-                            baDatas2 = new byte[iLen];
-                            Array.Copy(baDatas, baDatas2, iLen);
+                            baFrameCopy = new byte[iLen];
+                            Array.Copy(baDatas, baFrameCopy, iLen);
                         }
                         catch (Exception)
                         {
-                            bResult2 = false;
+                            bCopyOk = false;
                         }
                         
                         m_bGetRecv = true;
                         ScheduleEvent args = null;
 
-                        if (bResult2 == true)
+                        if (bCopyOk == true)
                         {
                             // The index byte that came before the header is passed with the frame.
                             // The delivered bytes include the header and the tail.
@@ -670,9 +670,9 @@ namespace ObroLor.Net.Comm
                         }
 
                         foreach (SendRecvCallEvent d in Comm_Recv_Event?.GetInvocationList() ?? Array.Empty<Delegate>())
-                            d.BeginInvoke(baDatas2, args, null, null);
+                            d.BeginInvoke(baFrameCopy, args, null, null);
                         foreach (EventHandler<ScheduleEvent> d in AwaitRecvEvent?.GetInvocationList() ?? Array.Empty<Delegate>())
-                            d.BeginInvoke(baDatas2, args, null, null);
+                            d.BeginInvoke(baFrameCopy, args, null, null);
 
                         // A read can carry more than one frame: take the next stored one before
                         // reading again.

@@ -137,7 +137,7 @@ namespace ObroLor.Net.Comm
             DoInit();
         }
 
-        public AsyncServerSocket(int iCreatePosition, IPEndPoint SetRemote, DataTable dtHostInfomation) : base(SOCKET_TYPE.SERVER)
+        public AsyncServerSocket(int iCreatePosition, IPEndPoint SetRemote, DataTable dtHostInformation) : base(SOCKET_TYPE.SERVER)
         {
             SetAddress = SetRemote.Address;
             iPos = iCreatePosition;
@@ -498,9 +498,9 @@ namespace ObroLor.Net.Comm
                 {
                     // UnicodeEncoding produces UTF-16 little-endian without a byte-order mark, so
                     // "AB" becomes 4 bytes: 41 00 42 00.
-                    byte[] byteDateLine = new UnicodeEncoding().GetBytes(strMessage);
+                    byte[] byteDataLine = new UnicodeEncoding().GetBytes(strMessage);
 
-                    ClientSock.BeginSend(byteDateLine, 0, byteDateLine.Length, SocketFlags.None, IAR => SendCallBack(IAR, ClientSock), byteDateLine);
+                    ClientSock.BeginSend(byteDataLine, 0, byteDataLine.Length, SocketFlags.None, IAR => SendCallBack(IAR, ClientSock), byteDataLine);
                 }
             }
             catch (Exception e)
@@ -560,7 +560,7 @@ namespace ObroLor.Net.Comm
 
             try
             {
-                int iAsysncSendByteSize = SendSock.EndSend(IAR);
+                int iAsyncSendByteSize = SendSock.EndSend(IAR);
             }
             catch (Exception e)
             {               
@@ -637,10 +637,10 @@ namespace ObroLor.Net.Comm
             {
                 if (iRecvValue != 0)
                 {
-                    byte[] Temp_byte = new byte[1];
+                    byte[] baFrame = new byte[1];
                     byte[] clear_Buffer;
                     
-                    int packet_cnt = 0;
+                    int packet_size = 0;
                     
                     bool bSuccess = false;
                     bool bMessage = false;
@@ -695,7 +695,7 @@ namespace ObroLor.Net.Comm
                                 if (packet_len >= 12 && packet_len <= iStoreCnt - i &&
                                     recvStoreBuffer[i + packet_len - 4] == 0x0D && recvStoreBuffer[i + packet_len - 3] == 0x02 && recvStoreBuffer[i + packet_len - 2] == 0x08 && recvStoreBuffer[i + packet_len - 1] == 0x0A)
                                 {
-                                    packet_cnt = packet_len;
+                                    packet_size = packet_len;
                                     bSuccess = true;
                                 }
 
@@ -703,20 +703,20 @@ namespace ObroLor.Net.Comm
                                 {
                                     iCheckRetryCnt = 0;
                                     //*전체 패킷*//
-                                    Temp_byte = new byte[packet_cnt];
-                                    clear_Buffer = new byte[packet_cnt + 1];
+                                    baFrame = new byte[packet_size];
+                                    clear_Buffer = new byte[packet_size + 1];
 
                                     // 해당 버퍼 비우기
-                                    Array.Clear(clear_Buffer, 0, packet_cnt + 1);
+                                    Array.Clear(clear_Buffer, 0, packet_size + 1);
 
-                                    Array.Copy(recvStoreBuffer, i, Temp_byte, 0, packet_cnt);
-                                    // Removes i + packet_cnt bytes from the front of the store:
+                                    Array.Copy(recvStoreBuffer, i, baFrame, 0, packet_size);
+                                    // Removes i + packet_size bytes from the front of the store:
                                     // the frame, its event byte and any stray bytes before them.
-                                    iStoreCnt -= i + packet_cnt;
+                                    iStoreCnt -= i + packet_size;
                                     // -> 패킷에서 미리 카운팅 된 공간을 0으로 지우자.
-                                    Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_cnt + 1);
+                                    Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_size + 1);
                                     // 남은 데이터 옮기기.
-                                    Buffer.BlockCopy(recvStoreBuffer, i + packet_cnt, recvStoreBuffer, 0, USER_MAX_SIZE - (i + packet_cnt));
+                                    Buffer.BlockCopy(recvStoreBuffer, i + packet_size, recvStoreBuffer, 0, USER_MAX_SIZE - (i + packet_size));
                                     bMessage = true;
                                     // One frame per pass; a further frame already stored is
                                     // taken after this one is handed on.
@@ -731,16 +731,16 @@ namespace ObroLor.Net.Comm
                                 if (iCheckRetryCnt > MAX_CHECK_COUNT)
                                 {
                                     iCheckRetryCnt = 0;
-                                    packet_cnt = i + packet_len;
-                                    clear_Buffer = new byte[packet_cnt];
+                                    packet_size = i + packet_len;
+                                    clear_Buffer = new byte[packet_size];
                                     // 해당 버퍼 비우기
-                                    Array.Clear(clear_Buffer, 0, packet_cnt);
-                                    iStoreCnt -= packet_cnt;
+                                    Array.Clear(clear_Buffer, 0, packet_size);
+                                    iStoreCnt -= packet_size;
 
                                     // -> 패킷에서 미리 카운팅 된 공간을 0으로 지우자.
-                                    Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_cnt);
+                                    Buffer.BlockCopy(clear_Buffer, 0, recvStoreBuffer, 0, packet_size);
                                     // 남은 데이터 옮기기.
-                                    Buffer.BlockCopy(recvStoreBuffer, packet_cnt, recvStoreBuffer, 0, USER_MAX_SIZE - packet_cnt);
+                                    Buffer.BlockCopy(recvStoreBuffer, packet_size, recvStoreBuffer, 0, USER_MAX_SIZE - packet_size);
                                 }
                                 break;
                             }
@@ -757,17 +757,17 @@ namespace ObroLor.Net.Comm
 
                     if (bMessage)
                     {
-                        bool bException = true;
+                        bool bCopyOk = true;
                         byte[] CpPacket = null;
 
                         // 고립 데이터로 전체 데이터 발송.
                         // -> 데이터를 복사하여 이벤트로 전달한다.
                         try
                         {
-                            CpPacket = new byte[packet_cnt];
-                            Array.Copy(Temp_byte, CpPacket, packet_cnt);
+                            CpPacket = new byte[packet_size];
+                            Array.Copy(baFrame, CpPacket, packet_size);
                         }
-                        catch (Exception) { bException = false; }
+                        catch (Exception) { bCopyOk = false; }
 
                         ScheduleEvent eEventData = null;
 
@@ -775,7 +775,7 @@ namespace ObroLor.Net.Comm
                         // RECV_STATE has to reset it.
                         m_bGetRecv = true;
 
-                        if (bException)
+                        if (bCopyOk)
                         {
                             eEventData = new ScheduleEvent(iPos, true, "Recv Success", iEventNum);
                         }

@@ -49,13 +49,13 @@ namespace ObroLor.Net.DB
                 using (FileStream fsRead = new FileStream(strPath, FileMode.Open, FileAccess.Read))
                     XMLdocument.Load(fsRead);
 
-                // Only the first DBConnInfo element is read; if there is none, XMLnode1 is null
+                // Only the first DBConnInfo element is read; if there is none, XMLnode is null
                 // and the loop throws, and the method returns false.
                 XMLnodelist = XMLdocument.GetElementsByTagName(INFO_STRUCTURE.DBConnInfo.ToString());
 
-                XmlNode XMLnode1 = XMLnodelist.Item(0);
+                XmlNode XMLnode = XMLnodelist.Item(0);
 
-                foreach(XmlNode XMLn in XMLnode1.ChildNodes)
+                foreach(XmlNode XMLn in XMLnode.ChildNodes)
                 {
                     string strNodeName = XMLn.Name;
 

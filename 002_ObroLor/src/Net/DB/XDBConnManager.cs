@@ -161,7 +161,7 @@ namespace ObroLor.Net.DB
                         break;
                 }
             }
-            catch(Exception xExept)
+            catch(Exception xExcept)
             {
                 bResult = false;
 
@@ -169,7 +169,7 @@ namespace ObroLor.Net.DB
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") +
                     "Failed make connection." +
                     "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + @"\r\n" +
-                    xExept.Message,
+                    xExcept.Message,
                     ConsoleColor.Yellow, LogMessageLevel.DEBUG
                     );
             }
@@ -203,7 +203,7 @@ namespace ObroLor.Net.DB
                     }
                 }
             }
-            catch(Exception xExept)
+            catch(Exception xExcept)
             {
                 bResult = false;
 
@@ -211,7 +211,7 @@ namespace ObroLor.Net.DB
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") +
                     "Failed make connection." +
                     "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + @"\r\n" +
-                    xExept.Message,
+                    xExcept.Message,
                     ConsoleColor.Yellow, LogMessageLevel.DEBUG
                     );
             }
@@ -245,7 +245,7 @@ namespace ObroLor.Net.DB
                     }
                 }
             }
-            catch (Exception xExept)
+            catch (Exception xExcept)
             {
                 bResult = false;
 
@@ -253,7 +253,7 @@ namespace ObroLor.Net.DB
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>") +
                     "Failed make connection." +
                     "[ObroLor.Net.DB : XDBConnManager.MakeConnection]" + @"\r\n" +
-                    xExept.Message,
+                    xExcept.Message,
                     ConsoleColor.Yellow, LogMessageLevel.DEBUG
                     );
             }
@@ -412,9 +412,7 @@ namespace ObroLor.Net.DB
             }
 
             // The reader stays tied to the connection; the caller owns it and must dispose it.
-            SqlDataReader sqlResult = conn.QueryDatabase(strStmt);
-
-            return sqlResult;
+            return conn.QueryDatabase(strStmt);
         }
 
         /// <summary>
@@ -439,9 +437,7 @@ namespace ObroLor.Net.DB
                     break;
             }
 
-            DataTable sqlResult = conn.QueryDataTable(strStmt);
-
-            return sqlResult;
+            return conn.QueryDataTable(strStmt);
         }
 
         /// <summary>
@@ -464,9 +460,7 @@ namespace ObroLor.Net.DB
                     break;
             }
 
-            DataSet sqlResult = conn.QueryDataSet(strStmt);
-
-            return sqlResult;
+            return conn.QueryDataSet(strStmt);
         }
     }
 }

@@ -210,7 +210,7 @@ namespace ObroLor.Net.Schedule
                     // The file holds the serialized XDataSchedule compressed with deflate, the
                     // reverse of WriteRestore.
                     byte[] XD = XDataArchive.DecompressDeflateByteToByte(lpBuffer);
-                    xDataSchedule = (XDataSchedule)ObroLorNetSerialization.ByteArrayToObject<XDataSchedule>(XD);
+                    xDataSchedule = ObroLorNetSerialization.ByteArrayToObject<XDataSchedule>(XD);
                 }
             }
 
@@ -733,7 +733,7 @@ namespace ObroLor.Net.Schedule
             return bLabelNo;
         }
         //큐 넣기
-        public byte InsertSendQueue(DateTime dtPacket, byte[] ucData, SendRecvCallEvent CallProcess, bool bUseLabel = false, bool bResponsCall = true, bool bRawData = false )
+        public byte InsertSendQueue(DateTime dtPacket, byte[] ucData, SendRecvCallEvent CallProcess, bool bUseLabel = false, bool bResponseCall = true, bool bRawData = false )
         {
             bool bCommon = true;
             byte bLabelNo = 0;
@@ -746,7 +746,7 @@ namespace ObroLor.Net.Schedule
                 bool fg = false;
                 xPacket.dtPacketTime = dtPacket;
                 xPacket.iRetryNum = 0; 
-                xPacket.bReplayPacket = bResponsCall;
+                xPacket.bReplayPacket = bResponseCall;
                 xPacket.ucPacketBytes = ucData;
                 xPacket.deleCallEvt = CallProcess;
 
@@ -755,7 +755,7 @@ namespace ObroLor.Net.Schedule
                 // Packets that expect a reply go to SendQueue, where they block further sends
                 // until dropped or timed out. The others go to ReplySendQueue and are sent and
                 // removed right away.
-                if (bResponsCall)
+                if (bResponseCall)
                 {
                     xSchedule.SendQueue.Enqueue(xPacket);
                     // Raw packets are shared with SendRawSetQueue for grouped removal by
@@ -781,7 +781,7 @@ namespace ObroLor.Net.Schedule
             return bLabelNo;
         }
         //큐 넣기
-        public byte InsertSendQueue(DateTime dtPacket, byte[] ucData, SendRecvCallEvent CallProcess, int nSelectSendLabel, bool bResponsCall = true, bool bRawData = false)
+        public byte InsertSendQueue(DateTime dtPacket, byte[] ucData, SendRecvCallEvent CallProcess, int nSelectSendLabel, bool bResponseCall = true, bool bRawData = false)
         {
             bool bCommon = true;
             byte bLabelNo = 0;
@@ -793,13 +793,13 @@ namespace ObroLor.Net.Schedule
                 bool fg = false;
                 xPacket.dtPacketTime = dtPacket;
                 xPacket.iRetryNum = 0;
-                xPacket.bReplayPacket = bResponsCall;
+                xPacket.bReplayPacket = bResponseCall;
                 xPacket.ucPacketBytes = ucData;
                 xPacket.deleCallEvt = CallProcess;
 
                 xPacket.nLabel = bLabelNo;
 
-                if (bResponsCall)
+                if (bResponseCall)
                 {
                     xSchedule.SendQueue.Enqueue(xPacket);
                     if (bRawData)
@@ -826,12 +826,12 @@ namespace ObroLor.Net.Schedule
 
         #region InsertRecvQueue Method
         //큐 넣기
-        public void InsertRecvQueue( byte[] ucData, SendRecvCallEvent CallProcess, byte nLabel, bool bResponsCall = true)
+        public void InsertRecvQueue( byte[] ucData, SendRecvCallEvent CallProcess, byte nLabel, bool bResponseCall = true)
         {
             XPacket xPacket = new XPacket();
             xPacket.dtPacketTime = DateTime.Now;
             xPacket.iRetryNum = 0;
-            xPacket.bReplayPacket = bResponsCall;
+            xPacket.bReplayPacket = bResponseCall;
             xPacket.ucPacketBytes = ucData;
             xPacket.deleCallEvt = CallProcess;
             xPacket.nLabel = nLabel;
@@ -890,12 +890,11 @@ namespace ObroLor.Net.Schedule
                 {
                     if (LastSendInfo != null)
                     {
-                        TimeSpan s1 = DateTime.Now - LastDT;
-                        double dt = s1.TotalMilliseconds;
+                        double dElapsedMs = (DateTime.Now - LastDT).TotalMilliseconds;
                         // After about 20.1 s with no drop, the in-flight mark is cleared. The
                         // packet is still at the head of SendQueue, so the next pass sends it
                         // again.
-                        if (dt >= 20100)
+                        if (dElapsedMs >= 20100)
                             LastSendInfo = null;
                     }
                 }
@@ -1049,7 +1048,7 @@ namespace ObroLor.Net.Schedule
                         bool bReplayPack = xPacket.bReplayPacket;
                         Byte[] bucPackBytes = xPacket.ucPacketBytes;
                         SendRecvCallEvent deleSrcEvt = xPacket.deleCallEvt;
-                        byte tempLabel = xPacket.nLabel;
+                        byte ucLabel = xPacket.nLabel;
 
                         //재시도 횟수체크
                         if (iRetryN < m_iLmtCnt)
@@ -1061,7 +1060,7 @@ namespace ObroLor.Net.Schedule
                             xPacketRetry.bReplayPacket = bReplayPack;
                             xPacketRetry.ucPacketBytes = bucPackBytes;
                             xPacketRetry.deleCallEvt = deleSrcEvt;
-                            xPacketRetry.nLabel = tempLabel;
+                            xPacketRetry.nLabel = ucLabel;
 
                             xSchedule.SendQueue.Enqueue(xPacketRetry);
                         }
@@ -1100,7 +1099,7 @@ namespace ObroLor.Net.Schedule
                         bool bReplayPack = xPacket.bReplayPacket;
                         Byte[] bucPackBytes = xPacket.ucPacketBytes;
                         SendRecvCallEvent deleSrcEvt = xPacket.deleCallEvt;
-                        byte tempLabel = xPacket.nLabel;
+                        byte ucLabel = xPacket.nLabel;
 
                         iRetryN++;
                         //재시도 횟수체크
@@ -1113,7 +1112,7 @@ namespace ObroLor.Net.Schedule
                             xPacketRetry.bReplayPacket = bReplayPack;
                             xPacketRetry.ucPacketBytes = bucPackBytes;
                             xPacketRetry.deleCallEvt = deleSrcEvt;
-                            xPacketRetry.nLabel = tempLabel;
+                            xPacketRetry.nLabel = ucLabel;
 
                             xSchedule.RecvQueue.Enqueue(xPacketRetry);
                         }

@@ -15,8 +15,8 @@ namespace ObroLor.Common.Protocol.LANLENOR
         {
         }
 
-        public CustomProtocol_(ushort usGetCommnad, ushort usGetSubCommand)
-            : base(usGetCommnad, usGetSubCommand, 0x00)
+        public CustomProtocol_(ushort usGetCommand, ushort usGetSubCommand)
+            : base(usGetCommand, usGetSubCommand, 0x00)
         {
         }
 
@@ -71,7 +71,7 @@ namespace ObroLor.Common.Protocol.LANLENOR
 			return sbQuery.ToString();
 		}
 
-		public string QueryFindTestList(PROCESS_PACKET getPaket, bool bJustCheck = false)
+		public string QueryFindTestList(PROCESS_PACKET getPacket, bool bJustCheck = false)
 		{
 			StringBuilder sbQuery = new StringBuilder();
 
@@ -85,7 +85,7 @@ namespace ObroLor.Common.Protocol.LANLENOR
 			}
 
             sbQuery.Append("INNER JOIN(SELECT * FROM PROD_TestList AS X ");
-			string[] strwhere = new string[3] { getPaket.objTestType[0].Data, getPaket.objTestListFileVersion[0].Data, getPaket.objProductionCode[0].Data };
+			string[] strwhere = new string[3] { getPacket.objTestType[0].Data, getPacket.objTestListFileVersion[0].Data, getPacket.objProductionCode[0].Data };
 			bool bFirst = false;
 			int nCount = 0;
 			for (int i = 0; i < strwhere.Length; i++)
@@ -116,14 +116,14 @@ namespace ObroLor.Common.Protocol.LANLENOR
 			sbQuery.Append("INNER JOIN(SELECT * FROM PROD_Group AS Y) AS C ");
 			sbQuery.Append("ON C.No = B.GroupNo ");
 
-			if (getPaket.objTestCode[0].Data.Length > 0) sbQuery.Append("INNER JOIN(SELECT * FROM STAT_TestCode AS Z WHERE Z.TestCode = '" + EscapeSql(getPaket.objTestCode[0].Data) + "') AS D ");
+			if (getPacket.objTestCode[0].Data.Length > 0) sbQuery.Append("INNER JOIN(SELECT * FROM STAT_TestCode AS Z WHERE Z.TestCode = '" + EscapeSql(getPacket.objTestCode[0].Data) + "') AS D ");
 			else sbQuery.Append("INNER JOIN(SELECT * FROM STAT_TestCode AS Z) AS D ");
 
-			sbQuery.Append("ON A.ProdNo_C = '" + EscapeSql(getPaket.objProdNo_C[0].Data) + "' AND B.No = A.TestListNo AND D.No = A.TestCodeNo;");
+			sbQuery.Append("ON A.ProdNo_C = '" + EscapeSql(getPacket.objProdNo_C[0].Data) + "' AND B.No = A.TestListNo AND D.No = A.TestCodeNo;");
 
 			return sbQuery.ToString();
         }
-		public string QuerySelectTestListData(PROCESS_PACKET getPaket, int nLoadPosition)
+		public string QuerySelectTestListData(PROCESS_PACKET getPacket, int nLoadPosition)
         {
 			StringBuilder sbQuery = new StringBuilder();
 			sbQuery.Append("SELECT A.ProdNo_C, B.ProdNo_P, B.UpdateDT, D.TestCode, D.Gate1, D.Gate2, B.FileName, A.RegUserComment, B.Description, C.GroupName, C.ModelName, A.TestListNo, A.Config, B.TestType, B.Version, B.ProdCode, ");
@@ -147,7 +147,7 @@ namespace ObroLor.Common.Protocol.LANLENOR
 			}
 			sbQuery.Append("B.UseTLPosition FROM PROD_Release AS A ");
             sbQuery.Append("INNER JOIN(SELECT * FROM PROD_TestList AS X ");
-			string[] strwhere = new string[3] { getPaket.objTestType[0].Data, getPaket.objTestListFileVersion[0].Data, getPaket.objProductionCode[0].Data };
+			string[] strwhere = new string[3] { getPacket.objTestType[0].Data, getPacket.objTestListFileVersion[0].Data, getPacket.objProductionCode[0].Data };
 			bool bFirst = false;
 			int nCount = 0;
 			for (int i = 0; i < strwhere.Length; i++)
@@ -178,10 +178,10 @@ namespace ObroLor.Common.Protocol.LANLENOR
 			sbQuery.Append("ON C.No = B.GroupNo ");
 			sbQuery.Append("INNER JOIN(SELECT* FROM HIST_TestList) AS K ");
 			sbQuery.Append("ON K.TestListNo = A.TestListNo ");
-			if (getPaket.objTestCode[0].Data.Length > 0) sbQuery.Append("INNER JOIN(SELECT * FROM STAT_TestCode AS Z WHERE Z.TestCode = '" + EscapeSql(getPaket.objTestCode[0].Data) + "') AS D ");
+			if (getPacket.objTestCode[0].Data.Length > 0) sbQuery.Append("INNER JOIN(SELECT * FROM STAT_TestCode AS Z WHERE Z.TestCode = '" + EscapeSql(getPacket.objTestCode[0].Data) + "') AS D ");
 			else sbQuery.Append("INNER JOIN(SELECT * FROM STAT_TestCode AS Z) AS D ");
 
-			sbQuery.Append("ON A.ProdNo_C = '" + EscapeSql(getPaket.objProdNo_C[0].Data) + "' AND B.No = A.TestListNo AND D.No = A.TestCodeNo;");
+			sbQuery.Append("ON A.ProdNo_C = '" + EscapeSql(getPacket.objProdNo_C[0].Data) + "' AND B.No = A.TestListNo AND D.No = A.TestCodeNo;");
 			return sbQuery.ToString();
 		}
 		public SqlCommand LoginInfoSummaryInsert(string strHostID,string strSection, bool bConnectState)

@@ -16,7 +16,7 @@ namespace ObroLor.Common.Protocol.LSU
     public class CustomProtocol_ : BASE_PROTOCOL
     {
         public CustomProtocol_() : base() { }
-        public CustomProtocol_(UInt16 usGetCommnad, UInt16 usGetSubCommand) : base(usGetCommnad, usGetSubCommand, 0x00) { }
+        public CustomProtocol_(UInt16 usGetCommand, UInt16 usGetSubCommand) : base(usGetCommand, usGetSubCommand, 0x00) { }
         public CustomProtocol_(PROTOCOL_CODE SET_CODE) : base(SET_CODE, OPTION_CODE.NONE) { }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace ObroLor.Common.Protocol.LSU
         /// Returns the newest history row for one sensor at one place; if two rows share the same
         /// latest LastUpdateDT, both are returned.
         /// </summary>
-        public String QueryRefModelGetCnt(String strSensroID, String strUsageID)
+        public String QueryRefModelGetCnt(String strSensorID, String strUsageID)
         {
             String strQueryString = string.Empty;
 
@@ -130,7 +130,7 @@ namespace ObroLor.Common.Protocol.LSU
             "REFS_UsageHistory AS B " +
             "WHERE" +
             " " +
-            "B.RefSnrsID = '" + EscapeQueryValue(strSensroID) + "' AND " +
+            "B.RefSnrsID = '" + EscapeQueryValue(strSensorID) + "' AND " +
             "B.UsagePlaceID = '" + EscapeQueryValue(strUsageID) + "' " +
             "GROUP BY B.RefSnrsID, B.UsagePlaceID" +
             ") " +
@@ -141,7 +141,7 @@ namespace ObroLor.Common.Protocol.LSU
         /// Adds one to both Count and AccumulateCount on the newest row for the sensor and place,
         /// then stamps it with GETDATE(); that row then becomes the one later MAX lookups find.
         /// </summary>
-        public String QueryRefModelSetCnt(String strSensroID, String strUsageID)
+        public String QueryRefModelSetCnt(String strSensorID, String strUsageID)
         {
             String strQueryString = string.Empty;
 
@@ -162,7 +162,7 @@ namespace ObroLor.Common.Protocol.LSU
                 "REFS_UsageHistory AS B " +
                 "WHERE" +
                 " " +
-                "B.RefSnrsID = '" + EscapeQueryValue(strSensroID) + "' AND " +
+                "B.RefSnrsID = '" + EscapeQueryValue(strSensorID) + "' AND " +
                 "B.UsagePlaceID = '" + EscapeQueryValue(strUsageID) + "' " +
                 "GROUP BY B.RefSnrsID, B.UsagePlaceID" +
                 ") " +
@@ -174,7 +174,7 @@ namespace ObroLor.Common.Protocol.LSU
         /// Copies the newest row for the sensor at the old place into a new row at the new place,
         /// with Count reset to 0 and AccumulateCount kept, so the lifetime total carries over.
         /// </summary>
-        public String QueryRefModelChangeKnowNewPlace(String strSensroID, String strUsageID, String strNewUsageID)
+        public String QueryRefModelChangeKnowNewPlace(String strSensorID, String strUsageID, String strNewUsageID)
         {
             String strQueryString = string.Empty;
 
@@ -196,7 +196,7 @@ namespace ObroLor.Common.Protocol.LSU
             "REFS_UsageHistory AS B " +
             "WHERE" +
             " " +
-            "B.RefSnrsID = '" + EscapeQueryValue(strSensroID) + "' AND B.UsagePlaceID = '" + EscapeQueryValue(strUsageID) + "' " +
+            "B.RefSnrsID = '" + EscapeQueryValue(strSensorID) + "' AND B.UsagePlaceID = '" + EscapeQueryValue(strUsageID) + "' " +
             "GROUP BY B.RefSnrsID, B.UsagePlaceID" +
             ") " +
             "AS SUB ON SUB.LAST_DATE = A.LastUpdateDT AND A.RefSnrsID = SUB.ID AND A.UsagePlaceID = SUB.UPI;";
@@ -207,7 +207,7 @@ namespace ObroLor.Common.Protocol.LSU
         /// Unlike the method above, this finds the sensor's newest row across every place, so the
         /// caller does not need to know the current place.
         /// </summary>
-        public String QueryRefModelChange(String strSensroID, String strNewUsageID)
+        public String QueryRefModelChange(String strSensorID, String strNewUsageID)
         {
             String strQueryString = string.Empty;
 
@@ -229,7 +229,7 @@ namespace ObroLor.Common.Protocol.LSU
             "REFS_UsageHistory " +
             "WHERE" +
             " " +
-            "RefSnrsID = '" + EscapeQueryValue(strSensroID) + "' AND LastUpdateDT = " +
+            "RefSnrsID = '" + EscapeQueryValue(strSensorID) + "' AND LastUpdateDT = " +
             "(" +
             "SELECT" +
             " " +
@@ -239,7 +239,7 @@ namespace ObroLor.Common.Protocol.LSU
             "REFS_UsageHistory B " +
             "WHERE" +
             " " +
-            "B.RefSnrsID = '" + EscapeQueryValue(strSensroID) + "' " +
+            "B.RefSnrsID = '" + EscapeQueryValue(strSensorID) + "' " +
             "GROUP BY B.RefSnrsID" +
             ")" +
             ") AS SUB ON SUB.LastUpdateDT = A.LastUpdateDT AND A.RefSnrsID = SUB.RefSnrsID AND A.UsagePlaceID = SUB.UsagePlaceID;";
@@ -251,22 +251,22 @@ namespace ObroLor.Common.Protocol.LSU
         /// Inserts a first history row (counts 0, Description '-') only when the sensor exists in
         /// REFS_Model and has no history yet; running it again changes nothing.
         /// </summary>
-        public String QueryRefModelRegister(String strSensroID, String strUsageID)
+        public String QueryRefModelRegister(String strSensorID, String strUsageID)
         {
             String strQueryString = string.Empty;
 
             strQueryString = "IF EXISTS(" +
             "SELECT " +
-            "RefSnrsID FROM [REFS_Model] AS B WHERE B.RefSnrsID = '" + EscapeQueryValue(strSensroID) + "') " +
+            "RefSnrsID FROM [REFS_Model] AS B WHERE B.RefSnrsID = '" + EscapeQueryValue(strSensorID) + "') " +
             "BEGIN " +
             "IF NOT EXISTS(" +
             "SELECT " +
-            "RefSnrsID FROM REFS_UsageHistory AS A WHERE A.RefSnrsID = '" + EscapeQueryValue(strSensroID) + "') " +
+            "RefSnrsID FROM REFS_UsageHistory AS A WHERE A.RefSnrsID = '" + EscapeQueryValue(strSensorID) + "') " +
             "BEGIN " +
             "INSERT INTO REFS_UsageHistory (RefSnrsID, UsagePlaceID, Count, AccumulateCount, Description) " +
             "VALUES" +
             "(" +
-            "'" + EscapeQueryValue(strSensroID) + "', '" + EscapeQueryValue(strUsageID) + "', 0, 0, '-'" +
+            "'" + EscapeQueryValue(strSensorID) + "', '" + EscapeQueryValue(strUsageID) + "', 0, 0, '-'" +
             "); " +
             "END " +
             "END;";
@@ -510,7 +510,7 @@ namespace ObroLor.Common.Protocol.LSU
         /// </summary>
         public SqlCommand[] InsertLogData(ref String strOutLogKey, String strSetAddLogKey, Int64 SetNumber, String strTestID, int iProcNum,
             DataSet dsPalletInfo, String strFilePath, Byte[] ucDataArray, UInt16 usPalletIndex = 0xFFFF,
-            String strSetPalletNumber = "", String strSetPalletID = "", String strSetPIndex = "", String strSeProdNo = "", String strSetProdID = "",
+            String strSetPalletNumber = "", String strSetPalletID = "", String strSetPIndex = "", String strSetProdNo = "", String strSetProdID = "",
             int iSetStatus = 0)
         {
             SqlParameter SQL_Param;
@@ -541,7 +541,7 @@ namespace ObroLor.Common.Protocol.LSU
                         strPalletNumber = strSetPalletNumber;
                         strPalletID = strSetPalletID;
                         strPIndex = strSetPIndex;
-                        strProdNo = strSeProdNo;
+                        strProdNo = strSetProdNo;
                         strProdID = strSetProdID;
                     }
                     else

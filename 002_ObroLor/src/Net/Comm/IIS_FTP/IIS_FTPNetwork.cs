@@ -222,8 +222,8 @@ namespace ObroLor.Net.Comm.IIS_FTP
 
             // FTP listing lines end in "\r\n" whatever the local newline is.
             string[] strTokSplit = { "\r\n" };
-            string[] strSpliteData = sb.ToString().Split(strTokSplit, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string strProcessData in strSpliteData)
+            string[] strSplitData = sb.ToString().Split(strTokSplit, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string strProcessData in strSplitData)
             {
                 string[] strData = new string[4];
                 int[] nLocationFind = new int[3];

@@ -121,11 +121,11 @@ namespace ObroLor.Net.DB.DBType
             }
             catch (System.Exception ex)
             {
-                string strReturnValue = ex.Message;
+                string strMessageText = ex.Message;
 
                 string strDatetimeNow = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss>>");
 
-                MessageOutput.ConsoleWrite(strDatetimeNow + "! Message [" + strReturnValue + "] Query failed. [ObroLor.Net.DB.DBType : MariaXDB.Query]", ConsoleColor.Red, LogMessageLevel.DEBUG);
+                MessageOutput.ConsoleWrite(strDatetimeNow + "! Message [" + strMessageText + "] Query failed. [ObroLor.Net.DB.DBType : MariaXDB.Query]", ConsoleColor.Red, LogMessageLevel.DEBUG);
                 MessageOutput.ConsoleWrite(strDatetimeNow + "! Command [" + strSetCommand + "] Query failed. [ObroLor.Net.DB.DBType : MariaXDB.Query]", ConsoleColor.Red, LogMessageLevel.DEBUG);
             }
 

@@ -738,7 +738,7 @@ namespace ObroLor.Net.DB.DBType
                 int slotCHARACTER_LENGTH = 0;
                 int slotNUMBERIC_LENGTH = 0;
                 int slotIS_NULLABLE = 0;
-                int slotpAUTO = 0;
+                int slotAUTO = 0;
 
                 int index = 0;
                 // The array size equals the filtered table count, so index stays within bounds for
@@ -772,7 +772,7 @@ namespace ObroLor.Net.DB.DBType
                         slotIS_NULLABLE = objDataTable.Columns.IndexOf("IS_NULLABLE");
 
                     if (objDataTable.Columns.Contains("AUTO") == true)
-                        slotpAUTO = objDataTable.Columns.IndexOf("AUTO");
+                        slotAUTO = objDataTable.Columns.IndexOf("AUTO");
 
                     XTable_Array[index] = new XTable(tablename);
 
@@ -786,7 +786,7 @@ namespace ObroLor.Net.DB.DBType
                         int iCHARACTER_LENGTH = Convert.ToInt32(data[slotCHARACTER_LENGTH]);
                         int iNUMBERIC_LENGTH = Convert.ToInt32(data[slotNUMBERIC_LENGTH]);
                         string strIS_NULLABLE = data[slotIS_NULLABLE] as string;
-                        string strpAUTO = data[slotpAUTO] as string;
+                        string strAUTO = data[slotAUTO] as string;
                         bool bIS_NULLABLE = false;
 
                         // IS_NULLABLE holds YES or NO. Any other text leaves the column marked as
@@ -823,7 +823,7 @@ namespace ObroLor.Net.DB.DBType
 
                 // Deserialising the bytes straight away makes a serialisation failure surface
                 // here, inside the try block, so it turns the whole collection into false.
-                XTableInfo Temp = (XTableInfo)ObroLorNetSerialization.ByteArrayToObject(ucCollectSerializationSchema);
+                XTableInfo xRoundTrip = (XTableInfo)ObroLorNetSerialization.ByteArrayToObject(ucCollectSerializationSchema);
             }
             catch (System.Exception ex)
             {

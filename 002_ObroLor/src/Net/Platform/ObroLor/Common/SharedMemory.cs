@@ -147,10 +147,10 @@ namespace ObroLor.Net.Platform.ObroLor.Common
                     ucCurrentArr = StructToByte(value);
                     nSize = ucCurrentArr.Count();
 
-                    // The map capacity is eight packets, matching nMaxStationSize, and the slot is
+                    // The map capacity is nMaxStationSize (eight) packets, and the slot is
                     // chosen by nStationID, so the id must be 0 to 7; for example, id 3 writes at
                     // byte 3 * nSize.
-                    using (MemoryMappedFile memoryFile = MemoryMappedFile.CreateFromFile((ParameterMap.strSetPath + ParameterMap.strSetFileName + nPos.ToString("D3")), FileMode.OpenOrCreate, (ParameterMap.strSetMapName + nPos.ToString("D3")), (nSize * 8)))
+                    using (MemoryMappedFile memoryFile = MemoryMappedFile.CreateFromFile((ParameterMap.strSetPath + ParameterMap.strSetFileName + nPos.ToString("D3")), FileMode.OpenOrCreate, (ParameterMap.strSetMapName + nPos.ToString("D3")), (nSize * nMaxStationSize)))
                     {
 
                         using (MemoryMappedViewStream stream = memoryFile.CreateViewStream())
@@ -261,7 +261,7 @@ namespace ObroLor.Net.Platform.ObroLor.Common
 
                     // FileMode.Open fails if no station has written this position yet; the error
                     // is logged and null is returned.
-                    using (MemoryMappedFile memoryFile = MemoryMappedFile.CreateFromFile((ParameterMap.strSetPath + ParameterMap.strSetFileName + nPos.ToString("D3")), FileMode.Open, (ParameterMap.strSetMapName + nPos.ToString("D3")), (nSize * 8)))
+                    using (MemoryMappedFile memoryFile = MemoryMappedFile.CreateFromFile((ParameterMap.strSetPath + ParameterMap.strSetFileName + nPos.ToString("D3")), FileMode.Open, (ParameterMap.strSetMapName + nPos.ToString("D3")), (nSize * nMaxStationSize)))
                     {
 
                         using (MemoryMappedViewStream stream = memoryFile.CreateViewStream())
