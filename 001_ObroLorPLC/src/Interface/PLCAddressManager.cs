@@ -99,10 +99,10 @@ namespace ObroLor.PLC.Interface
             List<PLCAddressTemplate> listResult = DataDictionary.Values.Where(x => (x.DataName == strName)).ToList();
 
             // 오퍼레이션 섹션에서 찾는다
-            List<PLCAddressTemplate> listResult1 = OperationDictionary.Values.Where(x => (x.DataName == strName)).ToList();
+            List<PLCAddressTemplate> lstOperation = OperationDictionary.Values.Where(x => (x.DataName == strName)).ToList();
 
             // 혹시 몰라서 합병해준다
-            listResult = listResult.Union(listResult1).ToList();
+            listResult = listResult.Union(lstOperation).ToList();
 
             // An unknown name is logged as an exception-level message and yields null; callers
             // must check for null.
@@ -127,17 +127,17 @@ namespace ObroLor.PLC.Interface
         public PLCAddressTemplate FindOperationPLCAddressElementByDataName(string strName)
         {
             // 오퍼레이션 섹션에서 찾는다
-            List<PLCAddressTemplate> listResult1 = OperationDictionary.Values.Where(x => (x.DataName == strName)).ToList();
+            List<PLCAddressTemplate> lstOperation = OperationDictionary.Values.Where(x => (x.DataName == strName)).ToList();
 
             // A miss is logged here as well, so a lookup through FindPLCAddressElementByDataName
             // that fails in both areas logs twice.
-            if (listResult1.Count == 0)
+            if (lstOperation.Count == 0)
             {
                 MessageOutput.ConsoleWrite("Cannot Find PLC Address which has a name as : " + strName + ".", ConsoleColor.Red, LogMessageLevel.Exception);
                 return null;
             }
 
-            return listResult1[0];
+            return lstOperation[0];
         }
 
         /// <summary>
@@ -145,17 +145,17 @@ namespace ObroLor.PLC.Interface
         ///
         /// Description: From Address dictionary, search the element which indicates PLC device
         /// </summary>
-        /// <param name="PLCDevice"></param>
+        /// <param name="strPLCAddress"></param>
         /// <returns></returns>
-        public PLCAddressTemplate FindPLCOperationTemplateElementByPLCDevice(string PLCDevice)
+        public PLCAddressTemplate FindPLCOperationTemplateElementByPLCDevice(string strPLCAddress)
         {
             // 오퍼레이션 섹션에서 찾는다
-            List<PLCAddressTemplate> listResult1 = OperationDictionary.Values.Where(x => (x.PLCAddress == PLCDevice)).ToList();
+            List<PLCAddressTemplate> lstOperation = OperationDictionary.Values.Where(x => (x.PLCAddress == strPLCAddress)).ToList();
 
             // Matches on the combined area-plus-address text, e.g. "D100", and returns null
             // without logging.
-            if (listResult1.Count == 0) return null;
-            else return listResult1[0];
+            if (lstOperation.Count == 0) return null;
+            else return lstOperation[0];
         }
 
         /// <summary>

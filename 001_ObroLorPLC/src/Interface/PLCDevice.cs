@@ -147,7 +147,7 @@ namespace ObroLor.PLC.Interface
 
         public bool WriteDevice(string strDeviceWrite, int value)
         {
-            return this._conn.McProtocol.SetDevice(strDeviceWrite, Convert.ToInt32(value)) == 0;
+            return this._conn.McProtocol.SetDevice(strDeviceWrite, value) == 0;
         }
 
         /// <summary>
@@ -163,8 +163,7 @@ namespace ObroLor.PLC.Interface
         public string GetModuleName()
         {
             // Gives the file name of the executing assembly without the ".dll" suffix.
-            string moduleName = Assembly.GetExecutingAssembly().ManifestModule.Name.Replace(".dll", string.Empty);
-            return moduleName;
+            return Assembly.GetExecutingAssembly().ManifestModule.Name.Replace(".dll", string.Empty);
         }
     }
 }

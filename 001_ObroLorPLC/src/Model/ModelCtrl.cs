@@ -88,12 +88,12 @@ namespace ObroLor.PLC.Model
             dtModelTmp.Columns.Add(ModelTemplateDefinition.DescTableValue);
 
 
-            foreach (string strModelName in model_tmpstd.ModelDescriptionDictionary.Keys)
+            foreach (string strElemName in model_tmpstd.ModelDescriptionDictionary.Keys)
             {
                 DataRow newrow = dtModelTmp.NewRow();
 
-                newrow[ModelTemplateDefinition.DescTableName] = model_tmpstd.ModelDescriptionDictionary[strModelName].Name;
-                newrow[ModelTemplateDefinition.DescTableValue] = model_tmpstd.ModelDescriptionDictionary[strModelName].Desc;
+                newrow[ModelTemplateDefinition.DescTableName] = model_tmpstd.ModelDescriptionDictionary[strElemName].Name;
+                newrow[ModelTemplateDefinition.DescTableValue] = model_tmpstd.ModelDescriptionDictionary[strElemName].Desc;
 
                 dtModelTmp.Rows.Add(newrow);
             }
@@ -108,19 +108,19 @@ namespace ObroLor.PLC.Model
         {
             // Stops at the first element whose DataType does not resolve to a type, so later
             // template elements get no column at all.
-            foreach (string strModelName in model_tmpstd.ModelDataDictionary.Keys)
+            foreach (string strElemName in model_tmpstd.ModelDataDictionary.Keys)
             {
                 DataRow newrow = dtResult.NewRow();
-                var rtype = CommonUtil.GetType(model_tmpstd.ModelDataDictionary[strModelName].DataType);
+                var rtype = CommonUtil.GetType(model_tmpstd.ModelDataDictionary[strElemName].DataType);
 
                 if (rtype == null)
                     return;
 
-                dtResult.Columns.Add(model_tmpstd.ModelDataDictionary[strModelName].Name, rtype).Caption = model_tmpstd.ModelDataDictionary[strModelName].Desc;
+                dtResult.Columns.Add(model_tmpstd.ModelDataDictionary[strElemName].Name, rtype).Caption = model_tmpstd.ModelDataDictionary[strElemName].Desc;
                 // Only the ID key column is made unique, so two rows with the same key cannot both
                 // be added to the table.
-                if (model_tmpstd.ModelDataDictionary[strModelName].IsIDKey)
-                    dtResult.Columns[model_tmpstd.ModelDataDictionary[strModelName].Name].Unique = true;
+                if (model_tmpstd.ModelDataDictionary[strElemName].IsIDKey)
+                    dtResult.Columns[model_tmpstd.ModelDataDictionary[strElemName].Name].Unique = true;
             }
         }
 
@@ -138,12 +138,12 @@ namespace ObroLor.PLC.Model
                     return;
                 }
 
-                foreach (var value in vModelData.Values)
+                foreach (var model in vModelData.Values)
                 {
                     DataRow newrow = dtResult.NewRow();
-                    foreach (string key in value.ModelDataDictionary.Keys)
+                    foreach (string key in model.ModelDataDictionary.Keys)
                     {
-                        ModelSetupTemplate.ModelElementData data = value.ModelDataDictionary[key];
+                        ModelSetupTemplate.ModelElementData data = model.ModelDataDictionary[key];
 
                         var converted_data = data.RValue;
                         // Empty or unconvertible values are skipped and the cell stays DBNull
@@ -201,10 +201,10 @@ namespace ObroLor.PLC.Model
             {
                 foreach (string strRow in vstrModel)
                 {
-                    List<string> strElement = strRow.Split(ModelTemplateDefinition.ModelFileDelimiter.ToCharArray()).ToList();
+                    List<string> vstrModelLine = strRow.Split(ModelTemplateDefinition.ModelFileDelimiter.ToCharArray()).ToList();
                     var new_model = model_tmpstd.GetNewModelStructure();
 
-                    bool bResult = this.CreateModelData(vstrColumn, strElement, new_model);
+                    bool bResult = this.CreateModelData(vstrColumn, vstrModelLine, new_model);
 
                     // Rows whose header names are not in the template, or that are shorter than
                     // the header, are skipped.
@@ -215,8 +215,8 @@ namespace ObroLor.PLC.Model
 
                     // A repeated key throws in Add, and the catch then drops that row and every
                     // row after it.
-                    var changeValue = new_model.GetPrimaryKey().Value;
-                    dicResult.Add(changeValue, new_model);
+                    var strKeyValue = new_model.GetPrimaryKey().Value;
+                    dicResult.Add(strKeyValue, new_model);
 
                 }
             }
@@ -231,24 +231,24 @@ namespace ObroLor.PLC.Model
         /// <summary>
         /// Create model data parameter using from file.
         /// </summary> 
-        private bool CreateModelData(List<string> vstrColumn, List<string> vstrModelLine, ModelSetupTemplate modelstr)
+        private bool CreateModelData(List<string> vstrColumn, List<string> vstrModelLine, ModelSetupTemplate newModel)
         {
-            string strColumName = string.Empty;
+            string strColumnName = string.Empty;
             try
             {
                 // Values are matched by header position, so the file's column order may differ
                 // from the template's.
                 for (int i = 0; i < vstrColumn.Count; i++)
                 {
-                    strColumName = vstrColumn[i];
-                    modelstr.ModelDataDictionary[strColumName].Value = vstrModelLine[i];
+                    strColumnName = vstrColumn[i];
+                    newModel.ModelDataDictionary[strColumnName].Value = vstrModelLine[i];
                 }
 
                 return true;
             }
             catch (Exception ex)
             {
-                MessageOutput.ConsoleWrite("Error to find a column or a value. Column Name: " + strColumName + "\n - Error Message: " + ex.Message, ConsoleColor.Red);
+                MessageOutput.ConsoleWrite("Error to find a column or a value. Column Name: " + strColumnName + "\n - Error Message: " + ex.Message, ConsoleColor.Red);
                 return false;
             }
         }
@@ -292,20 +292,18 @@ namespace ObroLor.PLC.Model
             string strModelPath = string.IsNullOrEmpty(strPath) ? this.ModelPath : strPath;
 
             FileStream aFile = new FileStream(strModelPath, FileMode.Create, FileAccess.ReadWrite);
-            StreamWriter sr = new StreamWriter(aFile);
+            StreamWriter sw = new StreamWriter(aFile);
 
             // model template column
-            string strcolum = this.ModelTmpStd.GetSaveModelColName();
-            sr.WriteLine(strcolum);
+            sw.WriteLine(this.ModelTmpStd.GetSaveModelColName());
 
             // model values
             foreach (var model in this.ModelDataResult.Values)
             {
-                string strmodel = model.GetSaveModelValue();
-                sr.WriteLine(strmodel);
+                sw.WriteLine(model.GetSaveModelValue());
             }
 
-            sr.Close();
+            sw.Close();
             aFile.Close();
 
 

@@ -268,8 +268,7 @@ namespace ObroLor.PLC.Model
 
         public ModelSetupTemplate GetNewModelStructure()
         {
-            ModelSetupTemplate new_model = new ModelSetupTemplate(this);
-            return new_model;
+            return new ModelSetupTemplate(this);
         }
 
         private Dictionary<string, ModelElementData> CloneDictionary(Dictionary<string, ModelElementData> dicOrg)
@@ -278,8 +277,7 @@ namespace ObroLor.PLC.Model
 
             foreach (var key in dicOrg.Keys)
             {
-                ModelElementData value = new ModelElementData(dicOrg[key]);
-                newdic.Add(key, value);
+                newdic.Add(key, new ModelElementData(dicOrg[key]));
             }
 
             return newdic;

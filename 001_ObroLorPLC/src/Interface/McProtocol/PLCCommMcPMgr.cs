@@ -54,10 +54,10 @@ namespace ObroLor.PLC.Interface.McProtocol
         {
             // The calling thread blocks on Result, so this still runs synchronously from the
             // caller's point of view.
-            var taskx = new System.Threading.Tasks.Task<bool>(() => TryOpenPLCConnection());
-            taskx.Start();
+            var taskOpen = new System.Threading.Tasks.Task<bool>(() => TryOpenPLCConnection());
+            taskOpen.Start();
 
-            bool bPass = taskx.Result;
+            bool bPass = taskOpen.Result;
             if (bPass)
             {
                 // The scan and the first full read run only after every link is open and its
@@ -218,8 +218,8 @@ namespace ObroLor.PLC.Interface.McProtocol
 
                 for (int i = 0; i < nLength; i++)
                 {
-                    int o = nPLCAdd + i;
-                    module.AddDevices(tmplt.Area + o.ToString());
+                    int nDeviceAddr = nPLCAdd + i;
+                    module.AddDevices(tmplt.Area + nDeviceAddr.ToString());
                 }
             }
         }
@@ -404,9 +404,7 @@ namespace ObroLor.PLC.Interface.McProtocol
             {
                 //  Prepare Data Values
                 var deviceAddr = tmplt.Area + Convert.ToInt32(tmplt.Address).ToString();
-                var bWriteResult = PLCManagers[PLCCommDefinition.ePLCRWType.Write].WriteBlockDevice(deviceAddr, vnValues.Count, vnValues.ToArray());
-
-                return bWriteResult;
+                return PLCManagers[PLCCommDefinition.ePLCRWType.Write].WriteBlockDevice(deviceAddr, vnValues.Count, vnValues.ToArray());
             }
             catch (Exception e)
             {
@@ -428,9 +426,7 @@ namespace ObroLor.PLC.Interface.McProtocol
                 for (int i = 0; i < nLength; i++)
                 {
                     var deviceAddr = tmplt.Area + (Convert.ToInt32(tmplt.Address) + i).ToString();
-                    var bResult = PLCManagers[PLCCommDefinition.ePLCRWType.Write].WriteDevice(deviceAddr, vnValues[i]);
-
-                    return bResult;
+                    return PLCManagers[PLCCommDefinition.ePLCRWType.Write].WriteDevice(deviceAddr, vnValues[i]);
                 }
             }
             catch (Exception e)
@@ -452,8 +448,7 @@ namespace ObroLor.PLC.Interface.McProtocol
             if (originDataType == PLCCommDefinition.eDataType.ASCII) valInt = CommonUtil.HexStringToBytes(tmplt.Value).Select(value => Convert.ToInt32(value)).ToList();
             else if (originDataType == PLCCommDefinition.eDataType.DECIMAL)
             {
-                int t = string.IsNullOrWhiteSpace(tmplt.Value) ? 0 : Convert.ToInt32(tmplt.Value);
-                valInt.Add(t);
+                valInt.Add(string.IsNullOrWhiteSpace(tmplt.Value) ? 0 : Convert.ToInt32(tmplt.Value));
             }
 
             return valInt;

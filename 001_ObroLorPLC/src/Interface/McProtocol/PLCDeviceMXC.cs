@@ -119,7 +119,7 @@ namespace ObroLor.PLC.Interface.McProtocol
 
         public bool WriteDevice(string strDeviceWrite, int value)
         {
-            return _conn.McProtocol.SetDevice(strDeviceWrite, Convert.ToInt32(value)) == 0;
+            return _conn.McProtocol.SetDevice(strDeviceWrite, value) == 0;
         }
 
         public bool WriteBlockDevice(string strDeviceWrite, int nLength, int[] nValues)

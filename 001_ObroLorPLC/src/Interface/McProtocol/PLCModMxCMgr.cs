@@ -76,12 +76,12 @@ namespace ObroLor.PLC.Interface.McProtocol
 
             // The ping is retried every second with no limit, so the connect step may never run.
             // The caller sees IsOpened stay false and times out on its own.
-            var taskValve = new System.Threading.Tasks.Task<bool>(() => PingToPLC());
-            taskValve.Start();
+            var taskPing = new System.Threading.Tasks.Task<bool>(() => PingToPLC());
+            taskPing.Start();
 
             // The connect step runs even if the ping task failed, because the continuation has no
             // condition.
-            var taskPLC = taskValve.ContinueWith((x) => ConnectToPLC());
+            var taskConnect = taskPing.ContinueWith((x) => ConnectToPLC());
 
             return true;
         }
@@ -98,8 +98,8 @@ namespace ObroLor.PLC.Interface.McProtocol
                 var nCount = 0;
                 while (true)
                 {
-                    PingReply replay = ping.Send(plcDev.PLC_IP_ADDR);
-                    if (replay.Status == IPStatus.Success) break;
+                    PingReply reply = ping.Send(plcDev.PLC_IP_ADDR);
+                    if (reply.Status == IPStatus.Success) break;
                     else MessageOutput.ConsoleWrite(string.Format("PLC Connection Failed. Retry #{0} - IP:{1}, Port:{2}", nCount, plcDev.PLC_IP_ADDR, plcDev.PLC_PORT_NUMBER), ConsoleColor.Red, LogMessageLevel.Critical);
 
                     System.Threading.Thread.Sleep(1000);

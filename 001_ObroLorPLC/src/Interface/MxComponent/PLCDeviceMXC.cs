@@ -214,10 +214,7 @@ namespace ObroLor.PLC.Interface.MxComponent
         {
             int nSize = Convert.ToInt32(tmplt.Length);
 
-            var result = ReadPLCData(tmplt)?.Select(value => new { value, value32 = Convert.ToInt32(value) }).
-                Select(t => t.value32).ToList();
-                
-            return result;
+            return ReadPLCData(tmplt)?.Select(value => Convert.ToInt32(value)).ToList();
         }
 
         private List<short> GetWriteValues(PLCAddressTemplate tmplt, string strValue)
@@ -304,9 +301,7 @@ namespace ObroLor.PLC.Interface.MxComponent
 
         public bool WriteDevice(PLCAddressTemplate tmplt, string strValue)
         {
-            List<short> datas = GetWriteValues(tmplt, strValue);
-
-            return WritePLCData(tmplt, datas.ToArray());
+            return WritePLCData(tmplt, GetWriteValues(tmplt, strValue).ToArray());
         }
     }
 }

@@ -44,13 +44,13 @@ namespace ObroLor.PLC.Interface.MxComponent
             }
         }
 
-        public bool Open(string localStationNum)
+        public bool Open(string logicalStationNum)
         {
             try
             {
                 // The station number must parse as an integer, or Convert throws and Open returns
                 // false.
-                _ActUtlType.ActLogicalStationNumber = Convert.ToInt32(localStationNum);
+                _ActUtlType.ActLogicalStationNumber = Convert.ToInt32(logicalStationNum);
 
                 int nRet = _ActUtlType.Open();
 
@@ -171,10 +171,10 @@ namespace ObroLor.PLC.Interface.MxComponent
                 // Copy to a size-length buffer so a short input still gives the control size
                 // words, padded with zeros; input longer than size makes Array.Copy throw, which
                 // is caught and reported as failure.
-                Int16[] data_ = new Int16[size];
-                Array.Copy(data, data_, data.Length);
+                Int16[] paddedData = new Int16[size];
+                Array.Copy(data, paddedData, data.Length);
 
-                nRet = _ActUtlType.WriteDeviceBlock2(deviceName, size, ref data_[0]);
+                nRet = _ActUtlType.WriteDeviceBlock2(deviceName, size, ref paddedData[0]);
 
                 if (nRet == 0)
                     bRet = true;
