@@ -26,7 +26,7 @@ namespace ObroLor.Net.XAdaptor
         /// <returns></returns>        
         public static T ConvertTextToTryValue<T>(string strText, object objFailValue)
         {
-            object type = strText;
+            object objValue = strText;
             int nResult = 0; uint unResult = 0; double dResult = 0;
 
             // Type Check For Entity Property
@@ -34,9 +34,9 @@ namespace ObroLor.Net.XAdaptor
             {   // [SIGNED INT FAMILY] 
                 // @ Return Value - Fail Type
                 if (!int.TryParse(strText, out nResult))
-                    type = objFailValue;
+                    objValue = objFailValue;
                 else
-                    type = nResult;
+                    objValue = nResult;
             }
             // This is an if, not an else-if, so the unsigned check always runs after the signed
             // one.
@@ -44,22 +44,22 @@ namespace ObroLor.Net.XAdaptor
             {   // [UNSIGNED INT FAMILY]
                 // @ Return Value - Result Type
                 if (!uint.TryParse(strText, out unResult))
-                    type = objFailValue;
+                    objValue = objFailValue;
                 else
-                    type = unResult;
+                    objValue = unResult;
             }
             else if (typeof(T).ToString().IndexOf("Double") >= 0)
             {   // [DOUBLE FAMILY]
                 // @ Return Value - Result Type
                 if (!double.TryParse(strText, out dResult))
-                    type = objFailValue;
+                    objValue = objFailValue;
                 else
-                    type = dResult;
+                    objValue = dResult;
             }
 
             // If T matches no family, the text itself is converted, so a failed parse in
             // Convert.ChangeType throws instead of returning the fail value.
-            return (T)Convert.ChangeType(type, typeof(T));
+            return (T)Convert.ChangeType(objValue, typeof(T));
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace ObroLor.Net.XAdaptor
 {
     public static class SelectDataTable
     {
-        static Enum MakeCrrent;
+        static Enum MakeCurrent;
         static Type MakeType;
         static SelectDataTable()
         {           
@@ -36,7 +36,7 @@ namespace ObroLor.Net.XAdaptor
             MakeType = myEnum.CreateType();
             // CreateType is called a second time here; the instance made is the default value, 0,
             // which is "None".
-            MakeCrrent = (Enum)Activator.CreateInstance(myEnum.CreateType());
+            MakeCurrent = (Enum)Activator.CreateInstance(myEnum.CreateType());
 
             string definePath = Directory.GetCurrentDirectory() + "\\" + "SaveListEnums.dll";
             // The old file is deleted first so that Save can write the new one in the working

@@ -8,7 +8,7 @@ namespace ObroLor.Net.XAdaptor
 {
     /// <summary>
     /// 연결 및 재연결 처리와 Callback 함수로 Single Thread 에 Method 가 수행전달이됨
-    /// <para>Callback 이 지연되지 않도록 주의 필요 ( 데이터 처리는 데이터를 46관리하여 별도로 )</para>
+    /// <para>Callback 이 지연되지 않도록 주의 필요 ( 데이터 처리는 데이터를 관리하여 별도로 )</para>
     /// </summary>
     public class SubscriberClient
     {

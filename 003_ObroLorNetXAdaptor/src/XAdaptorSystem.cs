@@ -138,8 +138,7 @@ namespace ObroLor.Net.XAdaptor
             string[] strArrayIPs = strSetIP.Split(',');
             if (strArrayIPs.Length == 2)
             {
-                string strConnectIP = strArrayIPs[0];
-                REF_CONNECT_IP = strConnectIP;
+                REF_CONNECT_IP = strArrayIPs[0];
             }
             else REF_CONNECT_IP = strSetIP;
         }

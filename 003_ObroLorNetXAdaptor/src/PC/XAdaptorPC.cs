@@ -17,7 +17,6 @@ namespace ObroLor.Net.XAdaptor.PC
     using System.Net;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
-    using System.Runtime.Remoting.Messaging;
     using System.Text.RegularExpressions;
     using System.Threading;
     using System.Threading.Tasks;
@@ -136,9 +135,9 @@ namespace ObroLor.Net.XAdaptor.PC
 
         private COMM_INFO_PACKET ServerPortAccessInfo;
 
-        private Stopwatch streCommandConnectWatch;
+        private Stopwatch swCommandConnectWatch;
 
-        private Stopwatch streStreamConnectWatch;
+        private Stopwatch swStreamConnectWatch;
 
         private Task tkReCommandConnect;
 
@@ -159,7 +158,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
         private string strCheckStreamMsg;
 
-        private NGCodeMgr dbNgCodeFinder = null;
+        private NGCodeMgr ngCodeMgr = null;
 
         /// <summary>
         /// Re-entry guard for timer ticks, indexed by TIMER_LOCK. A tick can pump messages through
@@ -327,11 +326,11 @@ namespace ObroLor.Net.XAdaptor.PC
             StreamCTS = new CancellationTokenSource();
             StreamCT = StreamCTS.Token;
 
-            streCommandConnectWatch = new Stopwatch();
-            streCommandConnectWatch.Start();
+            swCommandConnectWatch = new Stopwatch();
+            swCommandConnectWatch.Start();
 
-            streStreamConnectWatch = new Stopwatch();
-            streStreamConnectWatch.Start();
+            swStreamConnectWatch = new Stopwatch();
+            swStreamConnectWatch.Start();
 
             tkReCommandConnect = null;
             tkReStreamConnect = null;
@@ -368,11 +367,11 @@ namespace ObroLor.Net.XAdaptor.PC
             StreamCTS = new CancellationTokenSource();
             StreamCT = StreamCTS.Token;
 
-            streCommandConnectWatch = new Stopwatch();
-            streCommandConnectWatch.Start();
+            swCommandConnectWatch = new Stopwatch();
+            swCommandConnectWatch.Start();
 
-            streStreamConnectWatch = new Stopwatch();
-            streStreamConnectWatch.Start();
+            swStreamConnectWatch = new Stopwatch();
+            swStreamConnectWatch.Start();
 
             tkReCommandConnect = null;
             tkReStreamConnect = null;
@@ -392,11 +391,11 @@ namespace ObroLor.Net.XAdaptor.PC
             StreamCTS = new CancellationTokenSource();
             StreamCT = StreamCTS.Token;
 
-            streCommandConnectWatch = new Stopwatch();
-            streCommandConnectWatch.Start();
+            swCommandConnectWatch = new Stopwatch();
+            swCommandConnectWatch.Start();
 
-            streStreamConnectWatch = new Stopwatch();
-            streStreamConnectWatch.Start();
+            swStreamConnectWatch = new Stopwatch();
+            swStreamConnectWatch.Start();
 
             tkReCommandConnect = null;
             tkReStreamConnect = null;
@@ -580,7 +579,7 @@ namespace ObroLor.Net.XAdaptor.PC
                         }
                         if (!bTaskCommandWaitLock)
                         {
-                            bool bResult = this.QueryRecvCommandQueue();
+                            this.QueryRecvCommandQueue();
                         }
                     }
                 }
@@ -640,8 +639,8 @@ namespace ObroLor.Net.XAdaptor.PC
 
                 // A non-null value means a received packet is still being assembled or handled, so
                 // this pass yields until it is done.
-                XPacket ucGetDatas = FlowCommandControl.GetCurrentRecvProcessData();
-                if (ucGetDatas != null)
+                XPacket xCurrentRecvPacket = FlowCommandControl.GetCurrentRecvProcessData();
+                if (xCurrentRecvPacket != null)
                 {
                     return false;
                 }
@@ -653,13 +652,13 @@ namespace ObroLor.Net.XAdaptor.PC
                 if (thisConnInfo.m_iRecvCommandQueueSize + 1 == int.MaxValue)
                     thisConnInfo.m_iRecvCommandQueueSize = 0;
 
-                XData ucReceiveData = FlowCommandControl.GetResultPacketData();
-                if (ucReceiveData == null)
+                XData xReceiveData = FlowCommandControl.GetResultPacketData();
+                if (xReceiveData == null)
                     return false;
 
-                BASE_PROTOCOL bpRecv = ucReceiveData.BaseProtocol;
-                HEADER_PACKET xRecvHeader = ucReceiveData.HeaderPacket;
-                object tRecvPacket = ucReceiveData.objData;
+                BASE_PROTOCOL bpRecv = xReceiveData.BaseProtocol;
+                HEADER_PACKET xRecvHeader = xReceiveData.HeaderPacket;
+                object tRecvPacket = xReceiveData.objData;
 
                 thisConnInfo.OnCommandCheckTime();
 
@@ -893,15 +892,15 @@ namespace ObroLor.Net.XAdaptor.PC
         /// </summary>
         public eMacAddressType IsMacAddressForm(string strMacAddress)
         {
-            Regex nonHyphen = new Regex(@"^([0-9a-fA-F]{2}){5}[0-9a-fA-F]{2}$");
+            Regex noSeparator = new Regex(@"^([0-9a-fA-F]{2}){5}[0-9a-fA-F]{2}$");
             Regex colon = new Regex(@"^([0-9a-fA-F]{2}[:]+){5}[0-9a-fA-F]{2}$");
             Regex hyphen = new Regex(@"^([0-9a-fA-F]{2}[-]+){5}[0-9a-fA-F]{2}$");
             Regex dot = new Regex(@"^([0-9a-fA-F]{2}[.]+){5}[0-9a-fA-F]{2}$");
             Regex frmCheck = new Regex(@"^([0-9a-fA-F]{2}[:.-]?){5}[0-9a-fA-F]{2}$");
 
-            bool bResNonHypen = nonHyphen.Match(strMacAddress).Success;
+            bool bResNoSeparator = noSeparator.Match(strMacAddress).Success;
             bool bResColon = colon.Match(strMacAddress).Success;
-            bool bResHypen = hyphen.Match(strMacAddress).Success;
+            bool bResHyphen = hyphen.Match(strMacAddress).Success;
             bool bResDot = dot.Match(strMacAddress).Success;
             bool bResFrm = frmCheck.Match(strMacAddress).Success;
 
@@ -912,7 +911,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
             if (bResColon)
                 eType = eMacAddressType.Colon;
-            else if (bResHypen)
+            else if (bResHyphen)
                 eType = eMacAddressType.Hyphen;
             else if (bResDot)
                 eType = eMacAddressType.Dot;
@@ -926,15 +925,15 @@ namespace ObroLor.Net.XAdaptor.PC
         /// </summary>
         private string MacAddressFormatRecalculation(string strMacAddress)
         {
-            string strTempTxt = string.Empty;
+            string strBareAddress = string.Empty;
             string strTemp = strMacAddress;
             for (int d = 0; d < strTemp.Length; ++d)
             {
                 char c = strTemp[d];
                 if (char.IsLetterOrDigit(c))
-                    strTempTxt += c.ToString();
+                    strBareAddress += c.ToString();
             }
-            return strTempTxt;
+            return strBareAddress;
 
         }
 
@@ -1096,19 +1095,19 @@ namespace ObroLor.Net.XAdaptor.PC
         public int GetRemainAddressNumber()
         {
             DataSet ds = this.WaitCallQuery("Check_Mac_Quantity");
-            int nCnt0 = 0, nCnt1 = 0, rCnt = 0;
+            int nIssuedCnt = 0, nTotalCnt = 0, nRemainCnt = 0;
             if (ds.isHasRow())
             {
-                if (!int.TryParse(ds.Tables[0].Rows[0][0].ToString(), out nCnt0))
-                    nCnt0 = -1;
-                if (!int.TryParse(ds.Tables[0].Rows[0][1].ToString(), out nCnt1))
-                    nCnt1 = -1;
-                if (nCnt0 == -1 || nCnt1 == -1)
-                    rCnt = -1;
+                if (!int.TryParse(ds.Tables[0].Rows[0][0].ToString(), out nIssuedCnt))
+                    nIssuedCnt = -1;
+                if (!int.TryParse(ds.Tables[0].Rows[0][1].ToString(), out nTotalCnt))
+                    nTotalCnt = -1;
+                if (nIssuedCnt == -1 || nTotalCnt == -1)
+                    nRemainCnt = -1;
                 else
-                    rCnt = nCnt1 - nCnt0;
+                    nRemainCnt = nTotalCnt - nIssuedCnt;
             }
-            return rCnt;
+            return nRemainCnt;
         }
 
         /// <summary>
@@ -1177,10 +1176,10 @@ namespace ObroLor.Net.XAdaptor.PC
         /// Sends an ISSUANCE or REISSUANCE PROCESS_QUERY packet and blocks for the reply. nErrCode stays
         /// int.MinValue when no numeric code comes back.
         /// </summary>
-        private string RequestMacAddressIssuance(string strProductID, ref string strRetrunMessage, out int nErrCode, bool bReissuance = false)
+        private string RequestMacAddressIssuance(string strProductID, ref string strReturnMessage, out int nErrCode, bool bReissuance = false)
         {
             nErrCode = int.MinValue;
-            strRetrunMessage = string.Empty;
+            strReturnMessage = string.Empty;
             string strReVal = string.Empty;
 
             if (!this.thisConnInfo.ConnectCommandState)
@@ -1216,13 +1215,13 @@ namespace ObroLor.Net.XAdaptor.PC
                     xProcess.objProductID[0].Data = strProductID;
 
                     Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.GET_ISSUANCE_MACADDRESS), xProcess);
-                    Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
-                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
+                    Byte iSendLabel = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
+                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLabel);
                     if (this.QueryResult.QueryDataSet.isHasRow())
                         strReVal = this.GetTableValue(this.QueryResult.QueryDataSet, QueryResult.strVarParam1);
                     if (!int.TryParse(QueryResult.strVarParam3, out nErrCode))
                         nErrCode = int.MinValue;
-                    strRetrunMessage = QueryResult.strVarParam2;
+                    strReturnMessage = QueryResult.strVarParam2;
                 }
                 catch (Exception einfo)
                 {
@@ -1249,7 +1248,7 @@ namespace ObroLor.Net.XAdaptor.PC
         public ResultIssued IssuanceRequest(string strProductID, bool bReissuance = false, eMacAddressType type = eMacAddressType.Normal)
         {
             int nReCode = 0;
-            string strRetrunMessage = string.Empty;
+            string strReturnMessage = string.Empty;
             string strRe = string.Empty;
 
             if (strProductID.Length <= 0)
@@ -1257,21 +1256,21 @@ namespace ObroLor.Net.XAdaptor.PC
                 return new ResultIssued(eResultIssued.InvalidFormat);
             }
 
-            strRe = this.RequestMacAddressIssuance(strProductID, ref strRetrunMessage, out nReCode, bReissuance);
+            strRe = this.RequestMacAddressIssuance(strProductID, ref strReturnMessage, out nReCode, bReissuance);
             // The returned text can be an error message rather than an address, so it is
             // reformatted only when it has the shape of a MAC address.
             if (this.IsMacAddressForm(strRe) != eMacAddressType.InvalidMacAddressFormat)
                 strRe = this.MacAddressFormatChange(strRe, type);
 
-            eResultIssued rep = eResultIssued.None;
+            eResultIssued eResult = eResultIssued.None;
             switch (nReCode)
             {
-                case 0: rep = eResultIssued.Success; break;
-                case -2: rep = eResultIssued.AlreadyIssued; break;
-                case -3: rep = eResultIssued.InformationWithoutIssuanceHistory; break;
-                default: rep = eResultIssued.Failed; break;
+                case 0: eResult = eResultIssued.Success; break;
+                case -2: eResult = eResultIssued.AlreadyIssued; break;
+                case -3: eResult = eResultIssued.InformationWithoutIssuanceHistory; break;
+                default: eResult = eResultIssued.Failed; break;
             }
-            return new ResultIssued(rep, strRe, strRetrunMessage);
+            return new ResultIssued(eResult, strRe, strReturnMessage);
         }
 
         /// <summary>
@@ -1353,10 +1352,10 @@ namespace ObroLor.Net.XAdaptor.PC
                     xTime.objMsg[0].Data = "SyncTimeRequest";
 
                     Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SYNC_TIME_SERVER, BASE_PROTOCOL.OPTION_CODE.NONE), xTime);
-                    Byte iSendLable = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
+                    Byte iSendLabel = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
 
                     thisConnInfo.OnStreamCheckTime();
-                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable, false);
+                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLabel, false);
                     if (this.QueryResult.bQueryResult)
                     {
                         if (bAutoApplyWinTime)
@@ -1519,8 +1518,8 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte iSendLable = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.CHECK_VAILD_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
-                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable);
+                    Byte iSendLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.CHECK_VAILD_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
+                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLabel);
                     if (this.QueryResult.bQueryResult)
                     {
                         if (this.CurrentTestList().getTestListDataSet().isHasRow())
@@ -1624,8 +1623,8 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte iSendLable = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.QUERY_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
-                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable);
+                    Byte iSendLabel = this.SendTestListPacket(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.PROCESS_QUERY, BASE_PROTOCOL.OPTION_CODE.QUERY_TESTLIST), nStationID, strProdNo_C, strTestType, strTestCode, strTestListVersion, strProductionCode);
+                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLabel);
                     if (this.QueryResult.bQueryResult)
                     {
                         if (this.CurrentTestList().getTestListDataSet().isHasRow())
@@ -1797,7 +1796,7 @@ namespace ObroLor.Net.XAdaptor.PC
         /// Same send path, but it attaches a CP_PACKET describing the target station and test list.
         /// It does not wait for the result unless bResultWait is set.
         /// </summary>
-        public eFileSendRecvResult CPLogFileTransfer(string strFilePos, string targetStationName, int targetTestListNo, string targetProcNo_P, string targetProcNo_C, string targetTestType, string targetTestCode, string targetVersion, string targetProdCode, bool bResultWait = false)
+        public eFileSendRecvResult CPLogFileTransfer(string strFilePos, string targetStationName, int targetTestListNo, string targetProdNo_P, string targetProdNo_C, string targetTestType, string targetTestCode, string targetVersion, string targetProdCode, bool bResultWait = false)
         {
             if (!thisConnInfo.ConnectStreamState)
                 return eFileSendRecvResult.StreamSocketNoConnect;
@@ -1854,8 +1853,8 @@ namespace ObroLor.Net.XAdaptor.PC
                             byte[] ucPacketBuffer = new byte[iSize];
                             xCpPacket = (CP_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xCpPacket.GetType(), 0);
                             xCpPacket.objStationName[0].Data = targetStationName;
-                            xCpPacket.objProdNo_P[0].Data = targetProcNo_P;
-                            xCpPacket.objProdNo_C[0].Data = targetProcNo_C;
+                            xCpPacket.objProdNo_P[0].Data = targetProdNo_P;
+                            xCpPacket.objProdNo_C[0].Data = targetProdNo_C;
                             xCpPacket.objTestType[0].Data = targetTestType;
                             xCpPacket.objTestCode[0].Data = targetTestCode;
                             xCpPacket.objVersion[0].Data = targetVersion;
@@ -2242,8 +2241,8 @@ namespace ObroLor.Net.XAdaptor.PC
                     xSend = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xSend.GetType(), 0);
                     xSend.objCheckMsg[0].Data = "Who?";
                     Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xSend);
-                    Byte iSendLable = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
-                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable, false);
+                    Byte iSendLabel = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, true);
+                    this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLabel, false);
                     if (this.QueryResult.bQueryResult)
                         bReToken = true;
                 }
@@ -2319,8 +2318,8 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte iSendLable = this.SendCallQuery(strQueryCallID, strParameterValues);
-                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
+                    Byte iSendLabel = this.SendCallQuery(strQueryCallID, strParameterValues);
+                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLabel);
                     if (this.QueryResult.QueryDataSet != null)
                     {
                         if (this.QueryResult.bQueryResult)
@@ -2367,8 +2366,8 @@ namespace ObroLor.Net.XAdaptor.PC
                 thisConnInfo.OnCommandTime();
                 try
                 {
-                    Byte iSendLable = this.SendCallQuery(strQueryCallID, strParameterValues);
-                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
+                    Byte iSendLabel = this.SendCallQuery(strQueryCallID, strParameterValues);
+                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLabel);
                     if (this.QueryResult.QueryDataSet != null)
                     {
                         if (this.QueryResult.bQueryResult)
@@ -2444,8 +2443,8 @@ namespace ObroLor.Net.XAdaptor.PC
                     xQuery = (QUERY_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xQuery.GetType(), 0);
                     xQuery.objQueryText[0].Data = strQuery;
                     ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_QUERY, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
-                    Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, true);
-                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
+                    Byte iSendLabel = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, true);
+                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLabel);
                     if (this.QueryResult.QueryDataSet != null)
                     {
                         if (this.QueryResult.bQueryResult)
@@ -2498,8 +2497,8 @@ namespace ObroLor.Net.XAdaptor.PC
                     xQuery = (QUERY_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xQuery.GetType(), 0);
                     xQuery.objQueryText[0].Data = strQuery;
                     ucPacketBuffer = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.SYSTEM_QUERY, BASE_PROTOCOL.OPTION_CODE.NONE), xQuery);
-                    Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, true);
-                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable);
+                    Byte iSendLabel = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucPacketBuffer, null, true);
+                    this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLabel);
                     if (this.QueryResult.QueryDataSet != null)
                     {
                         if (this.QueryResult.bQueryResult)
@@ -2571,7 +2570,7 @@ namespace ObroLor.Net.XAdaptor.PC
         /// </summary>
         private void ClientCommandConnectEvent(object sender, ScheduleEvent e)
         {
-            this.streCommandConnectWatch.Restart();
+            this.swCommandConnectWatch.Restart();
             thisConnInfo.ConnectCommandState = true;
             ConnectCommandWaitEvent.Set();
             thisConnInfo.OnCommandTime();
@@ -2587,7 +2586,7 @@ namespace ObroLor.Net.XAdaptor.PC
         private void ClientCommandErrorEvent(object sender, ScheduleEvent e)
         {
             this.ClearCommandWatchTask();
-            this.streCommandConnectWatch.Restart();
+            this.swCommandConnectWatch.Restart();
             thisConnInfo.ConnectCommandState = false;
             ConnectCommandWaitEvent.Reset();
             this.StateClientSocketConnect = false;
@@ -2598,7 +2597,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
         private void ClientStreamConnectEvent(object sender, ScheduleEvent e)
         {
-            this.streStreamConnectWatch.Restart();
+            this.swStreamConnectWatch.Restart();
             thisConnInfo.ConnectStreamState = true;
             ConnectStreamWaitEvent.Set();
             thisConnInfo.OnStreamTime();
@@ -2610,7 +2609,7 @@ namespace ObroLor.Net.XAdaptor.PC
         private void ClientStreamErrorEvent(object sender, ScheduleEvent e)
         {
             this.ClearStreamWatchTask();
-            this.streStreamConnectWatch.Restart();
+            this.swStreamConnectWatch.Restart();
             thisConnInfo.ConnectStreamState = false;
             ConnectStreamWaitEvent.Reset();
             this.StateClientStreamSocketConnect = false;
@@ -2619,10 +2618,10 @@ namespace ObroLor.Net.XAdaptor.PC
         }
 
         /// <summary>
-        /// With bWaitRespons false the ping is only queued and the method returns false. Only a
+        /// With bWaitResponse false the ping is only queued and the method returns false. Only a
         /// waited ping reports the link state.
         /// </summary>
-        private bool SendCommandConnectState(bool bWaitRespons = false)
+        private bool SendCommandConnectState(bool bWaitResponse = false)
         {
             if (!this.thisConnInfo.ConnectCommandState)
                 return false;
@@ -2645,11 +2644,11 @@ namespace ObroLor.Net.XAdaptor.PC
                     xPing = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xPing.GetType(), 0);
                     xPing.objCheckMsg[0].Data = "Who?";
                     Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xPing);
-                    Byte iSendLable = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, bWaitRespons);
-                    if (bWaitRespons)
+                    Byte iSendLabel = this.FlowCommandControl.InsertSendQueue(DateTime.Now, ucSender, null, bWaitResponse);
+                    if (bWaitResponse)
                     {
                         thisConnInfo.OnCommandCheckTime();
-                        this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLable, false);
+                        this.WaitThreadJoin(this.waitCommandParam, this.FlowCommandControl, iSendLabel, false);
                         if (this.QueryResult.bQueryResult)
                             bReToken = true;
                     }
@@ -2671,12 +2670,12 @@ namespace ObroLor.Net.XAdaptor.PC
             return bReToken;
         }
 
-        private bool SendStreamConnectState(bool bWaitRespons = false)
+        private bool SendStreamConnectState(bool bWaitResponse = false)
         {
             if(!this.thisConnInfo.ConnectStreamState)
                 return false;
             // A waited ping shares QueryResult with every blocking request; a queued one does not.
-            object objWait = bWaitRespons ? objCommonWait : objStreamWait;
+            object objWait = bWaitResponse ? objCommonWait : objStreamWait;
             if (Monitor.IsEntered(objWait))
                 return false;
 
@@ -2696,11 +2695,11 @@ namespace ObroLor.Net.XAdaptor.PC
                     xPing = (PING_PACKET)ObroLorNetSerialization.RawDeSerialize(ucPacketBuffer, xPing.GetType(), 0);
                     xPing.objCheckMsg[0].Data = "Who?";
                     Byte[] ucSender = XCommons.SpecialObjectToByteStream(new BASE_PROTOCOL(BASE_PROTOCOL.PROTOCOL_CODE.CONNECT_STATE, BASE_PROTOCOL.OPTION_CODE.NONE), xPing);
-                    Byte iSendLable = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, bWaitRespons);
-                    if (bWaitRespons)
+                    Byte iSendLabel = this.FlowStreamControl.InsertSendQueue(DateTime.Now, ucSender, null, bWaitResponse);
+                    if (bWaitResponse)
                     {
                         thisConnInfo.OnStreamCheckTime();
-                        this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLable, false);
+                        this.WaitThreadJoin(this.waitStreamParam, this.FlowStreamControl, iSendLabel, false);
                         if (this.QueryResult.bQueryResult)
                             bReToken = true;
                     }
@@ -2745,7 +2744,6 @@ namespace ObroLor.Net.XAdaptor.PC
 
         private void RecvWaitEnd(IAsyncResult ar)
         {
-            AsyncResult ar1 = (AsyncResult)ar;
         }
 
         /// <summary>
@@ -2874,8 +2872,8 @@ namespace ObroLor.Net.XAdaptor.PC
 
                 bTaskStreamWaitLock = true;
 
-                XPacket ucGetDatas = FlowStreamControl.GetCurrentRecvProcessData();
-                if (ucGetDatas != null)
+                XPacket xCurrentRecvPacket = FlowStreamControl.GetCurrentRecvProcessData();
+                if (xCurrentRecvPacket != null)
                 {
                     return false;
                 }
@@ -2887,13 +2885,13 @@ namespace ObroLor.Net.XAdaptor.PC
                 if (thisConnInfo.m_iRecvStreamQueueSize + 1 == int.MaxValue)
                     thisConnInfo.m_iRecvStreamQueueSize = 0;
 
-                XData ucReceiveData = FlowStreamControl.GetResultPacketData();
-                if (ucReceiveData == null)
+                XData xReceiveData = FlowStreamControl.GetResultPacketData();
+                if (xReceiveData == null)
                     return false;
 
-                BASE_PROTOCOL bpRecv = ucReceiveData.BaseProtocol;
-                HEADER_PACKET xRecvHeader = ucReceiveData.HeaderPacket;
-                object tRecvPacket = ucReceiveData.objData;
+                BASE_PROTOCOL bpRecv = xReceiveData.BaseProtocol;
+                HEADER_PACKET xRecvHeader = xReceiveData.HeaderPacket;
+                object tRecvPacket = xReceiveData.objData;
 
                 thisConnInfo.OnStreamCheckTime();
 
@@ -2918,8 +2916,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     case BASE_PROTOCOL.PROTOCOL_CODE.MIDDLEWARE_MESSAGE:
                         {
                             MESSAGE_PACKET pkMESSAGE = (MESSAGE_PACKET)tRecvPacket;
-                            string strMsg = pkMESSAGE.objMessage[0].Data;
-                            this.GetMiddlewareMessage = strMsg;
+                            this.GetMiddlewareMessage = pkMESSAGE.objMessage[0].Data;
                         }
                         break;
                     case BASE_PROTOCOL.PROTOCOL_CODE.FILE_TRANSFER:
@@ -2990,9 +2987,9 @@ namespace ObroLor.Net.XAdaptor.PC
                                 if (xRecvHeader.usPalletIndex == 65535)
                                 {
                                     QueryTestListProcess(reBuf);
-                                    if (FlowStreamControl.STM.GetLabel(ucReceiveData.nLabel) == ucReceiveData.nLabel)
+                                    if (FlowStreamControl.STM.GetLabel(xReceiveData.nLabel) == xReceiveData.nLabel)
                                     {
-                                        FlowStreamControl.STM.SetLabel(ucReceiveData.nLabel, ucReceiveData);
+                                        FlowStreamControl.STM.SetLabel(xReceiveData.nLabel, xReceiveData);
                                         RecvWaitEvent?.BeginInvoke(this.waitStreamParam, null, RecvWaitEnd, null);
                                     }
                                 }
@@ -3072,7 +3069,7 @@ namespace ObroLor.Net.XAdaptor.PC
                         }
                         if (!bTaskStreamWaitLock)
                         {
-                            bool bResult = this.QueryRecvStreamQueue();
+                            this.QueryRecvStreamQueue();
                         }
                         if (base.LoadInfo.SCAN_DEVICE_FOLDER)
                         {
@@ -3374,7 +3371,7 @@ namespace ObroLor.Net.XAdaptor.PC
         /// </summary>
         private async void ClientCommandConnect()
         {
-            this.dbNgCodeFinder = null;
+            this.ngCodeMgr = null;
             ConnectCommandWaitEvent.Reset();
             this.StateAdaptorConnect &= this.ClientCommandSet();
             if (ConnectCommandWaitEvent.WaitOne(CONNECT_TIME_OUT))
@@ -3484,7 +3481,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 this.ClientCommandSock.Socket_Error_Event += new SocketCallEvent(this.ClientCommandErrorEvent);
                 this.ClientCommandSock.Comm_Send_Event += new SendRecvCallEvent(this.SendCommandEvent);
                 this.ClientCommandSock.Comm_Recv_Event += new SendRecvCallEvent(this.RecvCommandEvent);
-                this.FlowCommandControl = new PacketFlowControl(FlowControlType.Commnad, (ObroLorSocket)this.ClientCommandSock);
+                this.FlowCommandControl = new PacketFlowControl(FlowControlType.Commnad, this.ClientCommandSock);
                 // The socket connects from its constructor, so on a fast link the connect can come
                 // before the handler above is hooked and raise no event: take it up here.
                 if (this.ClientCommandSock.CONNECT && !thisConnInfo.ConnectCommandState)
@@ -3525,7 +3522,7 @@ namespace ObroLor.Net.XAdaptor.PC
                 this.ClientStreamSock.Socket_Error_Event += new SocketCallEvent(this.ClientStreamErrorEvent);
                 this.ClientStreamSock.Comm_Send_Event += new SendRecvCallEvent(this.SendStreamEvent);
                 this.ClientStreamSock.Comm_Recv_Event += new SendRecvCallEvent(this.RecvStreamEvent);
-                this.FlowStreamControl = new PacketFlowControl(FlowControlType.Stream, (ObroLorSocket)this.ClientStreamSock);
+                this.FlowStreamControl = new PacketFlowControl(FlowControlType.Stream, this.ClientStreamSock);
                 // The socket connects from its constructor, so on a fast link the connect can come
                 // before the handler above is hooked and raise no event: take it up here.
                 if (this.ClientStreamSock.CONNECT && !thisConnInfo.ConnectStreamState)
@@ -3868,7 +3865,7 @@ namespace ObroLor.Net.XAdaptor.PC
                     // Every RETRY_TIME a down link is checked. No task means start one. A finished
                     // task is disposed so the next period can start a new one. A connect attempt
                     // therefore begins at most every other period, about 10 s apart.
-                    if (this.streCommandConnectWatch.ElapsedMilliseconds >= RETRY_TIME)
+                    if (this.swCommandConnectWatch.ElapsedMilliseconds >= RETRY_TIME)
                     {
                         if (!this.StateClientSocketConnect)
                         {
@@ -3886,9 +3883,9 @@ namespace ObroLor.Net.XAdaptor.PC
                                 }
                             }
                         }
-                        this.streCommandConnectWatch.Restart();
+                        this.swCommandConnectWatch.Restart();
                     }
-                    if (this.streStreamConnectWatch.ElapsedMilliseconds >= RETRY_TIME)
+                    if (this.swStreamConnectWatch.ElapsedMilliseconds >= RETRY_TIME)
                     {
                         if (!this.StateClientStreamSocketConnect)
                         {
@@ -3906,7 +3903,7 @@ namespace ObroLor.Net.XAdaptor.PC
                                 }
                             }
                         }
-                        this.streStreamConnectWatch.Restart();
+                        this.swStreamConnectWatch.Restart();
                     }
                 }
 
@@ -3920,10 +3917,10 @@ namespace ObroLor.Net.XAdaptor.PC
         /// </summary>
         public NGCodeMgr GetNgCodeMgr()
         {
-            if (dbNgCodeFinder == null && thisConnInfo.InitialInfoState)
-                dbNgCodeFinder = new NGCodeMgr(this);
-            if (dbNgCodeFinder != null)
-                return dbNgCodeFinder;
+            if (ngCodeMgr == null && thisConnInfo.InitialInfoState)
+                ngCodeMgr = new NGCodeMgr(this);
+            if (ngCodeMgr != null)
+                return ngCodeMgr;
             else
                 return null;
         }
@@ -3939,7 +3936,7 @@ namespace ObroLor.Net.XAdaptor.PC
             this.waitStreamParam = new WaitParameter();
 
             mgrPRODTestList = this.CreateTestListMgr();
-            dbNgCodeFinder = null;
+            ngCodeMgr = null;
 
             base.ProcessName = "";
 

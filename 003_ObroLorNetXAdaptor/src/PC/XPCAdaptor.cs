@@ -126,7 +126,7 @@ namespace ObroLor.Net.XAdaptor.PC
 
         Task<bool> AsyncWaitQueryTestList(uint nStationID, string strProdNo_C, string strTestType, string strTestCode, string strTestListVersion, string strProductionCode);
 
-        eFileSendRecvResult CPLogFileTransfer(string strFilePos, string targetStationName, int targetTestListNo, string targetProcNo_P, string targetProcNo_C, string targetTestType, string targetTestCode, string targetVersion, string targetProdCode, bool bRecvResultWait = false);
+        eFileSendRecvResult CPLogFileTransfer(string strFilePos, string targetStationName, int targetTestListNo, string targetProdNo_P, string targetProdNo_C, string targetTestType, string targetTestCode, string targetVersion, string targetProdCode, bool bRecvResultWait = false);
 
         eFileSendRecvResult SendCustomFile(string strFilePos, bool bRecvResultWait = false, ushort usPalletIndex = 0);
 

@@ -149,7 +149,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
                     {
                         rHistNGRow = dtHistNGRow[0];
                     }
-                    rTargetNGRow = GeNGCodeRowLeakLog(dtNGRowList, rHistNGRow);
+                    rTargetNGRow = GetNGCodeRowLeakLog(dtNGRowList, rHistNGRow);
                 }
                 if (rTargetNGRow == null)
                 {
@@ -256,7 +256,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
                         rHistNGRow = dtHistNGRow[0];
                     }
 
-                    dtTargetNGRow = GeNGCodeRowLeakLog(dtNGRowList, rHistNGRow);
+                    dtTargetNGRow = GetNGCodeRowLeakLog(dtNGRowList, rHistNGRow);
                 }
                 if (dtTargetNGRow == null) //都沒有項目匹配到，改用待檢項目的NG代碼。無法解析則回到未知故障代碼
                 {
@@ -417,16 +417,16 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         /// <summary>
         /// 確認漏氣測試的狀態，流量>Val_high=諧振，最低漏氣量<流量<Val_high，最低漏氣量<流量<Val_min，最低漏氣量>流量
         /// </summary>
-        private DataRow GeNGCodeRowLeakLog(List<DataRow> vdtRstRow, DataRow dtDetailNGRow)
+        private DataRow GetNGCodeRowLeakLog(List<DataRow> vdtNGCodeRows, DataRow dtHistNGRow)
         {
-            List<DataRow> dtResHigh = null;
+            List<DataRow> dtMatchRows = null;
             double dValueResult = Double.NaN, dValueLowLimit = Double.NaN, dValueUpLimit = Double.NaN;
-            if (dtDetailNGRow == null)
+            if (dtHistNGRow == null)
             {
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
                 else
                 {
@@ -435,18 +435,18 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
             }
             // A value that does not parse (an empty field, for example) is NaN, so the NaN test
             // below takes the CHECK row for it.
-            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Meas.ToString()].ToString().Trim(), out dValueResult))
+            if (!Double.TryParse(dtHistNGRow[DBSchemaMap.eHist_LeakTest.Val_Meas.ToString()].ToString().Trim(), out dValueResult))
                 dValueResult = Double.NaN;
-            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Min.ToString()].ToString().Trim(), out dValueLowLimit))
+            if (!Double.TryParse(dtHistNGRow[DBSchemaMap.eHist_LeakTest.Val_Min.ToString()].ToString().Trim(), out dValueLowLimit))
                 dValueLowLimit = Double.NaN;
-            if (!Double.TryParse(dtDetailNGRow[DBSchemaMap.eHist_LeakTest.Val_Max.ToString()].ToString().Trim(), out dValueUpLimit))
+            if (!Double.TryParse(dtHistNGRow[DBSchemaMap.eHist_LeakTest.Val_Max.ToString()].ToString().Trim(), out dValueUpLimit))
                 dValueUpLimit = Double.NaN;
             if ((Double.IsNaN(dValueResult) || Double.IsNaN(dValueLowLimit)) || Double.IsNaN(dValueUpLimit))
             {
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
             }
             // If a value is NaN and there is no CHECK row, every comparison is false. Control then
@@ -454,39 +454,39 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
             if (dValueResult < dValueLowLimit)
             {
                 // Leak MIN and MAX rows are matched by type only, not by step.
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MIN.ToString()).ToList();
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MIN.ToString()).ToList();
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
             }
             else if (dValueResult > dValueUpLimit)
             {
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MAX.ToString()).ToList();
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MAX.ToString()).ToList();
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
                 else
                 {
-                    dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                    if (dtResHigh.Count > 0)
+                    dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                    if (dtMatchRows.Count > 0)
                     {
-                        return dtResHigh[0];
+                        return dtMatchRows[0];
                     }
                 }
             }
             else
             {
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
             }
 
@@ -495,17 +495,17 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         /// <summary>
         /// 判斷CP項目，如果是MIN則為卡住，如果是Max則為飛開
         /// </summary>
-        private DataRow GetNGCodeRowCPLog(List<DataRow> vdtRstRow, DataRow dtDetailNGRow)
+        private DataRow GetNGCodeRowCPLog(List<DataRow> vdtNGCodeRows, DataRow dtDetailNGRow)
         {
             int iGetStep;
-            List<DataRow> dtResHigh = null;
+            List<DataRow> dtMatchRows = null;
             double dValueResult = Double.NaN, dValueLowLimit = Double.NaN, dValueUpLimit = Double.NaN;
             if (dtDetailNGRow == null)
             {
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
                 else
                 {
@@ -524,10 +524,10 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
             int.TryParse(dtDetailNGRow[DBSchemaMap.eHistDetailTableCols.STEP.ToString()].ToString().Trim(), out iGetStep);
             if ((Double.IsNaN(dValueResult) || Double.IsNaN(dValueLowLimit)) || Double.IsNaN(dValueUpLimit))
             {
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
             }
             //Min or Max?
@@ -535,41 +535,41 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
             {
                 // A CP MIN or MAX row must also match the failing step. For example, step 12
                 // matches StepNo "12" but not "012".
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MIN.ToString()
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MIN.ToString()
                 && x[DBSchemaMap.eNGCodeTable.StepNo.ToString()].ToString().Trim() == iGetStep.ToString()).ToList();
-                if (dtResHigh.Count > 0)
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
                 // If no row is defined for this step and direction, the first CHECK row is used.
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
             }
             else if (dValueResult > dValueUpLimit)
             {
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MAX.ToString()
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.MAX.ToString()
                 && x[DBSchemaMap.eNGCodeTable.StepNo.ToString()].ToString().Trim() == iGetStep.ToString()).ToList();
-                if (dtResHigh.Count > 0)
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
             }
             else
             {
                 // The measurement is within limits, or equal to one of them, yet the step failed.
                 // Only a CHECK row can describe this.
-                dtResHigh = vdtRstRow.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
-                if (dtResHigh.Count > 0)
+                dtMatchRows = vdtNGCodeRows.Where(x => x[DBSchemaMap.eNGCodeTable.Type.ToString()].ToString().Trim() == eJudgeType.CHECK.ToString()).ToList();//待檢項目
+                if (dtMatchRows.Count > 0)
                 {
-                    return dtResHigh[0];
+                    return dtMatchRows[0];
                 }
             }
             return null;

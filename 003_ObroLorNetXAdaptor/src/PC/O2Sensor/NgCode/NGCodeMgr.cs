@@ -75,9 +75,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         /// </summary>
         public Dictionary<string, string> GetNGCodeDictionary(DBSchemaMap.eHistProcTableList proc, DataRow dtRow)
         {
-            Dictionary<string, string> dic = null;
-            dic = this.NGCodeFinder.GetNGCodeDictionary(dtRow);
-            return dic;
+            return this.NGCodeFinder.GetNGCodeDictionary(dtRow);
         }
 
         /// <summary>
@@ -85,9 +83,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         /// </summary>
         public string GetNGCode(DBSchemaMap.eHistProcTableList proc, DataRow dtRow)
         {
-            string strNGCode = string.Empty;
-            strNGCode = this.NGCodeFinder.GetNGCode(dtRow);
-            return strNGCode;
+            return this.NGCodeFinder.GetNGCode(dtRow);
         }
 
         public DBSchemaMap.eReworkType GetReworkType(string strNGCode)

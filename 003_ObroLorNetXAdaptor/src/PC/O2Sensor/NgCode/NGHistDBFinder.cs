@@ -53,7 +53,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
         /// first-fail scan, which stops right after the first matched step. On any query error the
         /// dictionary holds only the steps filled so far.
         /// </summary>
-        public Dictionary<DBSchemaMap.eHistProcTableList, DataRow> FindHistory(string strMESID, string strPalletID, bool bFristFailScan = false)
+        public Dictionary<DBSchemaMap.eHistProcTableList, DataRow> FindHistory(string strMESID, string strPalletID, bool bFirstFailScan = false)
         {
             Dictionary<DBSchemaMap.eHistProcTableList, DataRow> dic = new Dictionary<DBSchemaMap.eHistProcTableList, DataRow>();
 
@@ -61,8 +61,8 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
 
             // The inner select picks the row numbers for this product and pallet, and the outer
             // select returns those rows ordered by process number.
-            string testresult = "SELECT * FROM " + SET_NG_HIST_TABLE_NAME.ToString()
-                            + " WHERE No IN (SELECT No FROM " + SET_NG_HIST_TABLE_NAME.ToString() + string.Format(@" WHERE {0} = '{1}' AND {2} = '{3}') ", 
+            string strQuery = "SELECT * FROM " + SET_NG_HIST_TABLE_NAME
+                            + " WHERE No IN (SELECT No FROM " + SET_NG_HIST_TABLE_NAME + string.Format(@" WHERE {0} = '{1}' AND {2} = '{3}') ", 
                                                                                                                          DBSchemaMap.eHistTableCommonCols.ProdID, EscapeSqlValue(strMESID),
                                                                                                                          DBSchemaMap.eHistTableCommonCols.PalletID, EscapeSqlValue(strPalletID)) 
                             + "ORDER BY " + DBSchemaMap.eHistTableCommonCols.ProcNo.ToString() + ";";
@@ -72,7 +72,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
 
             try
             {
-                resultDs = refPCAdaptor.WaitSystemQuery(testresult);
+                resultDs = refPCAdaptor.WaitSystemQuery(strQuery);
                 DataRow currentRecentRow = null;
                 foreach (DBSchemaMap.eHistProcTableList item in Enum.GetValues(typeof(DBSchemaMap.eHistProcTableList)))
                 {
@@ -104,7 +104,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
                     if (bExistKey)
                     {
                         dic.Add(item, currentRecentRow);
-                        if (bFristFailScan)
+                        if (bFirstFailScan)
                             break;
                     }
                     else
@@ -179,8 +179,7 @@ namespace ObroLor.Net.XAdaptor.PC.O2Sensor.NgCode
             DataSet results = refPCAdaptor.WaitSystemQuery(strQuery);
             var pallets = results.Tables[0].AsEnumerable().Select(dtResult => new { dtResult = dtResult, strResult = dtResult[strColPalletID].ToString().Trim() });
 
-            List<string> pallIDs = pallets.Select(e => e.strResult).ToList<string>();
-            return pallIDs;
+            return pallets.Select(e => e.strResult).ToList<string>();
         }
 
         /// <summary>
