@@ -22,11 +22,7 @@ namespace ObroLor.Common.Serialization
         // return Packet
         public static object SelectPacket(uint uiDataSize)
         {
-            object retObj = null;
-
-            int iPacketPos = GetPacketPos(uiDataSize);
-            retObj = CreatePacketObject(iPacketPos);
-            return retObj;
+            return CreatePacketObject(GetPacketPos(uiDataSize));
         }
 
         public static int SelectPacketSize(PACKET_SIZE SET_SIZE)

@@ -289,20 +289,15 @@ namespace ObroLor.Net.Comm
         public static bool GetTokenState(Connect_Token thisToken)
         {
             // True only when all 100 flags in the row are set. A single free flag gives false.
-            bool bGetToken = true;
-
             for (int i = 0; i < MAX_PROCESS_NUM; i++)
             {
                 if (!m_bTokenUseState[(int)thisToken, i])
                 {
-            bGetToken = false;
-            return bGetToken;
-        }
+                    return false;
+                }
             }
 
-            bGetToken = true;
-
-            return bGetToken;
+            return true;
         }
 
         /// <summary>
